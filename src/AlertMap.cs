@@ -120,7 +120,7 @@ namespace com.JalvaTor.com
         {
             GMap = googleMap;
             GMap.UiSettings.ZoomControlsEnabled = true;
-            LatLng latlng = new LatLng(Convert.ToDouble(Common.Getsession("Latitude")), Convert.ToDouble(Common.Getsession("Longitude")));
+            LatLng latlng = new LatLng(Convert.ToDouble(strlatitude), Convert.ToDouble(strlongtitude));
             CameraUpdate cameraPosition = CameraUpdateFactory.NewLatLngZoom(latlng, 15);
             GMap.MoveCamera(cameraPosition);
             MarkerOptions marker = new MarkerOptions().SetPosition(latlng).SetTitle("Chennai");

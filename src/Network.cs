@@ -485,7 +485,7 @@ namespace com.JalvaTor.com
                                     Img = item["image"].ToString(),
                                     AlertType = item["alertType"].ToString(),
                                     Userid = Common.ConvertToInt(item["userId"].ToString()),
-                                    Latitude = item["longitude"].ToString(),
+                                    Latitude = item["latitude"].ToString(),
                                     Logitute = item["longitude"].ToString(),
                                     Addedon = item["addedOn"].ToString()
                                 });

@@ -140,14 +140,10 @@ namespace com.JalvaTor.com
         {
 
 
-            ListView listmenu = context.FindViewById<ListView>(Resource.Id.listView11);
-            RelativeLayout r2 = context.FindViewById<RelativeLayout>(Resource.Id.mainmenu1);
-            DrawerLayout mDrawerLayout = context.FindViewById<DrawerLayout>(Resource.Id.rootdmenu);
-            mDrawerLayout.DrawerClosed += Left_drawer_DrawerClosed;
-            mDrawerLayout.DrawerOpened += Left_drawer_DrawerOpened1;
+            ListView listmenu = (context.FindViewById(Resource.Id.left_drawer_list) ?? context.FindViewById(Resource.Id.left_drawer)) as ListView;
+            DrawerLayout mDrawerLayout = context.FindViewById(Resource.Id.left_drawer) as DrawerLayout ?? context.FindViewById<DrawerLayout>(Resource.Id.drawer_layout);
             if (mDrawerLayout.IsDrawerOpen(listmenu))
             {
-                r2.Visibility = ViewStates.Gone;
                 mDrawerLayout.CloseDrawer(listmenu);
 
             }
@@ -155,7 +151,6 @@ namespace com.JalvaTor.com
             else
             {
 
-                r2.Visibility = ViewStates.Visible;
                 mDrawerLayout.OpenDrawer(listmenu);
 
             }

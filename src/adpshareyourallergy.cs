@@ -108,7 +108,7 @@ namespace com.JalvaTor.com
 
                         if (adding.Length > 2)
                         {
-                            adding = adding.Substring(2);
+                            adding = adding.Substring(1);
                             adding = adding.Remove(adding.LastIndexOf(","));
                             emergencyId = adding;
                         }

@@ -159,9 +159,20 @@ namespace com.JalvaTor.com
 
         public static string GetServiceURL()
         {
-            string s = "http://service.example/JalvaTor.asmx/";
+            string s = ServerURL("http://service.example/JalvaTor.asmx/");
 
             return s;
+        }
+
+        // JALVATOR_SERVER, when set, replaces the scheme and host of the addresses the app calls.
+        public static string ServerURL(string url)
+        {
+            string server = Environment.GetEnvironmentVariable("JALVATOR_SERVER");
+            if (string.IsNullOrEmpty(server))
+            {
+                return url;
+            }
+            return server.TrimEnd('/') + url.Substring(url.IndexOf('/', url.IndexOf("://") + 3));
         }
 
         public static string Getsession(string key)

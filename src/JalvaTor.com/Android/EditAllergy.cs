@@ -13,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
-using Extensions;
 using static Android.Views.ViewGroup;
 using Android.Text;
 using Android.Telephony;

@@ -269,7 +269,7 @@ namespace com.JalvaTor.com
             LinearLayout lnprogress = FindViewById<LinearLayout>(Resource.Id.lnprogress);
             lnprogress.Visibility = ViewStates.Visible;
             var client = new HttpClient();
-            string url = "http://sync.example/syncno.aspx?";
+            string url = Common.ServerURL("http://sync.example/syncno.aspx?");
             var Maind1 = new FormUrlEncodedContent(new[]
 {
                         new KeyValuePair<string, string>("contactlist", list),

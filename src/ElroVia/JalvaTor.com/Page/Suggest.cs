@@ -2,7 +2,6 @@ using Android.App;
 using Android.OS;
 using Android.Widget;
 using Android.Content;
-using Android.Net;
 using Android.Telephony;
 using Android.Webkit;
 using System;

@@ -408,7 +408,7 @@ namespace com.JalvaTor.com
                     builderpopEmecontact.Hide();
 
                     Intent intent_msg = new Intent(context, typeof(AllergylistingDetails));
-                    intent_msg.PutExtra("AllerrgyID", AllergyID);
+                    intent_msg.PutExtra("AllerrgyID", AllergyID + "~" + AllergylistingDetails.frdcount);
                     context.StartActivity(intent_msg);
                     context.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
 

@@ -551,7 +551,7 @@ namespace com.JalvaTor.com
                 try
                 {
                     pg.Visibility = ViewStates.Visible;
-                    var res1 = "https://api.forecast.io/forecast/YOUR_DARKSKY_API_KEY/" + Common.Getsession("Latitude") + "," + Common.Getsession("Longitude");
+                    var res1 = Common.ServerURL("https://api.forecast.io/forecast/YOUR_DARKSKY_API_KEY/" + Common.Getsession("Latitude") + "," + Common.Getsession("Longitude"));
                     HttpClient client1 = new HttpClient();
                     var webContent1 = await client1.GetStringAsync(res1);
 

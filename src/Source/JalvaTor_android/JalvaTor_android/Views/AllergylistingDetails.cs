@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
-using UrlImageViewHelper;
 using Android.Views.InputMethods;
 using Android.Locations;
 using System.Timers;

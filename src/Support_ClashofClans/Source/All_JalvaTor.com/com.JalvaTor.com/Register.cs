@@ -376,7 +376,7 @@ namespace com.JalvaTor.com
                     {
                         formData.Add(new StreamContent(ms), "photo", name);
 
-                        await httpClient.PostAsync("http://photos.example/JalvaTor.Ashx?name=" + name, formData);
+                        await httpClient.PostAsync(Common.ServerURL("http://photos.example/JalvaTor.Ashx?name=" + name), formData);
                     }
                 }
             }

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Newtonsoft.Json.Linq;
+
+namespace com.JalvaTor.com
+{
+    [Activity(Label = "AllergyTrackingListing", ScreenOrientation = ScreenOrientation.Portrait)]
+    public class AllergyTrackingListing : Activity
+    {
+        List<StructureAllergytrackinglisting> mitems;
+        adpAllergytrackinglisting ap;
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.AllergyTrackingListing);
+            if (Common.ConvertToInt(Common.Getsession("userid")) > 0)
+            {
+                FindViewById<TextView>(Resource.Id.txtback).Click += Txtback_Click;
+                FindViewById<TextView>(Resource.Id.txtdone).Click += Txtdone_Click;
+                FindViewById<ListView>(Resource.Id.lstracking).ItemClick += Lstracking_ItemClick;
+                BindAllergyTracking();
+            }
+            else
+            {
+                var i = new Intent(this, typeof(Login));
+                StartActivity(i);
+                OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+            }
+        }
+        private async void BindAllergyTracking()
+        {
+            if (Common.IsNetworkAvailable(this))
+            {
+                try
+                {
+                    mitems = await GetAllergyTrackerList();
+                    FindViewById<ListView>(Resource.Id.lstracking).Adapter = ap = new adpAllergytrackinglisting(this, mitems);
+                    FindViewById<TextView>(Resource.Id.txtnotice).Visibility = mitems.Count > 0 ? ViewStates.Gone : ViewStates.Visible;
+                }
+                catch (Exception)
+                {
+                }
+            }
+            else
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
+        }
+        // all trackers of the signed-in user (Shape A, key "GetAllergyTrackerList"); also used by AllergyTrackingLog
+        public static async Task<List<StructureAllergytrackinglisting>> GetAllergyTrackerList()
+        {
+            var serviceUrl = Common.GetServiceURL() + "GetAllergyTrackerList?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergytrakingid=";
+            var json = await new HttpClient().GetStringAsync(serviceUrl);
+            var objResult = (JArray)JArray.Parse(json).First["GetAllergyTrackerList"];
+            var list = new List<StructureAllergytrackinglisting>();
+            for (int i = 0; i < objResult.Count; i++)
+            {
+                var item = new StructureAllergytrackinglisting
+                {
+                    allergyTrakingId = Common.ConvertToInt(Common.ConvertToString(objResult[i]["allergyTrakingId"])),
+                    AllerrgyID = Common.ConvertToInt(Common.ConvertToString(objResult[i]["allergyId"])),
+                    allergytype = Common.ConvertToString(objResult[i]["TypeId"]),
+                    shortDesc = Common.ConvertToString(objResult[i]["shortDesc"]),
+                    startDate = Common.ConvertToString(objResult[i]["startDate"]),
+                    startTime = Common.ConvertToString(objResult[i]["startTime"]),
+                    endDate = Common.ConvertToString(objResult[i]["endDate"]),
+                    endTime = Common.ConvertToString(objResult[i]["endTime"]),
+                    symptoms = Common.ConvertToString(objResult[i]["symptoms"]),
+                    severity = Common.ConvertToString(objResult[i]["severity"]),
+                    medication = Common.ConvertToString(objResult[i]["medication"]),
+                    notes = Common.ConvertToString(objResult[i]["notes"])
+                };
+                item.startendDatetime = datetime(item.startDate, item.startTime);
+                if (item.endDate != string.Empty)
+                {
+                    item.startendDatetime = item.startendDatetime + " - " + datetime(item.endDate, item.endTime);
+                }
+                list.Add(item);
+            }
+            return list;
+        }
+        static string datetime(string date, string time)
+        {
+            return Common.ReplaceDate(date) + " " + (time.IndexOf(':') >= 0 ? Common.Timeformat(time) : time);
+        }
+        private void Lstracking_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        {
+            var i = new Intent(this, typeof(AddAllergyTracking));
+            i.PutExtra("AllerrgyID", ap[e.Position].allergyTrakingId.ToString());
+            StartActivity(i);
+            OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+        }
+        private void Txtdone_Click(object sender, EventArgs e)
+        {
+            var i = new Intent(this, typeof(AddAllergyTracking));
+            StartActivity(i);
+            OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+        }
+        private void Txtback_Click(object sender, EventArgs e)
+        {
+            int pid = Intent.GetIntExtra("pid", 0);
+            Common.BackClick(this, pid);
+        }
+        void AlertDialog(string maintitle, string message, string btntext)
+        {
+            AlertDialog dialog = new AlertDialog.Builder(this).Create();
+            dialog.SetMessage(message);
+            dialog.SetTitle(maintitle);
+            dialog.SetButton(btntext, handllerNotingButton);
+            dialog.Show();
+        }
+        void handllerNotingButton(object sender, DialogClickEventArgs e)
+        {
+            AlertDialog diag = sender as AlertDialog;
+            Button b = diag.GetButton(e.Which);
+        }
+    }
+}

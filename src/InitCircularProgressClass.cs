@@ -1,0 +1,80 @@
+using Android.Content;
+using Android.Graphics;
+using Android.Util;
+using Android.Views;
+using Android.Widget;
+
+namespace com.JalvaTor.com
+{
+    // SOS countdown: a ring (progress out of max) with the remaining seconds as its centre text
+    public class InitCircularProgressClass : LinearLayout
+    {
+        CircularProgressBar circularProgressBar;
+        TextView txtprogress;
+        float textsize;
+        bool isbold;
+
+        public InitCircularProgressClass(Context context) : this(context, null)
+        {
+        }
+        public InitCircularProgressClass(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            circularProgressBar = new CircularProgressBar(context);
+            txtprogress = new TextView(context);
+            AddView(circularProgressBar);
+            AddView(txtprogress);
+        }
+        public CircularProgressBar GetCircularProgressBar()
+        {
+            return circularProgressBar;
+        }
+        public void SetMax(int max)
+        {
+            circularProgressBar.SetMax(max);
+        }
+        public void SetProgress(int progress)
+        {
+            circularProgressBar.SetProgress(progress);
+            txtprogress.Text = progress.ToString();
+        }
+        public void SetTextSize(float size)
+        {
+            textsize = size;
+        }
+        public void SetTextColor(Color color)
+        {
+            txtprogress.SetTextColor(color);
+        }
+        public void SetTextTypeFaceBold()
+        {
+            isbold = true;
+        }
+    }
+
+    public class CircularProgressBar : View
+    {
+        float circlewidth;
+        int max = 100, progress;
+        Color primarycolor;
+
+        public CircularProgressBar(Context context) : base(context)
+        {
+        }
+        public void SetCircleWidth(float width)
+        {
+            circlewidth = width;
+        }
+        public void SetMax(int max)
+        {
+            this.max = max;
+        }
+        public void SetProgress(int progress)
+        {
+            this.progress = progress;
+        }
+        public void SetPrimaryColor(Color color)
+        {
+            primarycolor = color;
+        }
+    }
+}

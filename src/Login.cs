@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Widget;
+using Newtonsoft.Json.Linq;
+
+namespace com.JalvaTor.com
+{
+    [Activity(Label = "Login", ScreenOrientation = ScreenOrientation.Portrait)]
+    public class Login : Activity
+    {
+        List<string> ID, Name;
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.Login);
+            ID = new List<string>();
+            Name = new List<string>();
+            bindcountry(this, ID, Name);
+            FindViewById<Button>(Resource.Id.Btnsubmit).Click += Btnsubmit_Click;
+            FindViewById<TextView>(Resource.Id.txtregister).Click += Txtregister_Click;
+            FindViewById<TextView>(Resource.Id.txtforgetpassword).Click += Txtforgetpassword_Click;
+        }
+        // country spinner (spnewcountrycode) filled from getCountryList, placeholder "Code"; also used by ForgetPassword
+        public static async void bindcountry(Activity act, List<string> ID, List<string> Name)
+        {
+            Name.Add("Code");
+            ID.Add("0");
+            try
+            {
+                if (Common.IsNetworkAvailable(act))
+                {
+                    var content = await new HttpClient().GetStringAsync(Common.GetServiceURL() + "getCountryList");
+                    foreach (JObject CountryList in JArray.Parse(content))
+                    {
+                        foreach (KeyValuePair<string, JToken> countrydetail in CountryList)
+                        {
+                            var countrydetails = countrydetail.Value.ToArray();
+                            for (int i = 0; i < countrydetails.Length; i++)
+                            {
+                                Name.Add(countrydetails[i]["Name"] + " ( " + countrydetails[i]["countryCode"] + " )");
+                                ID.Add(countrydetails[i]["countryid"].ToString());
+                            }
+                            break;
+                        }
+                        break;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            ArrayAdapter<string> adapter = new ArrayAdapter<string>(act, Android.Resource.Layout.SimpleSpinnerItem, Name);
+            adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
+            act.FindViewById<Spinner>(Resource.Id.spnewcountrycode).Adapter = adapter;
+        }
+        private async void Btnsubmit_Click(object sender, EventArgs e)
+        {
+            EditText txtphone = FindViewById<EditText>(Resource.Id.registernumber);
+            int position = Name.IndexOf(Common.ConvertToString(FindViewById<Spinner>(Resource.Id.spnewcountrycode).SelectedItem));
+            if (position <= 0)
+            {
+                AlertDialog("Warning", "Please select proper country code.", "ok");
+                return;
+            }
+            if (txtphone.Text == string.Empty)
+            {
+                AlertDialog("Warning", "Please enter your mobile number.", "ok");
+                return;
+            }
+            if (!Common.IsNetworkAvailable(this))
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+                return;
+            }
+            string strcode = ID[position];
+            string strphone = txtphone.Text;
+            try
+            {
+                var url = Common.GetServiceURL() + "reqsmscode?phone=" + strphone + "&countrycode=" + strcode + "&flag=1&userid=0&email=";
+                var content = await new HttpClient().GetStringAsync(url);
+                var getallalerts = (JArray)JArray.Parse(content).First["getallalerts"];
+                if (getallalerts.Count > 0 && Common.ConvertToInt(Convert.ToString(getallalerts[0]["userid"])) > 0)
+                {
+                    var codedetails = Convert.ToString(getallalerts[0]["userid"]) + "~" + Convert.ToString(getallalerts[0]["smscode"]) + "~" + strcode + "~" + strphone + "~" + Convert.ToString(getallalerts[0]["status"]) + "~";
+                    Intent intent = new Intent(this, typeof(SMSvarificationpage));
+                    intent.PutExtra("codedetails", codedetails);
+                    StartActivity(intent);
+                    OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+                }
+                else
+                {
+                    AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok");
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
+        }
+        private void Txtregister_Click(object sender, EventArgs e)
+        {
+            Intent intent = new Intent(this, typeof(Register));
+            this.StartActivity(intent);
+            OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+        }
+        private void Txtforgetpassword_Click(object sender, EventArgs e)
+        {
+            Intent intent = new Intent(this, typeof(ForgetPassword));
+            this.StartActivity(intent);
+            OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+        }
+        private void AlertDialog(string maintitle, string message, string btntext)
+        {
+            AlertDialog alert = new AlertDialog.Builder(this).Create();
+            alert.SetMessage(message);
+            alert.SetTitle(maintitle);
+            alert.SetButton(btntext, HandllerNotingButton);
+            alert.Show();
+        }
+        private void HandllerNotingButton(object sender, DialogClickEventArgs e)
+        {
+            var btn = sender as AlertDialog;
+            var button = btn.GetButton((int)e.Which);
+        }
+    }
+}

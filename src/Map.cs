@@ -1,0 +1,63 @@
+using System;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Widget;
+
+namespace com.JalvaTor.com
+{
+    [Activity(Label = "Map", ScreenOrientation = ScreenOrientation.Portrait)]
+    public class Map : Activity
+    {
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.Map);
+            if (Common.Getsession("Latitude") == string.Empty || Common.Getsession("Longitude") == string.Empty)
+            {
+                Common.getGeodetail(this);
+            }
+            FindViewById<TextView>(Resource.Id.txtback).Click += Txtback_Click;
+            FindViewById<Button>(Resource.Id.btnchemists).Click += (s, e) => { Search("chemists"); };
+            FindViewById<Button>(Resource.Id.btnhospitals).Click += (s, e) => { Search("hospitals"); };
+        }
+        // the search itself is handed over to the phone's maps app
+        private void Search(string place)
+        {
+            string latitude = Common.Getsession("Latitude").Replace(",", ".");
+            string longitude = Common.Getsession("Longitude").Replace(",", ".");
+            if (latitude == string.Empty || longitude == string.Empty)
+            {
+                AlertDialog("Location", "We could not find your current location. Please turn on location and try again.", "Ok");
+                return;
+            }
+            Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("geo:" + latitude + "," + longitude + "?q=" + place));
+            try
+            {
+                StartActivity(intent);
+            }
+            catch (Exception)
+            {
+            }
+        }
+        private void Txtback_Click(object sender, EventArgs e)
+        {
+            int pid = Intent.GetIntExtra("pid", 0);
+            Common.BackClick(this, pid);
+        }
+        void AlertDialog(string maintitle, string message, string btntext)
+        {
+            AlertDialog dialog = new AlertDialog.Builder(this).Create();
+            dialog.SetMessage(message);
+            dialog.SetTitle(maintitle);
+            dialog.SetButton(btntext, handllerNotingButton);
+            dialog.Show();
+        }
+        void handllerNotingButton(object sender, DialogClickEventArgs e)
+        {
+            AlertDialog diag = sender as AlertDialog;
+            Button b = diag.GetButton(e.Which);
+        }
+    }
+}
