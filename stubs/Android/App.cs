@@ -178,7 +178,6 @@ namespace Android.App
     public class Activity : Context
     {
         internal View ContentView;
-        internal bool Finished;
         public Activity() { }
         public Intent Intent { get; internal set; }
         public Window Window { get; } = new Window();

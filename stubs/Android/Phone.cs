@@ -364,12 +364,10 @@ namespace StandIn
 
         public static void Press(string button)
         {
-            Act(() =>
-            {
-                var dialog = Dialogs.LastOrDefault() as AlertDialog ?? throw new InvalidOperationException("no dialog on screen");
-                var b = dialog.Buttons.First(p => string.Equals(p.Value.Text, button, StringComparison.OrdinalIgnoreCase));
-                dialog.Press(b.Key);
-            });
+            var dialog = Run(() => Dialogs.LastOrDefault()) as AlertDialog ?? throw new InvalidOperationException("no dialog on screen");
+            var which = Run(() => dialog.Buttons.FirstOrDefault(p => string.Equals(p.Value.Text, button, StringComparison.OrdinalIgnoreCase)).Key);
+            if (which == 0) throw new ArgumentException("no button " + button);
+            Act(() => dialog.Press(which));
         }
 
         public static void Back()

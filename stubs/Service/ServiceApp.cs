@@ -72,6 +72,7 @@ public static class ServiceApp
             var user = found.FirstOrDefault(u => u.Id == q.I("userid")) ?? found.FirstOrDefault();
             if (user == null) return None;
             user.SmsCode = Random.Shared.Next(1000, 10000).ToString();
+            store.WriteEmail($"SMS to {store.DialCode(user.CountryId)} {user.Phone}: your JalvaTor verification code is {user.SmsCode}");
             return One(new { status = user.Id.ToString(), userid = user.Id.ToString(), smscode = user.SmsCode });
         });
         A("resetpassword", "resetpassword", q =>
