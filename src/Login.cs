@@ -103,6 +103,10 @@ namespace com.JalvaTor.com
                 AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
+        public override void OnBackPressed()
+        {
+            FinishAffinity();
+        }
         private void Txtregister_Click(object sender, EventArgs e)
         {
             Intent intent = new Intent(this, typeof(Register));
