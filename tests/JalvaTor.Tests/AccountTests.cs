@@ -18,4 +18,109 @@ public class AccountTests
         Assert.True(id > 1);
         Assert.Empty(Phone.Crashes);
     }
+
+    [Fact]
+    public void LogOutReturnsToLoginAndTheUserSignsInAgain()
+    {
+        var phone = Steps.NewPhone();
+        var id = Steps.SignUp(world, "Bela", phone);
+        Phone.Click("Llogout");
+        Phone.Press("Log Out");
+        Assert.IsType<Login>(Phone.Current);
+        Assert.Equal("", Common.Getsession("userid"));
+        Phone.Back();
+        Assert.Null(Phone.Current); // Back leaves the app, not for the signed-out Dashboard
+
+        Phone.Launch(); // log-out cleared the preferences, so splash shows the intro again
+        Assert.True(Phone.WaitFor(() => Phone.Current is presignup));
+        Phone.Click("txtskip");
+        Assert.Equal(id, Steps.SignIn(world, phone));
+        Assert.Empty(Phone.Crashes);
+    }
+
+    [Fact]
+    public void SignInRefusesAnUnknownNumberAndAWrongSmsCode()
+    {
+        var phone = Steps.NewPhone();
+        Steps.SignUp(world, "Chen", phone);
+        Phone.Launch();
+        Assert.True(Phone.WaitFor(() => Phone.Current is Login));
+        var unknown = Steps.NewPhone();
+        Phone.Item("spnewcountrycode", 4);
+        Phone.Type("registernumber", unknown);
+        Refused("Btnsubmit", $"Your mobile number 4 {unknown} is not registered with us.");
+
+        Phone.Type("registernumber", phone);
+        Phone.Click("Btnsubmit");
+        Phone.Type("txtsmscode", "1");
+        Refused("btnsumbit", "Please check your verification code.");
+        Assert.IsType<SMSvarificationpage>(Phone.Current);
+        Assert.Empty(Phone.Crashes);
+    }
+
+    [Fact]
+    public void ForgotPasswordSetsANewOneAfterTheSmsCodeAndSignInStillWorks()
+    {
+        var phone = Steps.NewPhone();
+        var id = Steps.SignUp(world, "Dara", phone);
+        Phone.Launch();
+        Assert.True(Phone.WaitFor(() => Phone.Current is Login));
+        Phone.Click("txtforgetpassword");
+        Phone.Item("spnewcountrycode", 4);
+        Phone.Type("registernumber", phone);
+        Phone.Click("Btnsubmit");
+        Phone.Type("txtsmscode", "1");
+        Refused("btnsumbit", "Please check your verification code.");
+        Phone.Type("txtsmscode", Steps.Sms(world.Store, phone));
+        Phone.Click("btnsumbit");
+        Assert.IsType<ResetPassword>(Phone.Current);
+        Phone.Type("registerpassword", "newsecret9");
+        Phone.Type("resetconpass", "newsecret9");
+        Phone.Click("Btnsubmit");
+        Assert.IsType<Login>(Phone.Current);
+        Assert.Contains("Your JalvaTor password has been successfully reset.", Phone.Screen());
+        Phone.Press("ok");
+        lock (world.Store) Assert.Equal("newsecret9", world.Store.Users.Single(u => u.Id == id).Password);
+        Assert.Equal(id, Steps.SignIn(world, phone));
+        Assert.Empty(Phone.Crashes);
+    }
+
+    [Fact]
+    public void LoginAndRegisterRefuseIncompleteForms()
+    {
+        Phone.Launch();
+        Assert.True(Phone.WaitFor(() => Phone.Current is presignup));
+        Phone.Click("txtskip");
+        Refused("Btnsubmit", "Please select proper country code.");
+        Phone.Item("spnewcountrycode", 4);
+        Refused("Btnsubmit", "Please enter your mobile number.");
+
+        Phone.Click("txtregister");
+        Refused("Btnsubmit", "Please enter your firstname.");
+        Phone.Type("registerfirstname", "Eve");
+        Refused("Btnsubmit", "Please enter your lastname.");
+        Phone.Type("registerlastname", "Tester");
+        Phone.Type("registeremail", "eve.example.com");
+        Refused("Btnsubmit", "Please enter valid email");
+        Phone.Type("registeremail", "eve@example.com");
+        Phone.Type("registerpassword", "short");
+        Refused("Btnsubmit", "Password must be atleast 8 characters long.");
+        Phone.Type("registerpassword", "secret123");
+        Phone.Type("editText6", "secret124");
+        Refused("Btnsubmit", "Confirm password doesn't match with your entered password.");
+        Phone.Type("editText6", "secret123");
+        Refused("Btnsubmit", "Please select proper country code.");
+        Phone.Item("spnewcountrycode", 4);
+        Refused("Btnsubmit", "Please enter your mobile number.");
+        lock (world.Store) Assert.DoesNotContain(world.Store.Users, u => u.Email == "eve@example.com");
+        Assert.Empty(Phone.Crashes);
+    }
+
+    // Taps the button and expects the dialog with this message, then closes it.
+    static void Refused(string button, string message)
+    {
+        Phone.Click(button);
+        Assert.Contains(": " + message, Phone.Screen());
+        Phone.Press("ok");
+    }
 }

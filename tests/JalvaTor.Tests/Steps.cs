@@ -41,4 +41,17 @@ public static class Steps
         Assert.True(Phone.WaitFor(() => Phone.Current is Dashboard), Phone.Screen());
         return Common.ConvertToInt(Common.Getsession("userid"));
     }
+
+    // From Login: the country and number of a signed-up user, the SMS code, the Dashboard. Returns the session's user id.
+    public static int SignIn(World world, string phone)
+    {
+        Phone.Item("spnewcountrycode", 4);
+        Phone.Type("registernumber", phone);
+        Phone.Click("Btnsubmit");
+        Assert.True(Phone.WaitFor(() => Phone.Current is SMSvarificationpage), Phone.Screen());
+        Phone.Type("txtsmscode", Sms(world.Store, phone));
+        Phone.Click("btnsumbit");
+        Assert.True(Phone.WaitFor(() => Phone.Current is Dashboard), Phone.Screen());
+        return Common.ConvertToInt(Common.Getsession("userid"));
+    }
 }
