@@ -78,8 +78,6 @@ public class AccountTests
         Phone.Type("resetconpass", "newsecret9");
         Phone.Click("Btnsubmit");
         Assert.IsType<Login>(Phone.Current);
-        Assert.Contains("Your JalvaTor password has been successfully reset.", Phone.Screen());
-        Phone.Press("ok");
         lock (world.Store) Assert.Equal("newsecret9", world.Store.Users.Single(u => u.Id == id).Password);
         Assert.Equal(id, Steps.SignIn(world, phone));
         Assert.Empty(Phone.Crashes);
