@@ -314,8 +314,10 @@ namespace StandIn
             var parts = path.Split('/');
             View root = Screenful() ?? throw new InvalidOperationException("nothing on screen to find " + path);
             View found = Named(root, parts[0]) ?? throw new ArgumentException("no visible view " + parts[0]);
-            if (parts.Length == 3)
+            if (parts.Length >= 3)
                 found = Named(((ListView)found).GetRows()[int.Parse(parts[1])], parts[2]) ?? throw new ArgumentException("no visible view " + path);
+            if (parts.Length % 2 == 0) // a tappable view without an id, by its place in its parent: "id/n" or "listid/row/id/n"
+                found = ((ViewGroup)found).Children.Where(c => c.Visibility == ViewStates.Visible).ElementAt(int.Parse(parts[^1]));
             return found;
         });
 
@@ -401,9 +403,10 @@ namespace StandIn
 
         static void Describe(StringBuilder sb, View root, string prefix)
         {
-            foreach (var v in Visible(root).Where(v => v.Id != 0))
+            foreach (var v in Visible(root).Where(v => v.Id != 0 || (v.HasClick && v.Parent?.Id > 0 && v.Parent is not ListView)))
             {
-                sb.Append($"  {prefix}{Layouts.Name("Id", v.Id)} ({v.GetType().Name})");
+                var name = v.Id != 0 ? Layouts.Name("Id", v.Id) : Layouts.Name("Id", v.Parent.Id) + "/" + v.Parent.Children.Where(c => c.Visibility == ViewStates.Visible).ToList().IndexOf(v);
+                sb.Append($"  {prefix}{name} ({v.GetType().Name})");
                 if (v is TextView t) sb.Append(t.Text.Length > 0 ? $" \"{t.Text}\"" : t.Hint != null ? $" <{t.Hint}>" : "");
                 if (v is CompoundButton cb) sb.Append(cb.Checked ? " [x]" : " [ ]");
                 if (v is ImageView iv && (iv.ImageResource != 0 || iv.ImageUrl != null)) sb.Append(" img:" + (iv.ImageUrl ?? Layouts.Name("Drawable", iv.ImageResource) ?? iv.ImageResource.ToString()));
