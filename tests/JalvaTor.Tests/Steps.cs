@@ -41,4 +41,20 @@ public static class Steps
         Assert.True(Phone.WaitFor(() => Phone.Current is Dashboard), Phone.Screen());
         return Common.ConvertToInt(Common.Getsession("userid"));
     }
+
+    // From a fresh install: Login with a known user's number, the SMS code, the Dashboard.
+    public static void SignIn(World world, string phone)
+    {
+        Phone.Launch();
+        Assert.True(Phone.WaitFor(() => Phone.Current is not splash));
+        if (Phone.Current is presignup) Phone.Click("txtskip");
+        Assert.True(Phone.WaitFor(() => Phone.Current is Login));
+        Phone.Item("spnewcountrycode", 4);
+        Phone.Type("registernumber", phone);
+        Phone.Click("Btnsubmit");
+        Assert.True(Phone.WaitFor(() => Phone.Current is SMSvarificationpage), Phone.Screen());
+        Phone.Type("txtsmscode", Sms(world.Store, phone));
+        Phone.Click("btnsumbit");
+        Assert.True(Phone.WaitFor(() => Phone.Current is Dashboard), Phone.Screen());
+    }
 }
