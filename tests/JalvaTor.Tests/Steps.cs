@@ -21,10 +21,7 @@ public static class Steps
     // From a fresh launch: the intro, Login, Register, the SMS code, the Dashboard. Returns the new user's id.
     public static int SignUp(World world, string first, string phone)
     {
-        Phone.Launch();
-        Assert.True(Phone.WaitFor(() => Phone.Current is not splash));
-        if (Phone.Current is presignup) Phone.Click("txtskip");
-        Assert.True(Phone.WaitFor(() => Phone.Current is Login));
+        ToLogin();
         Phone.Click("txtregister");
         Phone.Type("registerfirstname", first);
         Phone.Type("registerlastname", "Tester");
@@ -35,23 +32,35 @@ public static class Steps
         Phone.Type("registernumber", phone);
         Phone.Click("Btnsubmit");
         Phone.Press("Yes");
-        Assert.True(Phone.WaitFor(() => Phone.Current is SMSvarificationpage));
+        return Verify(world, phone);
+    }
+
+    // To Login (launching the app unless it is there), a signed-up user's number, the SMS code, the Dashboard.
+    public static int SignIn(World world, string phone)
+    {
+        if (Phone.Current is not Login) ToLogin();
+        Phone.Item("spnewcountrycode", 4);
+        Phone.Type("registernumber", phone);
+        Phone.Click("Btnsubmit");
+        return Verify(world, phone);
+    }
+
+    // The SMS page: the code the service sent, then the Dashboard with the session set. Returns the user id.
+    static int Verify(World world, string phone)
+    {
+        Assert.True(Phone.WaitFor(() => Phone.Current is SMSvarificationpage), Phone.Screen());
         Phone.Type("txtsmscode", Sms(world.Store, phone));
         Phone.Click("btnsumbit");
         Assert.True(Phone.WaitFor(() => Phone.Current is Dashboard), Phone.Screen());
         return Common.ConvertToInt(Common.Getsession("userid"));
     }
 
-    // From Login: the country and number of a signed-up user, the SMS code, the Dashboard. Returns the session's user id.
-    public static int SignIn(World world, string phone)
+    // Launches the app and goes past the intro, if it shows, to Login.
+    public static void ToLogin()
     {
-        Phone.Item("spnewcountrycode", 4);
-        Phone.Type("registernumber", phone);
-        Phone.Click("Btnsubmit");
-        Assert.True(Phone.WaitFor(() => Phone.Current is SMSvarificationpage), Phone.Screen());
-        Phone.Type("txtsmscode", Sms(world.Store, phone));
-        Phone.Click("btnsumbit");
-        Assert.True(Phone.WaitFor(() => Phone.Current is Dashboard), Phone.Screen());
-        return Common.ConvertToInt(Common.Getsession("userid"));
+        Phone.Launch();
+        Assert.True(Phone.WaitFor(() => Phone.Current is not splash));
+        if (Phone.Current is presignup) Phone.Click("txtskip");
+        Assert.True(Phone.WaitFor(() => Phone.Current is Login));
     }
 }
