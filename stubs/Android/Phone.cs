@@ -130,7 +130,7 @@ namespace StandIn
 
         static BlockingCollection<Action> queue;
         static Thread ui;
-        static int busy, http;
+        static int busy, http, operations;
         static Assembly app;
         public static bool OnUiThread => Thread.CurrentThread == ui;
 
@@ -138,6 +138,9 @@ namespace StandIn
         {
             public override void Post(SendOrPostCallback d, object state) => Phone.Post(() => d(state));
             public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
+            // Every async void method the app starts on this thread counts as work in progress until it returns.
+            public override void OperationStarted() => Interlocked.Increment(ref operations);
+            public override void OperationCompleted() => Interlocked.Decrement(ref operations);
         }
 
         // Switches the phone on with the app installed: the UI thread starts, the app's resources are read.
@@ -217,14 +220,15 @@ namespace StandIn
         }
         public static void Run(Action action) => Run(() => { action(); return 0; });
 
-        // Waits until the UI thread has nothing left to do and no request to the network is open.
+        // Waits until the UI thread has nothing left to do, no async handler of the app is still running and no request
+        // to the network is open.
         public static bool Settle(int timeoutMs = 20000)
         {
             var watch = Stopwatch.StartNew();
             var quietSince = -1L;
             while (watch.ElapsedMilliseconds < timeoutMs)
             {
-                if (Volatile.Read(ref busy) == 0 && Volatile.Read(ref http) == 0)
+                if (Volatile.Read(ref busy) == 0 && Volatile.Read(ref http) == 0 && Volatile.Read(ref operations) == 0)
                 {
                     if (quietSince < 0) quietSince = watch.ElapsedMilliseconds;
                     if (watch.ElapsedMilliseconds - quietSince >= 60) return true;
