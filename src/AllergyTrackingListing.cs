@@ -63,33 +63,24 @@ namespace com.JalvaTor.com
             var list = new List<StructureAllergytrackinglisting>();
             for (int i = 0; i < objResult.Count; i++)
             {
-                var item = new StructureAllergytrackinglisting
+                list.Add(new StructureAllergytrackinglisting
                 {
                     allergyTrakingId = Common.ConvertToInt(Common.ConvertToString(objResult[i]["allergyTrakingId"])),
-                    AllerrgyID = Common.ConvertToInt(Common.ConvertToString(objResult[i]["allergyId"])),
-                    allergytype = Common.ConvertToString(objResult[i]["TypeId"]),
+                    AllerrgyID = Common.ConvertToInt(Common.ConvertToString(objResult[i]["allergyid"])),
+                    allergytype = Common.ConvertToString(objResult[i]["allergytype"]),
                     shortDesc = Common.ConvertToString(objResult[i]["shortDesc"]),
                     startDate = Common.ConvertToString(objResult[i]["startDate"]),
                     startTime = Common.ConvertToString(objResult[i]["startTime"]),
                     endDate = Common.ConvertToString(objResult[i]["endDate"]),
                     endTime = Common.ConvertToString(objResult[i]["endTime"]),
+                    startendDatetime = Common.ConvertToString(objResult[i]["startendDatetime"]),
                     symptoms = Common.ConvertToString(objResult[i]["symptoms"]),
                     severity = Common.ConvertToString(objResult[i]["severity"]),
                     medication = Common.ConvertToString(objResult[i]["medication"]),
                     notes = Common.ConvertToString(objResult[i]["notes"])
-                };
-                item.startendDatetime = datetime(item.startDate, item.startTime);
-                if (item.endDate != string.Empty)
-                {
-                    item.startendDatetime = item.startendDatetime + " - " + datetime(item.endDate, item.endTime);
-                }
-                list.Add(item);
+                });
             }
             return list;
-        }
-        static string datetime(string date, string time)
-        {
-            return Common.ReplaceDate(date) + " " + (time.IndexOf(':') >= 0 ? Common.Timeformat(time) : time);
         }
         private void Lstracking_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {

@@ -275,8 +275,9 @@ namespace Xamarin.Essentials
     }
     public static class Geolocation
     {
-        public static Task<Location> GetLocationAsync(GeolocationRequest request) =>
-            Task.FromResult(new Location { Latitude = Phone.Latitude, Longitude = Phone.Longitude });
+        public static Task<Location> GetLocationAsync(GeolocationRequest request) => Phone.LocationOn
+            ? Task.FromResult(new Location { Latitude = Phone.Latitude, Longitude = Phone.Longitude })
+            : Task.FromException<Location>(new FeatureNotEnabledException());
     }
     public class Placemark { public string FeatureName { get; set; } }
     public static class Geocoding

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
-using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -115,6 +114,7 @@ namespace StandIn
         // What the device holds; a test may change any of it.
         public static bool Connected = true;
         public static double Latitude = 12.9716, Longitude = 77.5946;
+        public static bool LocationOn = true; // off: the phone's location setting is turned off
         public static string Locality = "Bengaluru", AddressLine = "MG Road, Bengaluru 560001, India";
         public static readonly List<(string Name, string Number)> Contacts = new();
         public static readonly HashSet<string> Purchases = new();
@@ -158,15 +158,22 @@ namespace StandIn
                 }
             }) { IsBackground = true, Name = "main" };
             ui.Start();
-            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(l =>
+            requests = new Requests();
+        }
+
+        // Open requests, from start until their response has been read (HttpClient's RequestStop comes after the content).
+        static Requests requests;
+        class Requests : System.Diagnostics.Tracing.EventListener
+        {
+            protected override void OnEventSourceCreated(System.Diagnostics.Tracing.EventSource source)
             {
-                if (l.Name == "HttpHandlerDiagnosticListener")
-                    l.Subscribe(new Observer<KeyValuePair<string, object>>(kv =>
-                    {
-                        if (kv.Key.EndsWith("HttpRequestOut.Start")) Interlocked.Increment(ref http);
-                        if (kv.Key.EndsWith("HttpRequestOut.Stop")) Interlocked.Decrement(ref http);
-                    }), (name, a, b) => true);
-            }));
+                if (source.Name == "System.Net.Http") EnableEvents(source, System.Diagnostics.Tracing.EventLevel.Informational);
+            }
+            protected override void OnEventWritten(System.Diagnostics.Tracing.EventWrittenEventArgs e)
+            {
+                if (e.EventName == "RequestStart") Interlocked.Increment(ref http);
+                if (e.EventName == "RequestStop") Interlocked.Decrement(ref http);
+            }
         }
 
         static void Crash(Exception e)
@@ -182,7 +189,7 @@ namespace StandIn
             Settle();
             Run(() =>
             {
-                Stack.Clear(); Dialogs.Clear(); HandedOver.Clear(); Purchases.Clear(); prefs.Values.Clear();
+                Stack.Clear(); Dialogs.Clear(); HandedOver.Clear(); Purchases.Clear(); prefs.Values.Clear(); LocationOn = true;
                 lock (Crashes) Crashes.Clear();
             });
         }
@@ -307,7 +314,10 @@ namespace StandIn
 
         static View Named(View root, string id) => Visible(root).FirstOrDefault(v => v.Id != 0 && Layouts.Name("Id", v.Id) == id);
 
-        static View Screenful() => Dialogs.LastOrDefault() is Dialog d ? (d as AlertDialog)?.View : Current?.ContentView;
+        // A dialog shows over the activity that opened it; an activity started on top of that one covers it, as on Android.
+        static IEnumerable<Dialog> Shown => Dialogs.Where(d => d.Owner is not Activity || d.Owner == Current);
+
+        static View Screenful() => Shown.LastOrDefault() is Dialog d ? (d as AlertDialog)?.View : Current?.ContentView;
 
         public static View Find(string path) => Run(() =>
         {
@@ -364,7 +374,7 @@ namespace StandIn
 
         public static void Press(string button)
         {
-            var dialog = Run(() => Dialogs.LastOrDefault()) as AlertDialog ?? throw new InvalidOperationException("no dialog on screen");
+            var dialog = Run(() => Shown.LastOrDefault()) as AlertDialog ?? throw new InvalidOperationException("no dialog on screen");
             var which = Run(() => dialog.Buttons.FirstOrDefault(p => string.Equals(p.Value.Text, button, StringComparison.OrdinalIgnoreCase)).Key);
             if (which == 0) throw new ArgumentException("no button " + button);
             Act(() => dialog.Press(which));
@@ -374,7 +384,7 @@ namespace StandIn
         {
             Act(() =>
             {
-                if (Dialogs.Count > 0) { Dialogs.RemoveAt(Dialogs.Count - 1); return; }
+                if (Shown.LastOrDefault() is Dialog d) { d.Hide(); return; }
                 var drawer = Tree(Current.ContentView).OfType<AndroidX.DrawerLayout.Widget.DrawerLayout>().FirstOrDefault(d => d.Open.Count > 0);
                 if (drawer != null) drawer.CloseDrawer(drawer.Open.First());
                 else Current.OnBackPressed();
@@ -390,7 +400,7 @@ namespace StandIn
             var label = Current.GetType().GetCustomAttribute<ActivityAttribute>()?.Label;
             sb.AppendLine($"== {Current.GetType().Name}{(label != null ? " (" + label + ")" : "")} ==");
             if (Current.ContentView != null) Describe(sb, Current.ContentView, "");
-            foreach (var d in Dialogs.OfType<AlertDialog>())
+            foreach (var d in Shown.OfType<AlertDialog>())
             {
                 sb.AppendLine($"[dialog] {d.Title}{(d.Message != null ? ": " + d.Message : "")}");
                 if (d.View != null) Describe(sb, d.View, "");
@@ -420,15 +430,6 @@ namespace StandIn
                     for (int i = 0; i < rows.Count; i++) Describe(sb, rows[i], $"{prefix}{Layouts.Name("Id", v.Id)}/{i}/");
                 }
             }
-        }
-
-        class Observer<T> : IObserver<T>
-        {
-            readonly Action<T> next;
-            public Observer(Action<T> next) { this.next = next; }
-            public void OnCompleted() { }
-            public void OnError(Exception error) { }
-            public void OnNext(T value) => next(value);
         }
     }
 }

@@ -41,4 +41,35 @@ public static class Steps
         Assert.True(Phone.WaitFor(() => Phone.Current is Dashboard), Phone.Screen());
         return Common.ConvertToInt(Common.Getsession("userid"));
     }
+
+    // The text on screen (views and dialogs, "Title: message" for a dialog) holds this.
+    public static void Sees(string text) { var screen = Phone.Screen(); Assert.True(screen.Contains(text), text + " not in:\n" + screen); }
+
+    // Dashboard's side menu: the menu button, then entry n (0 Allergy Tracking, 1 Log, 2 Allergy Card, 3 Chemists / Hospitals).
+    public static void Menu(int n)
+    {
+        Assert.IsType<Dashboard>(Phone.Current);
+        Phone.Click("imenu");
+        Phone.Item("left_drawer_list", n);
+    }
+
+    // On AllergyListing: AddAllergy filled in (type = row of the type list, severity = its button id) and saved.
+    public static void AddAllergy(int type, string severity, string desc, string contact, string number)
+    {
+        Phone.Click("txtdone");
+        Phone.Item("Spinnerallgy", type);
+        Phone.Click(severity);
+        Phone.Type("txtdesc", desc);
+        Phone.Type("txtnotes", "Notes on " + desc);
+        Phone.Type("txtrecmad", "Cetirizine");
+        Phone.Click("txtfamily");
+        Phone.Type("txtname", contact);
+        Phone.Item("Spinnercountry", 4);
+        Phone.Type("txtnumber", number);
+        Phone.Type("txtemail", "c" + number + "@example.com");
+        Phone.Click("txtdone");
+        Sees("success: Your allergy was added successfully.");
+        Phone.Press("ok");
+        Assert.IsType<AllergyListing>(Phone.Current);
+    }
 }
