@@ -42,6 +42,8 @@ public static class Steps
         return Common.ConvertToInt(Common.Getsession("userid"));
     }
 
+    public static string Text(string path) => ((Android.Widget.TextView)Phone.Find(path)).Text;
+
     // The text on screen (views and dialogs, "Title: message" for a dialog) holds this.
     public static void Sees(string text) { var screen = Phone.Screen(); Assert.True(screen.Contains(text), text + " not in:\n" + screen); }
 
