@@ -55,7 +55,7 @@ namespace com.JalvaTor.com
     {
         float circlewidth;
         int max = 100, progress;
-        Color primarycolor;
+        Color primarycolor, backgroundcolor;
 
         public CircularProgressBar(Context context) : base(context)
         {
@@ -75,6 +75,10 @@ namespace com.JalvaTor.com
         public void SetPrimaryColor(Color color)
         {
             primarycolor = color;
+        }
+        public new void SetBackgroundColor(Color color)
+        {
+            backgroundcolor = color;
         }
     }
 }
