@@ -307,7 +307,10 @@ namespace StandIn
 
         static View Named(View root, string id) => Visible(root).FirstOrDefault(v => v.Id != 0 && Layouts.Name("Id", v.Id) == id);
 
-        static View Screenful() => Dialogs.LastOrDefault() is Dialog d ? (d as AlertDialog)?.View : Current?.ContentView;
+        // A dialog shows in its activity's window: it is seen only while that activity is on top.
+        static List<Dialog> Shown() => Dialogs.Where(d => d.Owner is not Activity a || a == Current).ToList();
+
+        static View Screenful() => Shown().LastOrDefault() is Dialog d ? (d as AlertDialog)?.View : Current?.ContentView;
 
         public static View Find(string path) => Run(() =>
         {
@@ -364,7 +367,7 @@ namespace StandIn
 
         public static void Press(string button)
         {
-            var dialog = Run(() => Dialogs.LastOrDefault()) as AlertDialog ?? throw new InvalidOperationException("no dialog on screen");
+            var dialog = Run(() => Shown().LastOrDefault()) as AlertDialog ?? throw new InvalidOperationException("no dialog on screen");
             var which = Run(() => dialog.Buttons.FirstOrDefault(p => string.Equals(p.Value.Text, button, StringComparison.OrdinalIgnoreCase)).Key);
             if (which == 0) throw new ArgumentException("no button " + button);
             Act(() => dialog.Press(which));
@@ -374,7 +377,7 @@ namespace StandIn
         {
             Act(() =>
             {
-                if (Dialogs.Count > 0) { Dialogs.RemoveAt(Dialogs.Count - 1); return; }
+                if (Shown().Count > 0) { Dialogs.Remove(Shown().Last()); return; }
                 var drawer = Tree(Current.ContentView).OfType<AndroidX.DrawerLayout.Widget.DrawerLayout>().FirstOrDefault(d => d.Open.Count > 0);
                 if (drawer != null) drawer.CloseDrawer(drawer.Open.First());
                 else Current.OnBackPressed();
@@ -390,7 +393,7 @@ namespace StandIn
             var label = Current.GetType().GetCustomAttribute<ActivityAttribute>()?.Label;
             sb.AppendLine($"== {Current.GetType().Name}{(label != null ? " (" + label + ")" : "")} ==");
             if (Current.ContentView != null) Describe(sb, Current.ContentView, "");
-            foreach (var d in Dialogs.OfType<AlertDialog>())
+            foreach (var d in Shown().OfType<AlertDialog>())
             {
                 sb.AppendLine($"[dialog] {d.Title}{(d.Message != null ? ": " + d.Message : "")}");
                 if (d.View != null) Describe(sb, d.View, "");
