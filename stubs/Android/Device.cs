@@ -353,17 +353,25 @@ namespace Xamarin.InAppBilling
     }
     public class InAppBillingServiceConnection
     {
-        public InAppBillingServiceConnection(global::Android.App.Activity activity, string publicKey) { }
+        readonly global::Android.App.Activity activity;
+        public InAppBillingServiceConnection(global::Android.App.Activity activity, string publicKey) { this.activity = activity; }
         public event OnConnectedDelegate OnConnected;
         public InAppBillingHandler BillingHandler { get; private set; }
-        public void Connect() => Phone.Post(() => { BillingHandler = new InAppBillingHandler(); OnConnected?.Invoke(); });
+        public void Connect() => Phone.Post(() => { BillingHandler = new InAppBillingHandler(activity); OnConnected?.Invoke(); });
     }
     public class InAppBillingHandler
     {
+        readonly global::Android.App.Activity activity;
+        internal InAppBillingHandler(global::Android.App.Activity activity) { this.activity = activity; }
         public IList<Purchase> GetPurchases(string itemType) => Phone.Purchases.Select(p => new Purchase { ProductId = p }).ToList();
         public Task<IList<Product>> QueryInventoryAsync(IList<string> skuList, string itemType) =>
             Task.FromResult<IList<Product>>(skuList.Select(s => new Product { ProductId = s }).ToList());
-        public void BuyProduct(Product product) => Phone.HandOver(new Intent("com.android.vending.billing.PURCHASE").PutExtra("sku", product.ProductId));
+        // The store's purchase screen is started for a result; unpaid, the person comes back without buying (result Canceled).
+        public void BuyProduct(Product product)
+        {
+            Phone.HandOver(new Intent("com.android.vending.billing.PURCHASE").PutExtra("sku", product.ProductId));
+            Phone.Post(() => activity.Result(1001, global::Android.App.Result.Canceled, null));
+        }
         public void HandleActivityResult(int requestCode, global::Android.App.Result resultCode, Intent data) { }
     }
 }
