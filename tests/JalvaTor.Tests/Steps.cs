@@ -41,4 +41,29 @@ public static class Steps
         Assert.True(Phone.WaitFor(() => Phone.Current is Dashboard), Phone.Screen());
         return Common.ConvertToInt(Common.Getsession("userid"));
     }
+
+    // A call to the service as the app makes it (GET JalvaTor.asmx/<call>), for what a test sets up around the screens.
+    public static string Service(string call) => new HttpClient().GetStringAsync(Common.GetServiceURL() + call).Result;
+
+    // From a screen with the bottom bar l2: AllergyListing → Add, an allergy with its first emergency contact
+    // (shared: the share switch on); ends back on AllergyListing.
+    public static void AddAllergy(string desc, string contactEmail, bool shared = false)
+    {
+        Phone.Click("l2");
+        Phone.Click("txtdone");
+        Phone.Item("Spinnerallgy", 6);
+        Phone.Type("txtdesc", desc);
+        Phone.Type("txtrecmad", "Cetirizine");
+        Phone.Type("txtnotes", "Every spring");
+        Phone.Click("txtmedium");
+        if (shared) Phone.Click("imgon");
+        Phone.Click("txtfamily");
+        Phone.Type("txtname", "Ravi");
+        Phone.Item("Spinnercountry", 4);
+        Phone.Type("txtnumber", NewPhone());
+        Phone.Type("txtemail", contactEmail);
+        Phone.Click("txtdone");
+        Phone.Press("ok");
+        Assert.True(Phone.WaitFor(() => Phone.Current is AllergyListing), Phone.Screen());
+    }
 }
