@@ -5,7 +5,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Stopwatch = System.Diagnostics.Stopwatch;
-using DiagnosticListener = System.Diagnostics.DiagnosticListener;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -158,15 +157,7 @@ namespace StandIn
                 }
             }) { IsBackground = true, Name = "main" };
             ui.Start();
-            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(l =>
-            {
-                if (l.Name == "HttpHandlerDiagnosticListener")
-                    l.Subscribe(new Observer<KeyValuePair<string, object>>(kv =>
-                    {
-                        if (kv.Key.EndsWith("HttpRequestOut.Start")) Interlocked.Increment(ref http);
-                        if (kv.Key.EndsWith("HttpRequestOut.Stop")) Interlocked.Decrement(ref http);
-                    }), (name, a, b) => true);
-            }));
+            requests = new HttpRequests();
         }
 
         static void Crash(Exception e)
@@ -425,13 +416,20 @@ namespace StandIn
             }
         }
 
-        class Observer<T> : IObserver<T>
+        // Counts the app's requests from HttpClient's start until its answer is read (RequestStop comes after the content),
+        // so an awaited call's continuation is posted to the UI thread before the count drops.
+        static HttpRequests requests;
+        class HttpRequests : System.Diagnostics.Tracing.EventListener
         {
-            readonly Action<T> next;
-            public Observer(Action<T> next) { this.next = next; }
-            public void OnCompleted() { }
-            public void OnError(Exception error) { }
-            public void OnNext(T value) => next(value);
+            protected override void OnEventSourceCreated(System.Diagnostics.Tracing.EventSource source)
+            {
+                if (source.Name == "System.Net.Http") EnableEvents(source, System.Diagnostics.Tracing.EventLevel.Informational);
+            }
+            protected override void OnEventWritten(System.Diagnostics.Tracing.EventWrittenEventArgs e)
+            {
+                if (e.EventName == "RequestStart") Interlocked.Increment(ref http);
+                if (e.EventName == "RequestStop") Interlocked.Decrement(ref http);
+            }
         }
     }
 }
