@@ -84,7 +84,6 @@ namespace com.JalvaTor.com
             else
             {
                 txtheader.Text = "Edit Allergy Tracking";
-                seteditdata();
             }
         }
 
@@ -188,6 +187,10 @@ namespace com.JalvaTor.com
             Spinner SpinnerAllergy = FindViewById<Spinner>(Resource.Id.SpinnerAllergy);
             SpinnerAllergy.Adapter = spinnerArrayAdapter;
             SpinnerAllergy.ItemSelected += SpinnerAllergy_ItemSelected;
+            if (Common.ConvertToString(strselectAllergyID) != string.Empty)
+            {
+                seteditdata();
+            }
         }
 
         void SpinnerAllergy_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)

@@ -1,6 +1,7 @@
 using com.JalvaTor.com;
 using StandIn;
 using Xunit;
+using static JalvaTor.Tests.Steps;
 
 namespace JalvaTor.Tests;
 
@@ -12,8 +13,6 @@ public class FriendsTests
     public FriendsTests(World world) { this.world = world; Phone.Reset(); Phone.Contacts.Clear(); }
 
     void As(string phone) { Assert.Empty(Phone.Crashes); Phone.Reset(); Steps.SignIn(world, phone); }
-    static string Text(string path) => ((Android.Widget.TextView)Phone.Find(path)).Text;
-    static void Sees(string text) => Assert.Contains(text, Phone.Screen());
     static void Gone(string path) => Assert.ThrowsAny<ArgumentException>(() => Phone.Find(path));
 
     // Setup the other jobs cover, through the service's HTTP API as the app calls it.

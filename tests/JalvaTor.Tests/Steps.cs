@@ -77,8 +77,9 @@ public static class Steps
         Phone.Item("left_drawer_list", n);
     }
 
-    // On AllergyListing: AddAllergy filled in (type = row of the type list, severity = its button id) and saved.
-    public static void AddAllergy(int type, string severity, string desc, string contact, string number)
+    // On AllergyListing: AddAllergy filled in (type = row of the type list, severity = its button id, the contact's
+    // e-mail c<number>@example.com unless given, shared: the share switch on) and saved.
+    public static void AddAllergy(int type, string severity, string desc, string contact, string number, string email = null, bool shared = false)
     {
         Phone.Click("txtdone");
         Phone.Item("Spinnerallgy", type);
@@ -86,14 +87,18 @@ public static class Steps
         Phone.Type("txtdesc", desc);
         Phone.Type("txtnotes", "Notes on " + desc);
         Phone.Type("txtrecmad", "Cetirizine");
+        if (shared) Phone.Click("imgon");
         Phone.Click("txtfamily");
         Phone.Type("txtname", contact);
         Phone.Item("Spinnercountry", 4);
         Phone.Type("txtnumber", number);
-        Phone.Type("txtemail", "c" + number + "@example.com");
+        Phone.Type("txtemail", email ?? "c" + number + "@example.com");
         Phone.Click("txtdone");
         Sees("success: Your allergy was added successfully.");
         Phone.Press("ok");
         Assert.IsType<AllergyListing>(Phone.Current);
     }
+
+    // A call to the service as the app makes it (GET JalvaTor.asmx/<call>), for what a test sets up around the screens.
+    public static string Service(string call) => new HttpClient().GetStringAsync(Common.GetServiceURL() + call).Result;
 }
