@@ -417,9 +417,12 @@ namespace StandIn
 
         static void Describe(StringBuilder sb, View root, string prefix)
         {
-            foreach (var v in Visible(root).Where(v => v.Id != 0 || (v.HasClick && v.Parent?.Id > 0 && v.Parent is not ListView)))
+            foreach (var v in Visible(root))
             {
-                var name = v.Id != 0 ? Layouts.Name("Id", v.Id) : Layouts.Name("Id", v.Parent.Id) + "/" + v.Parent.Children.Where(c => c.Visibility == ViewStates.Visible).ToList().IndexOf(v);
+                // A view without an id is named by its place in its parent when it can be tapped, or shown as "-" for its text.
+                bool tappable = v.HasClick && v.Parent?.Id > 0 && v.Parent is not ListView;
+                if (v.Id == 0 && !tappable && !(v is TextView { Text.Length: > 0 })) continue;
+                var name = v.Id != 0 ? Layouts.Name("Id", v.Id) : !tappable ? "-" : Layouts.Name("Id", v.Parent.Id) + "/" + v.Parent.Children.Where(c => c.Visibility == ViewStates.Visible).ToList().IndexOf(v);
                 sb.Append($"  {prefix}{name} ({v.GetType().Name})");
                 if (v is TextView t) sb.Append(t.Text.Length > 0 ? $" \"{t.Text}\"" : t.Hint != null ? $" <{t.Hint}>" : "");
                 if (v is CompoundButton cb) sb.Append(cb.Checked ? " [x]" : " [ ]");
