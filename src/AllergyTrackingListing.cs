@@ -51,7 +51,7 @@ namespace com.JalvaTor.com
             }
             else
             {
-                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+                Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", this);
             }
         }
         // all trackers of the signed-in user (Shape A, key "GetAllergyTrackerList"); also used by AllergyTrackingLog
@@ -99,19 +99,6 @@ namespace com.JalvaTor.com
         {
             int pid = Intent.GetIntExtra("pid", 0);
             Common.BackClick(this, pid);
-        }
-        void AlertDialog(string maintitle, string message, string btntext)
-        {
-            AlertDialog dialog = new AlertDialog.Builder(this).Create();
-            dialog.SetMessage(message);
-            dialog.SetTitle(maintitle);
-            dialog.SetButton(btntext, handllerNotingButton);
-            dialog.Show();
-        }
-        void handllerNotingButton(object sender, DialogClickEventArgs e)
-        {
-            AlertDialog diag = sender as AlertDialog;
-            Button b = diag.GetButton(e.Which);
         }
     }
 }

@@ -45,26 +45,13 @@ namespace com.JalvaTor.com
             }
             else
             {
-                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+                Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", this);
             }
         }
         private void Txtback_Click(object sender, EventArgs e)
         {
             int pid = Intent.GetIntExtra("pid", 0);
             Common.BackClick(this, pid);
-        }
-        void AlertDialog(string maintitle, string message, string btntext)
-        {
-            AlertDialog dialog = new AlertDialog.Builder(this).Create();
-            dialog.SetMessage(message);
-            dialog.SetTitle(maintitle);
-            dialog.SetButton(btntext, handllerNotingButton);
-            dialog.Show();
-        }
-        void handllerNotingButton(object sender, DialogClickEventArgs e)
-        {
-            AlertDialog diag = sender as AlertDialog;
-            Button b = diag.GetButton(e.Which);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Content.PM;
@@ -61,22 +62,35 @@ namespace com.JalvaTor.com
         }
         private async void Btnsubmit_Click(object sender, EventArgs e)
         {
-            EditText txtphone = FindViewById<EditText>(Resource.Id.registernumber);
-            int position = Name.IndexOf(Common.ConvertToString(FindViewById<Spinner>(Resource.Id.spnewcountrycode).SelectedItem));
+            string codedetails = await RequestSmsCode(this, ID, Name);
+            if (codedetails != null)
+            {
+                Intent intent = new Intent(this, typeof(SMSvarificationpage));
+                intent.PutExtra("codedetails", codedetails);
+                StartActivity(intent);
+                OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+            }
+        }
+        // country and number checked as Register does, then reqsmscode; "userid~smscode~countryid~phone~status~" as Register
+        // builds it, or null once the reason is shown (also used by ForgetPassword)
+        public static async Task<string> RequestSmsCode(Activity act, List<string> ID, List<string> Name)
+        {
+            EditText txtphone = act.FindViewById<EditText>(Resource.Id.registernumber);
+            int position = Name.IndexOf(Common.ConvertToString(act.FindViewById<Spinner>(Resource.Id.spnewcountrycode).SelectedItem));
             if (position <= 0)
             {
-                AlertDialog("Warning", "Please select proper country code.", "ok");
-                return;
+                Common.AlertDialog("Warning", "Please select proper country code.", "ok", act);
+                return null;
             }
             if (txtphone.Text == string.Empty)
             {
-                AlertDialog("Warning", "Please enter your mobile number.", "ok");
-                return;
+                Common.AlertDialog("Warning", "Please enter your mobile number.", "ok", act);
+                return null;
             }
-            if (!Common.IsNetworkAvailable(this))
+            if (!Common.IsNetworkAvailable(act))
             {
-                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
-                return;
+                Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", act);
+                return null;
             }
             string strcode = ID[position];
             string strphone = txtphone.Text;
@@ -87,21 +101,18 @@ namespace com.JalvaTor.com
                 var getallalerts = (JArray)JArray.Parse(content).First["getallalerts"];
                 if (getallalerts.Count > 0 && Common.ConvertToInt(Convert.ToString(getallalerts[0]["userid"])) > 0)
                 {
-                    var codedetails = Convert.ToString(getallalerts[0]["userid"]) + "~" + Convert.ToString(getallalerts[0]["smscode"]) + "~" + strcode + "~" + strphone + "~" + Convert.ToString(getallalerts[0]["status"]) + "~";
-                    Intent intent = new Intent(this, typeof(SMSvarificationpage));
-                    intent.PutExtra("codedetails", codedetails);
-                    StartActivity(intent);
-                    OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+                    return Convert.ToString(getallalerts[0]["userid"]) + "~" + Convert.ToString(getallalerts[0]["smscode"]) + "~" + strcode + "~" + strphone + "~" + Convert.ToString(getallalerts[0]["status"]) + "~";
                 }
                 else
                 {
-                    AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok");
+                    Common.AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok", act);
                 }
             }
             catch (Exception)
             {
-                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+                Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", act);
             }
+            return null;
         }
         public override void OnBackPressed()
         {
@@ -118,19 +129,6 @@ namespace com.JalvaTor.com
             Intent intent = new Intent(this, typeof(ForgetPassword));
             this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
-        }
-        private void AlertDialog(string maintitle, string message, string btntext)
-        {
-            AlertDialog alert = new AlertDialog.Builder(this).Create();
-            alert.SetMessage(message);
-            alert.SetTitle(maintitle);
-            alert.SetButton(btntext, HandllerNotingButton);
-            alert.Show();
-        }
-        private void HandllerNotingButton(object sender, DialogClickEventArgs e)
-        {
-            var btn = sender as AlertDialog;
-            var button = btn.GetButton((int)e.Which);
         }
     }
 }

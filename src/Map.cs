@@ -29,7 +29,7 @@ namespace com.JalvaTor.com
             string longitude = Common.Getsession("Longitude").Replace(",", ".");
             if (latitude == string.Empty || longitude == string.Empty)
             {
-                AlertDialog("Location", "We could not find your current location. Please turn on location and try again.", "Ok");
+                Common.AlertDialog("Location", "We could not find your current location. Please turn on location and try again.", "Ok", this);
                 return;
             }
             Intent intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("geo:" + latitude + "," + longitude + "?q=" + place));
@@ -45,19 +45,6 @@ namespace com.JalvaTor.com
         {
             int pid = Intent.GetIntExtra("pid", 0);
             Common.BackClick(this, pid);
-        }
-        void AlertDialog(string maintitle, string message, string btntext)
-        {
-            AlertDialog dialog = new AlertDialog.Builder(this).Create();
-            dialog.SetMessage(message);
-            dialog.SetTitle(maintitle);
-            dialog.SetButton(btntext, handllerNotingButton);
-            dialog.Show();
-        }
-        void handllerNotingButton(object sender, DialogClickEventArgs e)
-        {
-            AlertDialog diag = sender as AlertDialog;
-            Button b = diag.GetButton(e.Which);
         }
     }
 }

@@ -11,8 +11,6 @@ using Android.Widget;
 using static Android.Views.ViewGroup;
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
-using Newtonsoft.Json.Linq;
 
 namespace com.JalvaTor.com
 {
@@ -35,45 +33,14 @@ namespace com.JalvaTor.com
         // step 1: country + phone -> SMS code (reqsmscode, as Login)
         private async void Btnsubmit_Click(object sender, EventArgs e)
         {
-            EditText txtphone = FindViewById<EditText>(Resource.Id.registernumber);
-            int position = Name.IndexOf(Common.ConvertToString(FindViewById<Spinner>(Resource.Id.spnewcountrycode).SelectedItem));
-            if (position <= 0)
+            string codedetails = await Login.RequestSmsCode(this, ID, Name);
+            if (codedetails != null)
             {
-                AlertDialog("Warning", "Please select proper country code.", "ok");
-                return;
-            }
-            if (txtphone.Text == string.Empty)
-            {
-                AlertDialog("Warning", "Please enter your mobile number.", "ok");
-                return;
-            }
-            if (!Common.IsNetworkAvailable(this))
-            {
-                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
-                return;
-            }
-            string strcode = ID[position];
-            string strphone = txtphone.Text;
-            try
-            {
-                var url = Common.GetServiceURL() + "reqsmscode?phone=" + strphone + "&countrycode=" + strcode + "&flag=1&userid=0&email=";
-                var content = await new HttpClient().GetStringAsync(url);
-                var getallalerts = (JArray)JArray.Parse(content).First["getallalerts"];
-                if (getallalerts.Count > 0 && Common.ConvertToInt(Convert.ToString(getallalerts[0]["userid"])) > 0)
-                {
-                    struserid = Convert.ToString(getallalerts[0]["userid"]);
-                    smscode = Convert.ToString(getallalerts[0]["smscode"]);
-                    strnumber = strphone;
-                    FindViewById<LinearLayout>(Resource.Id.lncode).Visibility = ViewStates.Visible;
-                }
-                else
-                {
-                    AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok");
-                }
-            }
-            catch (Exception)
-            {
-                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+                var details = codedetails.Split('~');
+                struserid = details[0];
+                smscode = details[1];
+                strnumber = details[3];
+                FindViewById<LinearLayout>(Resource.Id.lncode).Visibility = ViewStates.Visible;
             }
         }
         // step 2: the code received -> ResetPassword ("userid~phone")
@@ -82,7 +49,7 @@ namespace com.JalvaTor.com
             EditText txtsmscode = FindViewById<EditText>(Resource.Id.txtsmscode);
             if (txtsmscode.Text == string.Empty || txtsmscode.Text != smscode)
             {
-                AlertDialog("Error", "Please check your verification code.", "ok");
+                Common.AlertDialog("Error", "Please check your verification code.", "ok", this);
                 return;
             }
             Intent intent = new Intent(this, typeof(ResetPassword));
@@ -95,19 +62,6 @@ namespace com.JalvaTor.com
             Intent intent = new Intent(this, typeof(Login));
             this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
-        }
-        private void AlertDialog(string maintitle, string message, string btntext)
-        {
-            AlertDialog alert = new AlertDialog.Builder(this).Create();
-            alert.SetMessage(message);
-            alert.SetTitle(maintitle);
-            alert.SetButton(btntext, HandllerNotingButton);
-            alert.Show();
-        }
-        private void HandllerNotingButton(object sender, DialogClickEventArgs e)
-        {
-            var btn = sender as AlertDialog;
-            var button = btn.GetButton((int)e.Which);
         }
     }
 }
