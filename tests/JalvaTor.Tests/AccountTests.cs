@@ -25,6 +25,10 @@ public class AccountTests
         var phone = Steps.NewPhone();
         var id = Steps.SignUp(world, "Bela", phone);
         Phone.Click("Llogout");
+        Phone.Press("Cancel");
+        Assert.IsType<Dashboard>(Phone.Current);
+        Phone.Click("Llogout");
+        Assert.Contains("Log Out: Would you like to log out?", Phone.Screen());
         Phone.Press("Log Out");
         Assert.IsType<Login>(Phone.Current);
         Assert.Equal("", Common.Getsession("userid"));

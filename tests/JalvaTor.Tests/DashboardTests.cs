@@ -111,21 +111,6 @@ public class DashboardTests
     }
 
     [Fact]
-    public void LogOutAsksThenClearsTheSessionAndOpensLogin()
-    {
-        Steps.SignUp(world, "Lou", Steps.NewPhone());
-        Phone.Click("Llogout");
-        Phone.Press("Cancel");
-        Assert.IsType<Dashboard>(Phone.Current);
-        Phone.Click("Llogout");
-        Assert.Contains("Log Out: Would you like to log out?", Phone.Screen());
-        Phone.Press("Log Out");
-        Assert.IsType<Login>(Phone.Current);
-        Assert.Equal("", Common.Getsession("userid"));
-        Assert.Empty(Phone.Crashes);
-    }
-
-    [Fact]
     public void FeedbackIsSentOnceEveryFieldIsValid()
     {
         Steps.SignUp(world, "Fay", Steps.NewPhone());
