@@ -88,8 +88,8 @@ namespace Android.Content
             _ => null
         };
         public Android.Content.PM.Permission CheckSelfPermission(string permission) => Android.Content.PM.Permission.Granted;
-        public string GetString(int resId) => Phone.StringValue(resId);
-        public virtual void StartActivity(Intent intent) => Phone.StartActivity(this as Android.App.Activity, intent, -1);
+        public string GetString(int resId) => Layouts.String(resId);
+        public virtual void StartActivity(Intent intent) => Phone.StartActivity(intent);
     }
 
     public class Intent : Java.Lang.Object
@@ -196,7 +196,7 @@ namespace Android.App
         public void SetContentView(int layoutResID) => ContentView = LayoutInflater.Inflate(layoutResID, null);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public View FindViewById(int id) => ContentView?.FindViewById(id);
-        public void StartActivityForResult(Intent intent, int requestCode) => Phone.StartActivity(this, intent, requestCode);
+        public void StartActivityForResult(Intent intent, int requestCode) => Phone.StartActivity(intent);
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public void Finish() => Phone.Finish(this, false);
         public void FinishAffinity() => Phone.Finish(this, true);

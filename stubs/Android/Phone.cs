@@ -202,7 +202,7 @@ namespace StandIn
         {
             var main = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Run(() => { Stack.Clear(); Dialogs.Clear(); });
-            Post(() => Open(new Intent(Application.Context, main), null, -1));
+            Post(() => Open(new Intent(Application.Context, main)));
             Settle();
         }
 
@@ -258,15 +258,15 @@ namespace StandIn
             return true;
         }
 
-        internal static void StartActivity(Activity from, Intent intent, int requestCode)
+        internal static void StartActivity(Intent intent)
         {
             if (intent.Component == null) { HandOver(intent); return; }
             if (!typeof(Activity).IsAssignableFrom(intent.Component))
                 throw new ArgumentException("Unable to find explicit activity class " + intent.Component.FullName);
-            Post(() => Open(intent, from, requestCode));
+            Post(() => Open(intent));
         }
 
-        static void Open(Intent intent, Activity from, int requestCode)
+        static void Open(Intent intent)
         {
             var activity = (Activity)Activator.CreateInstance(intent.Component);
             activity.Intent = intent;
@@ -290,8 +290,6 @@ namespace StandIn
             lock (HandedOver) HandedOver.Add(intent);
             Log?.Invoke("-> handed over to another app: " + intent);
         }
-
-        internal static string StringValue(int id) => Layouts.String(id);
 
         // ---- the user's hands ----
 
