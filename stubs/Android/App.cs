@@ -196,7 +196,13 @@ namespace Android.App
         public void SetContentView(int layoutResID) => ContentView = LayoutInflater.Inflate(layoutResID, null);
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public View FindViewById(int id) => ContentView?.FindViewById(id);
-        public void StartActivityForResult(Intent intent, int requestCode) => Phone.StartActivity(intent);
+        public void StartActivityForResult(Intent intent, int requestCode)
+        {
+            Phone.StartActivity(intent);
+            // The camera (a device, not rebuilt) answers with a small picture under "data", as a camera app does.
+            if (intent.Action == Android.Provider.MediaStore.ActionImageCapture)
+                Phone.Post(() => Result(requestCode, Android.App.Result.Ok, new Intent(intent.Action) { Extras = { Values = { ["data"] = new Android.Graphics.Bitmap() } } }));
+        }
         public void OverridePendingTransition(int enterAnim, int exitAnim) { }
         public void Finish() => Phone.Finish(this, false);
         public void FinishAffinity() => Phone.Finish(this, true);

@@ -69,6 +69,8 @@ public static class ServiceApp
         A("reqsmscode", "getallalerts", q =>
         {
             var found = store.Users.Where(u => u.CountryId == q.S("countrycode").Trim() && Store.SamePhone(u.Phone, q.S("phone"))).ToList();
+            string email = q.S("email").Trim(); // Register's -1 case: the e-mail is taken by an account with another number
+            if (found.Count == 0 && email != "") found = store.Users.Where(u => u.Email.Equals(email, StringComparison.OrdinalIgnoreCase)).ToList();
             var user = found.FirstOrDefault(u => u.Id == q.I("userid")) ?? found.FirstOrDefault();
             if (user == null) return None;
             user.SmsCode = Random.Shared.Next(1000, 10000).ToString();

@@ -14,8 +14,30 @@ public class AccountTests
     public void SignUpVerifiesTheSmsCodeAndOpensTheDashboard()
     {
         var phone = Steps.NewPhone();
-        var id = Steps.SignUp(world, "Asha", phone);
+        var id = Steps.SignUp(world, "Asha", phone, photo: true);
         Assert.True(id > 1);
+        lock (world.Store)
+        {
+            Assert.True(world.Store.Photos.ContainsKey(id + ".Jpg"));
+            Assert.EndsWith("/photos/" + id + ".Jpg", world.Store.Users.Single(u => u.Id == id).Image);
+        }
+
+        // The same e-mail with another number: the SMS page says it is taken, and no account is made.
+        Steps.ToLogin();
+        Phone.Click("txtregister");
+        Phone.Type("registerfirstname", "Asha");
+        Phone.Type("registerlastname", "Again");
+        Phone.Type("registeremail", "asha" + phone + "@example.com");
+        Phone.Type("registerpassword", "secret123");
+        Phone.Type("editText6", "secret123");
+        Phone.Item("spnewcountrycode", 4);
+        Phone.Type("registernumber", Steps.NewPhone());
+        Phone.Click("Btnsubmit");
+        Phone.Press("Yes");
+        Assert.IsType<SMSvarificationpage>(Phone.Current);
+        Phone.Click("btnsumbit");
+        Steps.Sees($"your request Email asha{phone}@example.com is already taken.");
+        lock (world.Store) Assert.Single(world.Store.Users, u => u.FirstName == "Asha" && u.Email == $"asha{phone}@example.com");
         Assert.Empty(Phone.Crashes);
     }
 

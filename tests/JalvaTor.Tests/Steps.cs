@@ -18,11 +18,12 @@ public static class Steps
         lock (store) return store.Users.First(u => Store.SamePhone(u.Phone, phone)).SmsCode;
     }
 
-    // From a fresh launch: the intro, Login, Register, the SMS code, the Dashboard. Returns the new user's id.
-    public static int SignUp(World world, string first, string phone)
+    // From a fresh launch: the intro, Login, Register (a photo taken if asked), the SMS code, the Dashboard. Returns the new user's id.
+    public static int SignUp(World world, string first, string phone, bool photo = false)
     {
         ToLogin();
         Phone.Click("txtregister");
+        if (photo) { Phone.Click("lnphoto"); Assert.NotNull(Phone.Find("ProductProfileImage1")); } // the camera's picture shows
         Phone.Type("registerfirstname", first);
         Phone.Type("registerlastname", "Tester");
         Phone.Type("registeremail", first.ToLowerInvariant() + phone + "@example.com");
