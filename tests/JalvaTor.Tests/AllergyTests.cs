@@ -95,7 +95,7 @@ public class AllergyTests
     [Fact]
     public void AnAllergyIsShownWithItsContactAndEditedAsListed()
     {
-        OneAllergy();
+        var me = OneAllergy();
         Phone.Item("lsallergy", 0);
         Assert.Equal(new[] { "Bee sting", "Insect sting", "Medium", "Notes on Bee sting", "Cetirizine" },
             new[] { "txtdsc", "txtallergrtime", "txtlevel", "txtnote", "txtrecomed" }.Select(Text));
@@ -104,12 +104,15 @@ public class AllergyTests
         Phone.Click("txtedit");
         Assert.Equal("Edit Allergy", Text("txthd"));
         Phone.Type("txtshortdesc", "Wasp sting");
+        Phone.Type("edtNotes", "March to May, dust & mites");
+        Phone.Item("spinallergy", 10); // Food, picked after typing: the typed text and the new type are both kept
         Phone.Click("txthigh");
         Phone.Click("txtdone");
         Sees("success: Your allergy was updated successfully.");
         Phone.Press("ok");
         Assert.Equal("Wasp sting", Text("lsallergy/0/shortdesc"));
         Assert.Equal("High", Text("lsallergy/0/severity"));
+        lock (world.Store) Assert.Equal((10, "March to May, dust & mites"), world.Store.Allergies.Where(a => a.UserId == me).Select(a => (a.TypeId, a.Notes)).Single());
         Assert.Empty(Phone.Crashes);
     }
 
@@ -132,12 +135,19 @@ public class AllergyTests
 
         Phone.Click("lstemergancycontact/1/imgedit");
         Assert.Equal("9822222222", Text("txtnumber"));
-        Phone.Type("txtname", "Dr Rao Jr");
-        Phone.Item("spcode", 3);
-        Phone.Type("txtcode", "44"); // the popup's code box stays empty while the spinner is chosen; what is sent is the spinner's country
+        Assert.Equal("India ( +91 )", ((Spinner)Phone.Find("spcode")).SelectedItem.ToString());
+        Phone.Type("txtname", "Dr Rao Jr"); // the country untouched: it is kept
         Phone.Click("imgright");
         Assert.IsType<AllergylistingDetails>(Phone.Current);
         Assert.Equal("Dr Rao Jr", Text("lstemergancycontact/1/txtname"));
+        Assert.Equal("+91 9822222222", Text("lstemergancycontact/1/txtphone"));
+        Phone.Click("lstemergancycontact/1/imgedit");
+        Phone.Item("spcode", 0);
+        Phone.Click("imgright");
+        Sees("Warning: Please select proper country code.");
+        Phone.Press("ok");
+        Phone.Item("spcode", 3); // another country picked is what is sent
+        Phone.Click("imgright");
         Assert.Equal("+44 9822222222", Text("lstemergancycontact/1/txtphone"));
 
         Phone.Click("lstemergancycontact/1/imgdelete");

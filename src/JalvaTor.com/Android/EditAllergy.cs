@@ -348,7 +348,7 @@ namespace com.JalvaTor.com
                                     {
                                         pg.Visibility = ViewStates.Visible;
 
-                                        string API_URL = Common.GetServiceURL() + "insertUpdateAllergy?allergytype=" + strselectAllergyID + "&shortdesc=" + Common.ConvertToString(txtshortdesc.Text) + "&notes=" + Common.ConvertToString(txtnotes.Text) + "&recomed=" + Common.ConvertToString(txtmadicine.Text) + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergyid=" + AllergyID.ToString() + "&isshared=" + Isshare.ToString() + "&level=" + strseverity;
+                                        string API_URL = Common.GetServiceURL() + "insertUpdateAllergy?allergytype=" + strselectAllergyID + "&shortdesc=" + Uri.EscapeDataString(Common.ConvertToString(txtshortdesc.Text)) + "&notes=" + Uri.EscapeDataString(Common.ConvertToString(txtnotes.Text)) + "&recomed=" + Uri.EscapeDataString(Common.ConvertToString(txtmadicine.Text)) + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergyid=" + AllergyID.ToString() + "&isshared=" + Isshare.ToString() + "&level=" + strseverity;
                                         var responselng = await new HttpClient().GetStringAsync(API_URL);
                                         JArray rentarray = (JArray)JArray.Parse(responselng).First["inserallergy"];
                                         if (rentarray.Count > 0)
@@ -475,11 +475,11 @@ namespace com.JalvaTor.com
             Spinner spinAllergytype = FindViewById<Spinner>(Resource.Id.spinallergy);
             spinAllergytype.Adapter = adap;
             spinAllergytype.ItemSelected += new EventHandler<AdapterView.ItemSelectedEventArgs>(SpinnerAllergy_ItemSelected);
+            getAllergyData(AllergyID);
         }
         private void SpinnerAllergy_ItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
         {
             strselectAllergyID = ID[e.Position].ToString();
-            getAllergyData(AllergyID);
         }
         //allergy severity
         public void bindallergyseverity(string tag)

@@ -141,7 +141,7 @@ namespace com.JalvaTor.com
 
             builderpopEmecontact.Show();
 
-            bindspinner();
+            await bindspinner();
 
             ImageView imgright = popEmecontact.FindViewById<ImageView>(Resource.Id.imgright);
             imgright.Click += Imgright_Click;
@@ -257,7 +257,7 @@ namespace com.JalvaTor.com
             int index = 0;
             for (int i = 0; i < spinner.Adapter.Count; i++)
             {
-                if (spinner.GetItemAtPosition(i).ToString().Equals(myString))
+                if (ID[i].Equals(myString))
                 {
                     index = i;
                     break;
@@ -268,7 +268,7 @@ namespace com.JalvaTor.com
 
        
 
-        public async void bindspinner()
+        public async System.Threading.Tasks.Task bindspinner()
         {
             Name = new List<string>();
             ID = new List<string>();
@@ -362,7 +362,7 @@ namespace com.JalvaTor.com
                         AlertDialog("Warning", "Please enter emmergency contact name.", "ok");
                         return;
                     }
-                    if (txtcode.Text == string.Empty)
+                    if (Common.ConvertToInt(strselectcountryid) == 0)
                     {
                         AlertDialog("Warning", "Please select proper country code.", "ok");
                         return;
