@@ -11,8 +11,6 @@ namespace com.JalvaTor.com
     {
         CircularProgressBar circularProgressBar;
         TextView txtprogress;
-        float textsize;
-        bool isbold;
 
         public InitCircularProgressClass(Context context) : this(context, null)
         {
@@ -39,7 +37,7 @@ namespace com.JalvaTor.com
         }
         public void SetTextSize(float size)
         {
-            textsize = size;
+            txtprogress.TextSize = size;
         }
         public void SetTextColor(Color color)
         {
@@ -47,7 +45,7 @@ namespace com.JalvaTor.com
         }
         public void SetTextTypeFaceBold()
         {
-            isbold = true;
+            txtprogress.SetTypeface(null, TypefaceStyle.Bold);
         }
     }
 
@@ -71,6 +69,7 @@ namespace com.JalvaTor.com
         public void SetProgress(int progress)
         {
             this.progress = progress;
+            Invalidate();
         }
         public void SetPrimaryColor(Color color)
         {
@@ -79,6 +78,17 @@ namespace com.JalvaTor.com
         public new void SetBackgroundColor(Color color)
         {
             backgroundcolor = color;
+        }
+        // a full circle in backgroundcolor, then the arc of progress / max from the top in primarycolor
+        protected override void OnDraw(Canvas canvas)
+        {
+            base.OnDraw(canvas);
+            float cx = Width / 2f, cy = Height / 2f, radius = System.Math.Min(cx, cy) - circlewidth / 2;
+            var paint = new Paint { Color = backgroundcolor, StrokeWidth = circlewidth };
+            paint.SetStyle(Paint.Style.Stroke);
+            canvas.DrawCircle(cx, cy, radius, paint);
+            paint.Color = primarycolor;
+            canvas.DrawArc(new RectF(cx - radius, cy - radius, cx + radius, cy + radius), -90, 360f * progress / max, false, paint);
         }
     }
 }

@@ -22,6 +22,8 @@ namespace Android.Views
         public View(Context context, IAttributeSet attrs) : this(context) { }
         public Context Context { get; }
         public int Id { get; set; }
+        public int Width { get; } // no layout pass runs here: sizes stay 0
+        public int Height { get; }
         public ViewGroup Parent { get; internal set; }
         public event EventHandler Click;
         public event EventHandler<KeyEventArgs> KeyPress;
@@ -36,6 +38,8 @@ namespace Android.Views
         public void SetBackgroundResource(int resid) => BackgroundResource = resid;
         public void SetBackgroundColor(Color color) => BackgroundColor = color;
         public void ClearAnimation() { }
+        public void Invalidate() { } // no renderer: OnDraw is never called here
+        protected virtual void OnDraw(Canvas canvas) { }
         public void SetForegroundGravity(GravityFlags gravity) { }
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
         public virtual View FindViewById(int id) => Id == id ? this : null;
@@ -117,6 +121,9 @@ namespace Android.Widget
         public string Hint { get; set; }
         public Color? TextColor { get; private set; }
         public void SetTextColor(Color color) => TextColor = color;
+        public float TextSize { get; set; }
+        public TypefaceStyle TypefaceStyle { get; private set; }
+        public void SetTypeface(Typeface tf, TypefaceStyle style) => TypefaceStyle = style;
         public void Append(string value) => Text += value;
     }
     public class EditText : TextView { public EditText(Context context) : base(context) { } }
@@ -329,6 +336,25 @@ namespace Android.Graphics
     {
         public bool Compress(CompressFormat format, int quality, System.IO.Stream stream) { stream.Write(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }); return true; }
         public class CompressFormat { public static CompressFormat Jpeg { get; } = new CompressFormat(); }
+    }
+}
+namespace Android.Graphics
+{
+    // Drawing keeps nothing: no renderer is rebuilt.
+    public class Typeface { }
+    public enum TypefaceStyle { Normal = 0, Bold = 1 }
+    public class RectF { public RectF(float left, float top, float right, float bottom) { } }
+    public class Paint
+    {
+        public Color Color { get; set; }
+        public float StrokeWidth { get; set; }
+        public void SetStyle(Style style) { }
+        public class Style { public static Style Stroke { get; } = new Style(); }
+    }
+    public class Canvas
+    {
+        public void DrawCircle(float cx, float cy, float radius, Paint paint) { }
+        public void DrawArc(RectF oval, float startAngle, float sweepAngle, bool useCenter, Paint paint) { }
     }
 }
 namespace Android.Graphics.Drawables { public class Drawable { } }
