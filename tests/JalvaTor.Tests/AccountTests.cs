@@ -25,15 +25,7 @@ public class AccountTests
         // The same e-mail with another number: the SMS page says it is taken, and no account is made.
         Steps.ToLogin();
         Phone.Click("txtregister");
-        Phone.Type("registerfirstname", "Asha");
-        Phone.Type("registerlastname", "Again");
-        Phone.Type("registeremail", "asha" + phone + "@example.com");
-        Phone.Type("registerpassword", "secret123");
-        Phone.Type("editText6", "secret123");
-        Phone.Item("spnewcountrycode", 4);
-        Phone.Type("registernumber", Steps.NewPhone());
-        Phone.Click("Btnsubmit");
-        Phone.Press("Yes");
+        Steps.Register("Asha", $"asha{phone}@example.com", Steps.NewPhone());
         Assert.IsType<SMSvarificationpage>(Phone.Current);
         Phone.Click("btnsumbit");
         Steps.Sees($"your request Email asha{phone}@example.com is already taken.");

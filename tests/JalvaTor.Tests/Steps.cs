@@ -24,16 +24,22 @@ public static class Steps
         ToLogin();
         Phone.Click("txtregister");
         if (photo) { Phone.Click("lnphoto"); Assert.NotNull(Phone.Find("ProductProfileImage1")); } // the camera's picture shows
+        Register(first, first.ToLowerInvariant() + phone + "@example.com", phone);
+        return Verify(world, phone);
+    }
+
+    // On Register: the form filled in (India, password secret123), sent, and Yes on the number confirmation.
+    public static void Register(string first, string email, string phone)
+    {
         Phone.Type("registerfirstname", first);
         Phone.Type("registerlastname", "Tester");
-        Phone.Type("registeremail", first.ToLowerInvariant() + phone + "@example.com");
+        Phone.Type("registeremail", email);
         Phone.Type("registerpassword", "secret123");
         Phone.Type("editText6", "secret123");
         Phone.Item("spnewcountrycode", 4);
         Phone.Type("registernumber", phone);
         Phone.Click("Btnsubmit");
         Phone.Press("Yes");
-        return Verify(world, phone);
     }
 
     // To Login (launching the app unless it is there), a signed-up user's number, the SMS code, the Dashboard.
