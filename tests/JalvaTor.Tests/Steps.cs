@@ -106,6 +106,16 @@ public static class Steps
         Assert.IsType<AllergyListing>(Phone.Current);
     }
 
+    // While this runs the service can't be reached (the app's addresses point at a closed port), as when it is down or
+    // the phone has no signal; the app's requests started in it have failed when it returns.
+    public static void ServerDown(Action action)
+    {
+        var server = Environment.GetEnvironmentVariable("JALVATOR_SERVER");
+        Environment.SetEnvironmentVariable("JALVATOR_SERVER", "http://127.0.0.1:1");
+        try { action(); Phone.Settle(); }
+        finally { Environment.SetEnvironmentVariable("JALVATOR_SERVER", server); }
+    }
+
     // A call to the service as the app makes it (GET JalvaTor.asmx/<call>), for what a test sets up around the screens.
     public static string Service(string call) => new HttpClient().GetStringAsync(Common.GetServiceURL() + call).Result;
 }
