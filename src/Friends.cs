@@ -135,28 +135,36 @@ namespace com.JalvaTor.com
         }
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-            string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-            var httpClient = new HttpClient();
-            string content = await httpClient.GetStringAsync(url);
-
-            JArray item = (JArray)JArray.Parse(content).First["checksoscontact"];
-            if (item.Count > 0)
+            try
             {
-                if (item[0]["status"].ToString() == "1")
-                {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
+                string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                var httpClient = new HttpClient();
+                string content = await httpClient.GetStringAsync(url);
 
-                    var shwmodelpopup = FindViewById<LinearLayout>(Resource.Id.l33);
-                    ((View)shwmodelpopup).Visibility = ViewStates.Visible;
-                    ((View)FindViewById<Button>(Resource.Id.btncancel)).Click += Btncancel_Click;
-                }
-                else
+                JArray item = (JArray)JArray.Parse(content).First["checksoscontact"];
+                if (item.Count > 0)
                 {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
+                    if (item[0]["status"].ToString() == "1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+
+                        var shwmodelpopup = FindViewById<LinearLayout>(Resource.Id.l33);
+                        ((View)shwmodelpopup).Visibility = ViewStates.Visible;
+                        ((View)FindViewById<Button>(Resource.Id.btncancel)).Click -= Btncancel_Click;
+                        ((View)FindViewById<Button>(Resource.Id.btncancel)).Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
+                    }
                 }
-            }
             
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
@@ -203,6 +211,8 @@ namespace com.JalvaTor.com
         }
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new Timer();
             Timer.Interval = 1000;
             Timer.Elapsed += OnTimedEvent;
@@ -235,14 +245,25 @@ namespace com.JalvaTor.com
         }
         public async void sendsos()
         {
-            string lt = Common.Getsession("Latitude");
-            string lg = Common.Getsession("Longitude");
+            try
+            {
+                string lt = Common.Getsession("Latitude");
+                string lg = Common.Getsession("Longitude");
 
-            string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString()+ "&lat="+ lt + "&lng="+ lg;
-            var httpClient = new HttpClient();
-            string content = await httpClient.GetStringAsync(url);
+                string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString()+ "&lat="+ lt + "&lng="+ lg;
+                var httpClient = new HttpClient();
+                string content = await httpClient.GetStringAsync(url);
 
-            JArray item = (JArray)JArray.Parse(content).First["sendSosEmail"];
+                JArray item = (JArray)JArray.Parse(content).First["sendSosEmail"];
+                if (item.Count == 0 || item[0]["status"].ToString() != "1")
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         private void Left_drawer_DrawerOpened(object sender, DrawerLayout.DrawerOpenedEventArgs e)
         {

@@ -7,7 +7,7 @@ using Android.Widget;
 namespace com.JalvaTor.com
 {
     // SOS countdown: a ring (progress out of max) with the remaining seconds as its centre text
-    public class InitCircularProgressClass : LinearLayout
+    public class InitCircularProgressClass : FrameLayout
     {
         CircularProgressBar circularProgressBar;
         TextView txtprogress;
@@ -19,6 +19,7 @@ namespace com.JalvaTor.com
         {
             circularProgressBar = new CircularProgressBar(context);
             txtprogress = new TextView(context);
+            txtprogress.LayoutParameters = new FrameLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent, GravityFlags.Center);
             AddView(circularProgressBar);
             AddView(txtprogress);
         }

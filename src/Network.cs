@@ -148,30 +148,38 @@ namespace com.JalvaTor.com
         }
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-            string URL = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-            var httpClient = new HttpClient();
-            string json = await httpClient.GetStringAsync(URL);
-            var rslt = (JArray)JArray.Parse(json).First["checksoscontact"];
-            if (rslt.Count > 0)
+            try
             {
-                if (rslt[0]["status"].ToString() == "1")
+                string URL = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                var httpClient = new HttpClient();
+                string json = await httpClient.GetStringAsync(URL);
+                var rslt = (JArray)JArray.Parse(json).First["checksoscontact"];
+                if (rslt.Count > 0)
                 {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
-                    View lnsos = (View)FindViewById<LinearLayout>(Resource.Id.lnsos);
-                    lnsos.Visibility = ViewStates.Visible;
+                    if (rslt[0]["status"].ToString() == "1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+                        View lnsos = (View)FindViewById<LinearLayout>(Resource.Id.lnsos);
+                        lnsos.Visibility = ViewStates.Visible;
 
-                    View btncancel = (View)FindViewById<Button>(Resource.Id.btncancel);
-                    btncancel.Click += Btncancel_Click;
+                        View btncancel = (View)FindViewById<Button>(Resource.Id.btncancel);
+                        btncancel.Click -= Btncancel_Click;
+                        btncancel.Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature.", "ok");
+                    }
+
                 }
-                else
-                {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature.", "ok");
-                }
+
 
             }
-
-
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
 
         private void Btncancel_Click(object sender, EventArgs e)
@@ -201,6 +209,8 @@ namespace com.JalvaTor.com
         }
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             Timer.Interval = 1000;
             Timer.Elapsed += OnTimedEvent;
@@ -235,26 +245,41 @@ namespace com.JalvaTor.com
 
         public async void sendsos()
         {
-
-            string lat = Common.Getsession("Latitude");
-            string lng = Common.Getsession("Longitude");
-
-            //'Build the API URL
-            string GetURL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
-
-            //'Get the JSON reply text from the API service
-            var httpClient = new HttpClient();
-            var json = await httpClient.GetStringAsync(GetURL);
-
-            var rslt = (JArray)JArray.Parse(json).First["sendSosEmail"];
-            if (rslt.Count > 0)
+            try
             {
-                if (rslt[0]["status"].ToString() == "1")
+
+                string lat = Common.Getsession("Latitude");
+                string lng = Common.Getsession("Longitude");
+
+                //'Build the API URL
+                string GetURL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
+
+                //'Get the JSON reply text from the API service
+                var httpClient = new HttpClient();
+                var json = await httpClient.GetStringAsync(GetURL);
+
+                var rslt = (JArray)JArray.Parse(json).First["sendSosEmail"];
+                if (rslt.Count > 0)
                 {
+                    if (rslt[0]["status"].ToString() == "1")
+                    {
 
+                    }
+                    else
+                    {
+                        AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                    }
                 }
-            }
+                else
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
 
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         private void Left_drawer_DrawerOpened(object sender, AndroidX.DrawerLayout.Widget.DrawerLayout.DrawerOpenedEventArgs e)
         {

@@ -219,6 +219,7 @@ namespace com.JalvaTor.com
 
             FnStartTimer();
             FindViewById<LinearLayout>(Resource.Id.lnsleep).Visibility = ViewStates.Visible;
+            FindViewById<Button>(Resource.Id.btncan).Click -= Btncancel_Click;
             FindViewById<Button>(Resource.Id.btncan).Click += Btncancel_Click;
         }
         private void Btncancel_Click(object sender, EventArgs e)
@@ -262,6 +263,8 @@ namespace com.JalvaTor.com
         }
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
 
             Timer.Interval = 1000;
@@ -295,20 +298,35 @@ namespace com.JalvaTor.com
         }
         public async void sendsos()
         {
-            string lat = Common.Getsession("Latitude");
-            string lng = Common.Getsession("Longitude");
-            
-            string _URL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")) + "&lat="+lat+"&lng="+lng;
-            var result = await new HttpClient().GetStringAsync(_URL);
-            var Jarr1 = JArray.Parse(result);
-            JArray gerjD1 = (JArray)Jarr1.First["sendSosEmail"];
-            if (gerjD1.Count > 0)
+            try
             {
-                if (gerjD1[0]["status"].ToString() == "1")
+                string lat = Common.Getsession("Latitude");
+                string lng = Common.Getsession("Longitude");
+            
+                string _URL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")) + "&lat="+lat+"&lng="+lng;
+                var result = await new HttpClient().GetStringAsync(_URL);
+                var Jarr1 = JArray.Parse(result);
+                JArray gerjD1 = (JArray)Jarr1.First["sendSosEmail"];
+                if (gerjD1.Count > 0)
                 {
+                    if (gerjD1[0]["status"].ToString() == "1")
+                    {
+                    }
+                    else
+                    {
+                        AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                    }
                 }
-            }
+                else
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
            
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         private void L1_Click(object sender, EventArgs e)
         {

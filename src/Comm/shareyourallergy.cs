@@ -120,26 +120,34 @@ namespace com.JalvaTor.com
         #region SOS
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-            string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-            HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
-            JArray a = (JArray)JArray.Parse(response).First["checksoscontact"];
-            if (a.Count > 0)
+            try
             {
-                #region Datmapping
+                string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
+                JArray a = (JArray)JArray.Parse(response).First["checksoscontact"];
+                if (a.Count > 0)
+                {
+                    #region Datmapping
 
-                string status = a[0]["status"].ToString();
-                #endregion
-                if (status == "1")
-                {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
-                    FindViewById<LinearLayout>(Resource.Id.lnsosplay).Visibility = ViewStates.Visible;
-                    FindViewById<Button>(Resource.Id.btncancel).Click += Btncancel_Click;
+                    string status = a[0]["status"].ToString();
+                    #endregion
+                    if (status == "1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+                        FindViewById<LinearLayout>(Resource.Id.lnsosplay).Visibility = ViewStates.Visible;
+                        FindViewById<Button>(Resource.Id.btncancel).Click -= Btncancel_Click;
+                        FindViewById<Button>(Resource.Id.btncancel).Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature.", "ok");
+                    }
                 }
-                else
-                {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature.", "ok");
-                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
 
@@ -175,6 +183,8 @@ namespace com.JalvaTor.com
         }
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             Timer.Interval = 1000;
             Timer.Elapsed += OnTimedEvent;
@@ -205,19 +215,34 @@ namespace com.JalvaTor.com
         }
         public async void sendsos()
         {
-            string flat = Common.Getsession("Latitude");
-            string flng = Common.Getsession("Longitude");
-            string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + flat + "&lng=" + flng;
-            HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
-            JArray a = (JArray)JArray.Parse(response).First["sendSosEmail"];
-            if (a.Count > 0)
+            try
             {
-                #region Datmapping
-                string status = a[0]["status"].ToString();
-                #endregion
-                if (status == "1")
+                string flat = Common.Getsession("Latitude");
+                string flng = Common.Getsession("Longitude");
+                string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + flat + "&lng=" + flng;
+                HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
+                JArray a = (JArray)JArray.Parse(response).First["sendSosEmail"];
+                if (a.Count > 0)
                 {
+                    #region Datmapping
+                    string status = a[0]["status"].ToString();
+                    #endregion
+                    if (status == "1")
+                    {
+                    }
+                    else
+                    {
+                        AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                    }
                 }
+                else
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
         #endregion

@@ -45,7 +45,71 @@ public class SosTests
         Assert.Empty(Phone.Crashes);
     }
 
-    // Every screen with the SOS button: the countdown starts and Cancel stops it, so nothing is ever sent.
+    // Every screen with the SOS button, the service out of reach: a tap shows the notice and starts no countdown; a
+    // countdown started with the service up that ends while it is down shows the notice too, on each screen left behind.
+    [Fact]
+    public void SosWithTheServiceDownTellsTheUserOnEveryScreen()
+    {
+        Steps.SignUp(world, "Ola", Steps.NewPhone());
+        Phone.Click("l2");
+        Steps.AddAllergy(6, "txtmedium", "Wasp sting", "Ravi", Steps.NewPhone(), shared: true);
+        var notice = Common.Nointernettitle() + ": " + Common.Nointernetdesc();
+
+        void Sos(string sos, string panel)
+        {
+            Steps.ServerDown(() => Phone.Click(sos));
+            Steps.Sees(notice);
+            Phone.Press("Ok");
+            Assert.DoesNotContain($"  {panel} (", Phone.Screen());
+            Phone.Click(sos);
+            Assert.Contains($"  {panel} (", Phone.Screen());
+        }
+        Phone.Click("lbtnhome");
+        Sos("lnsos", "lnsosview");                  // Dashboard
+        Phone.Click("l3");
+        Sos("l5", "l33");                           // Friends
+        Phone.Click("isearchsmall");
+        Sos("lnsos", "lndialog");                   // ContactList
+        Phone.Click("lnfind");
+        Sos("lnemergency", "lnsos");                // Network
+        Phone.Click("lnallergies");
+        Sos("lnsos", "lnsospopup");                 // AllergyListing
+        Phone.Click("lsallergy/0/imgshare");
+        Sos("lnsos", "lnsosplay");                  // ShareYourAllergy
+        Phone.Click("txtback");
+        Phone.Click("txtdone");
+        Sos("lnsos", "sospnl");                     // AddAllergy
+        Phone.Click("txtback");
+        Phone.Item("lsallergy", 0);
+        Sos("lnsos", "lnpopsos");                   // AllergylistingDetails
+        Phone.Click("txtedit");
+        Sos("lnsos", "lphone");                     // EditAllergy
+        Phone.Back();
+        Phone.Click("imgadd");
+        Phone.Click("btnspecificdays");
+        Sos("Lnsos", "Lay2");                       // AddExistingContact
+        Open(typeof(Test1));                        // these two start the countdown with no request
+        Phone.Click("lnsos");
+        Open(typeof(test));
+        Phone.Click("lnsos");
+
+        // the twelve countdowns end with the service down: one notice more on each screen, the top one's in view
+        int shown = Phone.Dialogs.Count;
+        Steps.ServerDown(() => Assert.True(Phone.WaitFor(() => Phone.Dialogs.Count >= shown + 12, 15000)));
+        Assert.Equal(shown + 12, Phone.Dialogs.Count);
+        Steps.Sees(notice);
+        Assert.Empty(Phone.Crashes);
+    }
+
+    // Opens a screen no other screen starts (Test1, test), as the app would with an Intent.
+    static void Open(Type screen)
+    {
+        Phone.Run(() => Phone.Current.StartActivity(new Android.Content.Intent(Phone.Current, screen)));
+        Assert.True(Phone.WaitFor(() => Phone.Current.GetType() == screen));
+    }
+
+    // Every screen with the SOS button: the countdown starts (a second tap starts it afresh) and one Cancel stops it, so
+    // nothing is ever sent.
     [Fact]
     public void CancelStopsTheCountdownOnEveryScreenWithSos()
     {
@@ -57,6 +121,7 @@ public class SosTests
 
         void Sos(string sos, string panel, string cancel)
         {
+            Phone.Click(sos);
             Phone.Click(sos);
             Assert.Contains($"  {panel} (", Phone.Screen());
             Phone.Click(cancel);
@@ -86,6 +151,10 @@ public class SosTests
         Phone.Click("imgadd");
         Phone.Click("btnspecificdays");
         Sos("Lnsos", "Lay2", "Btncancel");                    // AddExistingContact
+        Open(typeof(Test1));
+        Sos("lnsos", "lnsleep", "btncan");                    // Test1
+        Open(typeof(test));
+        Sos("lnsos", "pgsos", "btncancel");                   // test
 
         Thread.Sleep(12000);
         Assert.Empty(MailsTo(contact));

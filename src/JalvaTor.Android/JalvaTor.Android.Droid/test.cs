@@ -135,6 +135,7 @@ namespace com.JalvaTor.com
             LinearLayout pgsos = FindViewById<LinearLayout>(Resource.Id.pgsos);
             pgsos.Visibility = ViewStates.Visible;
 
+            FindViewById<Button>(Resource.Id.btncancel).Click -= Btncancel_Click;
             FindViewById<Button>(Resource.Id.btncancel).Click += Btncancel_Click;
 
         }
@@ -171,6 +172,8 @@ namespace com.JalvaTor.com
         // Function that will start the time that will update the circle bar
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             Timer.Interval = 1000;
             Timer.Elapsed += OnTimedEvent;
@@ -213,16 +216,31 @@ namespace com.JalvaTor.com
         }
         public async void sendsos()
         {
-            string lat = Common.Getsession("Latitude"); string lng = Common.Getsession("Longitude");
-
-            string Url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
-
-            HttpClient httpClient = new HttpClient();
-            string responsejson = await httpClient.GetStringAsync(Url);
-            var sosresult = (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JArray.Parse(responsejson).First["sendSosEmail"];
-            if (sosresult.Count > 0)
+            try
             {
-                string status = sosresult[0]["status"].ToString();
+                string lat = Common.Getsession("Latitude"); string lng = Common.Getsession("Longitude");
+
+                string Url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
+
+                HttpClient httpClient = new HttpClient();
+                string responsejson = await httpClient.GetStringAsync(Url);
+                var sosresult = (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JArray.Parse(responsejson).First["sendSosEmail"];
+                if (sosresult.Count > 0)
+                {
+                    string status = sosresult[0]["status"].ToString();
+                    if (status != "1")
+                    {
+                        Common.AlertDialog("Error", "We were unable to send the SOS.", "ok", this);
+                    }
+                }
+                else
+                {
+                    Common.AlertDialog("Error", "We were unable to send the SOS.", "ok", this);
+                }
+            }
+            catch (Exception)
+            {
+                Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", this);
             }
         }
         private void Left_drawer_DrawerOpened(object sender, DrawerLayout.DrawerOpenedEventArgs e)

@@ -110,25 +110,33 @@ namespace com.JalvaTor.com
         }
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-            string API_URL = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-            var responselng = await new HttpClient().GetStringAsync(API_URL);
-            JArray rentarray = (JArray)JArray.Parse(responselng).First["checksoscontact"];
-
-            if (rentarray.Count > 0)
+            try
             {
-                if (rentarray[0]["status"].ToString() == "1")
+                string API_URL = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                var responselng = await new HttpClient().GetStringAsync(API_URL);
+                JArray rentarray = (JArray)JArray.Parse(responselng).First["checksoscontact"];
+
+                if (rentarray.Count > 0)
                 {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
-                    LinearLayout lphone = FindViewById<LinearLayout>(Resource.Id.lphone);
-                    lphone.Visibility = ViewStates.Visible;
-                    Button Btncancel = FindViewById<Button>(Resource.Id.Btncancel);
-                    Btncancel.Click += Btncancel_Click;
+                    if (rentarray[0]["status"].ToString() == "1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+                        LinearLayout lphone = FindViewById<LinearLayout>(Resource.Id.lphone);
+                        lphone.Visibility = ViewStates.Visible;
+                        Button Btncancel = FindViewById<Button>(Resource.Id.Btncancel);
+                        Btncancel.Click -= Btncancel_Click;
+                        Btncancel.Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
+                    }
                 }
-                else
-                {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
-                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
         private void Btncancel_Click(object sender, EventArgs e)
@@ -158,6 +166,8 @@ namespace com.JalvaTor.com
         }
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             Timer.Interval = 1000;
             Timer.Elapsed += OnTimedEvent;
@@ -190,11 +200,22 @@ namespace com.JalvaTor.com
         //SOS email API
         public async void sendsos()
         {
-            string Latitude = Common.Getsession("Latitude");
-            string Longitude = Common.Getsession("Longitude");
-            string API_URL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + Latitude + "&lng=" + Longitude;
-            var responselng = await new HttpClient().GetStringAsync(API_URL);
-            JArray rentarray = (JArray)JArray.Parse(responselng).First["sendSosEmail"];
+            try
+            {
+                string Latitude = Common.Getsession("Latitude");
+                string Longitude = Common.Getsession("Longitude");
+                string API_URL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + Latitude + "&lng=" + Longitude;
+                var responselng = await new HttpClient().GetStringAsync(API_URL);
+                JArray rentarray = (JArray)JArray.Parse(responselng).First["sendSosEmail"];
+                if (rentarray.Count == 0 || rentarray[0]["status"].ToString() != "1")
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         public async void getAllergyData(int AllergyID)
         {

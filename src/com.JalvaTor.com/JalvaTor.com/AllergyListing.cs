@@ -128,26 +128,34 @@ namespace com.JalvaTor.com
         }
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-            var serviceUrl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-            var json = await new HttpClient().GetStringAsync(serviceUrl);
-            var objResult = JArray.Parse(json).First["checksoscontact"];
-            if (objResult.Count() > 0)
+            try
             {
-                if (((object)objResult[0]["status"]).ToString() == "1")
+                var serviceUrl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                var json = await new HttpClient().GetStringAsync(serviceUrl);
+                var objResult = JArray.Parse(json).First["checksoscontact"];
+                if (objResult.Count() > 0)
                 {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
-                    LinearLayout lnsos = FindViewById<LinearLayout>(Resource.Id.lnsospopup);
-                    lnsos.Visibility = ViewStates.Visible;
-                    Button btncancel = FindViewById<Button>(Resource.Id.btncancel);
-                    btncancel.Click += Btncancel_Click;
+                    if (((object)objResult[0]["status"]).ToString() == "1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+                        LinearLayout lnsos = FindViewById<LinearLayout>(Resource.Id.lnsospopup);
+                        lnsos.Visibility = ViewStates.Visible;
+                        Button btncancel = FindViewById<Button>(Resource.Id.btncancel);
+                        btncancel.Click -= Btncancel_Click;
+                        btncancel.Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
+                    }
                 }
-                else
-                {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
-                }
-            }
 
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         private void Btncancel_Click(object sender, EventArgs e)
         {
@@ -176,6 +184,8 @@ namespace com.JalvaTor.com
         }
         void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             Timer.Interval = 1000;
             Timer.Elapsed += OnTimedEvent;
@@ -208,11 +218,22 @@ namespace com.JalvaTor.com
         }
         public async void sendsos()
         {
-            var lat = Common.Getsession("Latitude");
-            var logn = Common.Getsession("Longitude");
-            var serviceUrl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + logn;
-            var json = await new HttpClient().GetStringAsync(serviceUrl);
-            var objResult = JArray.Parse(json).First["sendSosEmail"];
+            try
+            {
+                var lat = Common.Getsession("Latitude");
+                var logn = Common.Getsession("Longitude");
+                var serviceUrl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + logn;
+                var json = await new HttpClient().GetStringAsync(serviceUrl);
+                var objResult = JArray.Parse(json).First["sendSosEmail"];
+                if (objResult.Count() == 0 || ((object)objResult[0]["status"]).ToString() != "1")
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         private void Left_drawer_DrawerOpened(object sender, DrawerLayout.DrawerOpenedEventArgs e)
         {

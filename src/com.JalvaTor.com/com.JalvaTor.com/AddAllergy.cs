@@ -266,23 +266,31 @@ namespace com.JalvaTor.com
 
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-            string responceonread_url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-            var httpClientread = new HttpClient();
-            var readresults = await httpClientread.GetStringAsync(responceonread_url);
-            var readroot = (JArray)JArray.Parse(readresults).First["checksoscontact"];
-            if (((JArray)readroot).Count > 0)
+            try
             {
-                if (readroot[0]["status"].ToString() == "1")
+                string responceonread_url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                var httpClientread = new HttpClient();
+                var readresults = await httpClientread.GetStringAsync(responceonread_url);
+                var readroot = (JArray)JArray.Parse(readresults).First["checksoscontact"];
+                if (((JArray)readroot).Count > 0)
                 {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
-                    FindViewById<LinearLayout>(Resource.Id.sospnl).Visibility = Android.Views.ViewStates.Visible;
-                    FindViewById<Button>(Resource.Id.btncancel).Click += Btncancel_Click;
+                    if (readroot[0]["status"].ToString() == "1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+                        FindViewById<LinearLayout>(Resource.Id.sospnl).Visibility = Android.Views.ViewStates.Visible;
+                        FindViewById<Button>(Resource.Id.btncancel).Click -= Btncancel_Click;
+                        FindViewById<Button>(Resource.Id.btncancel).Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
+                    }
                 }
-                else
-                {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
-                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
 
@@ -314,6 +322,8 @@ namespace com.JalvaTor.com
         }
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             //interval in milisecond
             Timer.Interval = 1000;
@@ -345,19 +355,34 @@ namespace com.JalvaTor.com
         }
         public async void sendsos()
         {
-            string lat = Common.Getsession("Latitude");
-            string lon = Common.Getsession("Longitude");
-            string strurlres = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + Uri.EscapeDataString(Common.ConvertToString(lat)) + "&lng=" + Uri.EscapeDataString(Common.ConvertToString(lon));
-            var httpClientres = new HttpClient();
-            var mdocsres = await httpClientres.GetStringAsync(strurlres);
-            JArray codesellist = (JArray)JArray.Parse(mdocsres).First["sendSosEmail"];
-            if (codesellist.Count > 0)
+            try
             {
-                string str = codesellist[0]["status"].ToString();
-                if (str == "1")
+                string lat = Common.Getsession("Latitude");
+                string lon = Common.Getsession("Longitude");
+                string strurlres = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + Uri.EscapeDataString(Common.ConvertToString(lat)) + "&lng=" + Uri.EscapeDataString(Common.ConvertToString(lon));
+                var httpClientres = new HttpClient();
+                var mdocsres = await httpClientres.GetStringAsync(strurlres);
+                JArray codesellist = (JArray)JArray.Parse(mdocsres).First["sendSosEmail"];
+                if (codesellist.Count > 0)
                 {
+                    string str = codesellist[0]["status"].ToString();
+                    if (str == "1")
+                    {
 
+                    }
+                    else
+                    {
+                        AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                    }
                 }
+                else
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
 

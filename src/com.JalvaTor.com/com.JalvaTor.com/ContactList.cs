@@ -136,26 +136,34 @@ namespace com.JalvaTor.com
         }
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-
-            string surl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-            HttpClient myHttpClient = new HttpClient();
-            string responseString1 = await myHttpClient.GetStringAsync(surl);
-            JArray jArrayChat = JArray.Parse(responseString1);
-            JArray jArrayContact = (JArray)jArrayChat.First["checksoscontact"];
-            if (jArrayContact.Count > 0)
+            try
             {
-                if (jArrayContact[0]["status"].ToString() == "1")
-                {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
-                    FindViewById<LinearLayout>(Resource.Id.lndialog).Visibility = ViewStates.Visible;
-                    FindViewById<Button>(Resource.Id.btnsoscancel).Click += Btncancel_Click;
-                }
-                else
-                {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
 
+                string surl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                HttpClient myHttpClient = new HttpClient();
+                string responseString1 = await myHttpClient.GetStringAsync(surl);
+                JArray jArrayChat = JArray.Parse(responseString1);
+                JArray jArrayContact = (JArray)jArrayChat.First["checksoscontact"];
+                if (jArrayContact.Count > 0)
+                {
+                    if (jArrayContact[0]["status"].ToString() == "1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+                        FindViewById<LinearLayout>(Resource.Id.lndialog).Visibility = ViewStates.Visible;
+                        FindViewById<Button>(Resource.Id.btnsoscancel).Click -= Btncancel_Click;
+                        FindViewById<Button>(Resource.Id.btnsoscancel).Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
+
+                    }
                 }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
 
@@ -203,6 +211,8 @@ namespace com.JalvaTor.com
         }
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             Timer.Interval = 1000;
             Timer.Elapsed += OnTimedEvent;
@@ -235,21 +245,36 @@ namespace com.JalvaTor.com
         }
         public async void sendsos()
         {
-            string ss = Common.Getsession("Latitude");
-            string ss2 = Common.Getsession("Longitude");
-            string surl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + ss + "&lng=" + ss2;
-            HttpClient myHttpClient = new HttpClient();
-            string responseString1 = await myHttpClient.GetStringAsync(surl);
-            JArray jArrayChat = JArray.Parse(responseString1);
-            JArray jArrayContact = (JArray)jArrayChat.First["sendSosEmail"];
-            if (jArrayContact.Count > 0)
+            try
             {
-                if (jArrayContact[0]["status"].ToString() == "1")
+                string ss = Common.Getsession("Latitude");
+                string ss2 = Common.Getsession("Longitude");
+                string surl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + ss + "&lng=" + ss2;
+                HttpClient myHttpClient = new HttpClient();
+                string responseString1 = await myHttpClient.GetStringAsync(surl);
+                JArray jArrayChat = JArray.Parse(responseString1);
+                JArray jArrayContact = (JArray)jArrayChat.First["sendSosEmail"];
+                if (jArrayContact.Count > 0)
                 {
+                    if (jArrayContact[0]["status"].ToString() == "1")
+                    {
 
+
+                    }
+                    else
+                    {
+                        AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                    }
 
                 }
-
+                else
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
 

@@ -310,33 +310,41 @@ namespace com.JalvaTor.com
 
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-            var strurl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-
-            HttpClient strclient1 = new HttpClient();
-            var uri1 = strurl;
-
-
-            var webResponse1111 = await strclient1.GetStringAsync(uri1);
-            var jsonObject1 = JArray.Parse(webResponse1111);
-            var json1 = (JArray)jsonObject1.First["checksoscontact"];
-            if (json1.Count > 0)
+            try
             {
-                if(json1[0]["status"].ToString()=="1")
+                var strurl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+
+                HttpClient strclient1 = new HttpClient();
+                var uri1 = strurl;
+
+
+                var webResponse1111 = await strclient1.GetStringAsync(uri1);
+                var jsonObject1 = JArray.Parse(webResponse1111);
+                var json1 = (JArray)jsonObject1.First["checksoscontact"];
+                if (json1.Count > 0)
                 {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
-                    LinearLayout lnsos = FindViewById<LinearLayout>(Resource.Id.lnsosview);
-                    lnsos.Visibility = ViewStates.Visible;
+                    if(json1[0]["status"].ToString()=="1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+                        LinearLayout lnsos = FindViewById<LinearLayout>(Resource.Id.lnsosview);
+                        lnsos.Visibility = ViewStates.Visible;
 
 
-                    var btncancel = FindViewById<Button>(Resource.Id.button1);
-                    btncancel.Click += Btncancel_Click;
+                        var btncancel = FindViewById<Button>(Resource.Id.button1);
+                        btncancel.Click -= Btncancel_Click;
+                        btncancel.Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature.", "ok");
+                    }
+
                 }
-                else
-                {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature.", "ok");
-                }
-
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
 
@@ -716,6 +724,8 @@ namespace com.JalvaTor.com
         private void FnStartTimer()
         {
 
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             Timer.Interval = 1000;
             Timer.Elapsed += OnTimedEvent;
@@ -752,24 +762,39 @@ namespace com.JalvaTor.com
 
         public async void sendsos()
         {
-            string latitude = Common.Getsession("Latitude");
-            string longitude = Common.Getsession("Longitude");
-
-            var strurl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + latitude + "&lng=" + longitude;
-
-            HttpClient strclient1 = new HttpClient();
-            var uri1 = strurl;
-
-
-            var webResponse1111 = await strclient1.GetStringAsync(uri1);
-            var jsonObject1 = JArray.Parse(webResponse1111);
-            var json1 = (JArray)jsonObject1.First["sendSosEmail"];
-            if (json1.Count > 0)
+            try
             {
-                if (json1[0]["status"].ToString() == "1")
-                {
-                }
+                string latitude = Common.Getsession("Latitude");
+                string longitude = Common.Getsession("Longitude");
 
+                var strurl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + latitude + "&lng=" + longitude;
+
+                HttpClient strclient1 = new HttpClient();
+                var uri1 = strurl;
+
+
+                var webResponse1111 = await strclient1.GetStringAsync(uri1);
+                var jsonObject1 = JArray.Parse(webResponse1111);
+                var json1 = (JArray)jsonObject1.First["sendSosEmail"];
+                if (json1.Count > 0)
+                {
+                    if (json1[0]["status"].ToString() == "1")
+                    {
+                    }
+                    else
+                    {
+                        AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                    }
+
+                }
+                else
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
 

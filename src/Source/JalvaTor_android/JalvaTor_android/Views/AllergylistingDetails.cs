@@ -108,27 +108,35 @@ namespace com.JalvaTor.com
 
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-            string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-            HttpClient client = new HttpClient();
-            var content = await client.GetStringAsync(url);
+            try
+            {
+                string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                HttpClient client = new HttpClient();
+                var content = await client.GetStringAsync(url);
 
-            JArray jObj = (JArray)(JArray.Parse(content))[0]["checksoscontact"];
-            if (jObj.Count > 0)
-            { 
-                if (jObj[0]["status"].ToString() == "1")
-                {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
-                    LinearLayout lnpopsos = FindViewById<LinearLayout>(Resource.Id.lnpopsos);
-                    lnpopsos.Visibility = Android.Views.ViewStates.Visible;
+                JArray jObj = (JArray)(JArray.Parse(content))[0]["checksoscontact"];
+                if (jObj.Count > 0)
+                { 
+                    if (jObj[0]["status"].ToString() == "1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+                        LinearLayout lnpopsos = FindViewById<LinearLayout>(Resource.Id.lnpopsos);
+                        lnpopsos.Visibility = Android.Views.ViewStates.Visible;
 
-                    Button btncancel = FindViewById<Button>(Resource.Id.btncancel);
-                    btncancel.Click += Btncancel_Click;
+                        Button btncancel = FindViewById<Button>(Resource.Id.btncancel);
+                        btncancel.Click -= Btncancel_Click;
+                        btncancel.Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
+                    }
                 }
-                else
-                {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
-                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
 
@@ -165,6 +173,8 @@ namespace com.JalvaTor.com
         InitCircularProgressClass initCircularProgressBar;
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             Timer.Interval = 1000;
             Timer.Elapsed += OnTimedEvent;
@@ -201,21 +211,36 @@ namespace com.JalvaTor.com
 
         public async void sendsos()
         {
-            string latitude = Common.Getsession("Latitude");
-            string longitude = Common.Getsession("Longitude");
-            string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() 
-                + "&lat=" + latitude + "&lng=" + longitude;
-            HttpClient client = new HttpClient();
-            var content = await client.GetStringAsync(url);
-
-            JArray jObj = (JArray)(JArray.Parse(content))[0]["sendSosEmail"];
-            if (jObj.Count > 0)
+            try
             {
-                if (jObj[0]["status"].ToString() == "1")
+                string latitude = Common.Getsession("Latitude");
+                string longitude = Common.Getsession("Longitude");
+                string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() 
+                    + "&lat=" + latitude + "&lng=" + longitude;
+                HttpClient client = new HttpClient();
+                var content = await client.GetStringAsync(url);
+
+                JArray jObj = (JArray)(JArray.Parse(content))[0]["sendSosEmail"];
+                if (jObj.Count > 0)
                 {
+                    if (jObj[0]["status"].ToString() == "1")
+                    {
                    
-                }
+                    }
+                    else
+                    {
+                        AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                    }
                
+                }
+                else
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
 

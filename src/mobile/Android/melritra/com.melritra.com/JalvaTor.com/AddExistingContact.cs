@@ -84,28 +84,36 @@ namespace com.JalvaTor.com
         }
         private async void Lnsos_Click(object sender, EventArgs e)
         {
-
-            string getLatestVersionUrl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-            HttpClient hc = new HttpClient();
-            var result = (JArray)JArray.Parse(await hc.GetStringAsync(getLatestVersionUrl)).First["checksoscontact"];
-            if (result.Count > 0)
+            try
             {
-                string val = result[0]["status"].ToString();
 
-                if (val == "1")
+                string getLatestVersionUrl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                HttpClient hc = new HttpClient();
+                var result = (JArray)JArray.Parse(await hc.GetStringAsync(getLatestVersionUrl)).First["checksoscontact"];
+                if (result.Count > 0)
                 {
-                    FnInitializeCircleBar();
-                    FnStartTimer();
-                    LinearLayout Lsos = FindViewById<LinearLayout>(Resource.Id.Lay2);
-                    Lsos.Visibility = ViewStates.Visible;
-                    Button btncancel = FindViewById<Button>(Resource.Id.Btncancel);
-                    btncancel.Click += Btncancel_Click;
-                }
-                else
-                {
-                    AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
-                }
+                    string val = result[0]["status"].ToString();
 
+                    if (val == "1")
+                    {
+                        FnInitializeCircleBar();
+                        FnStartTimer();
+                        LinearLayout Lsos = FindViewById<LinearLayout>(Resource.Id.Lay2);
+                        Lsos.Visibility = ViewStates.Visible;
+                        Button btncancel = FindViewById<Button>(Resource.Id.Btncancel);
+                        btncancel.Click -= Btncancel_Click;
+                        btncancel.Click += Btncancel_Click;
+                    }
+                    else
+                    {
+                        AlertDialog("Warning", "Currently you dont have any emergency contacts for full benefit of SOS feature. ", "ok");
+                    }
+
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
         private void Btncancel_Click(object sender, EventArgs e)
@@ -136,6 +144,8 @@ namespace com.JalvaTor.com
         }
         private void FnStartTimer()
         {
+            if (Timer != null) Timer.Enabled = false;
+            secondUpdate = 0;
             Timer = new System.Timers.Timer();
             Timer.Interval = 1000; // in milli-sec 
             Timer.Elapsed += OnTimedEvent;
@@ -170,25 +180,40 @@ namespace com.JalvaTor.com
         }
         public async void sendsos()
         {
-
-            String latitude = Common.Getsession("Latitude");
-            String longitute = Common.Getsession("Longitude");
-            string getLatestVersionUrl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + latitude + "&lng=" + longitute;
-            HttpClient hc = new HttpClient();
-            var result = (JArray)JArray.Parse(await hc.GetStringAsync(getLatestVersionUrl)).First["sendSosEmail"];
-            if (result.Count > 0)
+            try
             {
-                string val = result[0]["status"].ToString();
 
-                if (val == "1")
+                String latitude = Common.Getsession("Latitude");
+                String longitute = Common.Getsession("Longitude");
+                string getLatestVersionUrl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + latitude + "&lng=" + longitute;
+                HttpClient hc = new HttpClient();
+                var result = (JArray)JArray.Parse(await hc.GetStringAsync(getLatestVersionUrl)).First["sendSosEmail"];
+                if (result.Count > 0)
                 {
+                    string val = result[0]["status"].ToString();
+
+                    if (val == "1")
+                    {
+
+                    }
+                    else
+                    {
+                        AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                    }
 
                 }
+                else
+                {
+                    AlertDialog("Error", "We were unable to send the SOS.", "ok");
+                }
+
+
 
             }
-
-
-
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         private void L1_Click(object sender, EventArgs e)
         {
