@@ -26,7 +26,7 @@ namespace com.JalvaTor.com
         string strselectAllergyID = "";
         string strallergytrackingID = "";
         string strstartvalue = "";
-        System.Globalization.CultureInfo culture = new CultureInfo(CultureInfo.CurrentCulture.Name);
+        System.Globalization.CultureInfo culture = CultureInfo.InvariantCulture;
         List<string> allergyid;
         List<string> Name;
         string strstartdate = "";
@@ -396,7 +396,7 @@ namespace com.JalvaTor.com
                 {
 
                     var allergyid = strselectAllergyID;
-                    if (allergyid.Equals("Select allergy"))
+                    if (allergyid.Equals("0"))
                     {
                         AlertDialog("Warning", "Please select allergy Detail.", "ok");
                     }

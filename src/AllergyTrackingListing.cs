@@ -47,6 +47,7 @@ namespace com.JalvaTor.com
                 }
                 catch (Exception)
                 {
+                    Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", this);
                 }
             }
             else
@@ -58,7 +59,8 @@ namespace com.JalvaTor.com
         public static async Task<List<StructureAllergytrackinglisting>> GetAllergyTrackerList()
         {
             var serviceUrl = Common.GetServiceURL() + "GetAllergyTrackerList?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergytrakingid=";
-            var json = await new HttpClient().GetStringAsync(serviceUrl);
+            using var client = new HttpClient();
+            var json = await client.GetStringAsync(serviceUrl);
             var objResult = (JArray)JArray.Parse(json).First["GetAllergyTrackerList"];
             var list = new List<StructureAllergytrackinglisting>();
             for (int i = 0; i < objResult.Count; i++)

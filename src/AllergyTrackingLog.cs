@@ -41,6 +41,7 @@ namespace com.JalvaTor.com
                 }
                 catch (Exception)
                 {
+                    Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", this);
                 }
             }
             else

@@ -70,6 +70,7 @@ namespace com.JalvaTor.com
                 }
                 catch (Exception)
                 {
+                    Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", this);
                 }
             }
             else

@@ -119,7 +119,7 @@ namespace com.JalvaTor.com
                 }
                 catch (System.Exception)
                 {
-
+                    AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
 
                 }
             }
@@ -356,9 +356,9 @@ namespace com.JalvaTor.com
             Spinner spinner = FindViewById<Spinner>(Resource.Id.spiAllergyType);
             var txtname = FindViewById<EditText>(Resource.Id.txtsharename);
 
-            string txtallergytype = spinner.SelectedItem.ToString();
-            string countrycode = FindViewById<Spinner>(Resource.Id.spinner1).SelectedItem.ToString();
-            string allergytype = spinner.SelectedItem.ToString();
+            string txtallergytype = spinner.SelectedItem?.ToString() ?? "Name";
+            string countrycode = FindViewById<Spinner>(Resource.Id.spinner1).SelectedItem?.ToString() ?? "Code";
+            string allergytype = spinner.SelectedItem?.ToString();
             var Number = FindViewById<EditText>(Resource.Id.txtnumber);
             EditText txtemail = FindViewById<EditText>(Resource.Id.txtemail);
             LinearLayout pg = FindViewById<LinearLayout>(Resource.Id.pgr);
@@ -406,9 +406,10 @@ namespace com.JalvaTor.com
                     if (gerjD2.Count > 0)
                     {
                         var status = Common.ConvertToInt(gerjD2[0]["status"].ToString());
-                      
+                        if (status > 0)
                             AlertDialog("success", "Your allergy was added successfully.", "ok");
-                        
+                        else
+                            AlertDialog("Error", "We were unable to add the new allergy.", "ok");
                       
 
                     }

@@ -41,6 +41,8 @@ public class AllergyTests
         Phone.Click("l2");
         Phone.Click("txtdone");
         void Refused(string message) { Phone.Click("txtdone"); Sees("Warning: " + message); Phone.Press("ok"); }
+        Refused("Please select allergy type.");
+        Phone.Item("Spinnerallgy", 5);
         Refused("Please select allergy severity.");
         Phone.Click("txthigh");
         Refused("Please enter a short description for your allergy.");
@@ -61,6 +63,27 @@ public class AllergyTests
         Phone.Type("txtemail", "rao@example");
         Refused("Please enter a valid email-id.");
         lock (world.Store) Assert.DoesNotContain(world.Store.Allergies, a => a.UserId == me);
+        Assert.Empty(Phone.Crashes);
+    }
+
+    [Fact]
+    public void AllergyFormsWhoseTypeListFailedToLoadSaySoAndRefuseToSave()
+    {
+        OneAllergy();
+        void Unloaded() // the form was opened while the service was down
+        {
+            Sees("Check internet connectivity: It seems internet is not working and we are unable to connect with our server");
+            Phone.Press("Ok");
+            Phone.Click("txtdone");
+            Sees("Warning: Please select allergy type.");
+            Phone.Press("ok");
+        }
+        ServerDown(() => Phone.Click("txtdone")); // AddAllergy
+        Unloaded();
+        Phone.Click("txtback");
+        Phone.Item("lsallergy", 0);
+        ServerDown(() => Phone.Click("txtedit")); // EditAllergy
+        Unloaded();
         Assert.Empty(Phone.Crashes);
     }
 

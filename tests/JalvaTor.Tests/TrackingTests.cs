@@ -1,3 +1,4 @@
+using System.Globalization;
 using Android.Widget;
 using com.JalvaTor.com;
 using StandIn;
@@ -77,17 +78,24 @@ public class TrackingTests
     public void ATrackerIsEditedInPlace()
     {
         var me = AddTracker();
-        Phone.Item("lstracking", 0);
-        Assert.Equal("Edit Allergy Tracking", Text("txtheader_main"));
-        Assert.Equal("Sneezing", Text("edit_symptoms"));
-        Assert.Equal("01/05/2024 18:45", Text("txt_enddatetime"));
-        Phone.Type("edit_symptoms", "Itchy eyes");
-        Phone.Click("txt_Low");
-        Phone.Click("txt_done");
-        Sees("success: Your allergy tracking was Update successfully.");
-        Phone.Press("ok");
+        var culture = Phone.Run(() => CultureInfo.CurrentCulture);
+        Phone.Run(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE")); // the phone's dates read 02.05.2024
+        try
+        {
+            Phone.Item("lstracking", 0);
+            Assert.Equal("Edit Allergy Tracking", Text("txtheader_main"));
+            Assert.Equal("Sneezing", Text("edit_symptoms"));
+            Assert.Equal("01/05/2024 18:45", Text("txt_enddatetime"));
+            Phone.Type("edit_symptoms", "Itchy eyes");
+            Pick("txt_enddatetime", "2024-05-02", "18:45");
+            Phone.Click("txt_Low");
+            Phone.Click("txt_done");
+            Sees("success: Your allergy tracking was Update successfully.");
+            Phone.Press("ok");
+        }
+        finally { Phone.Run(() => CultureInfo.CurrentCulture = culture); }
         Assert.Equal("Low", Text("lstracking/0/txtseverity"));
-        lock (world.Store) Assert.Equal("Itchy eyes", Assert.Single(world.Store.Trackers, t => t.UserId == me).Symptoms);
+        lock (world.Store) Assert.Equal(("Itchy eyes", "02/05/2024"), world.Store.Trackers.Where(t => t.UserId == me).Select(t => (t.Symptoms, t.EndDate)).Single());
         Assert.Empty(Phone.Crashes);
     }
 
@@ -95,6 +103,9 @@ public class TrackingTests
     public void ATrackerIsDeleted()
     {
         var me = AddTracker();
+        ServerDown(() => { Phone.Click("lstracking/0/imgdelete"); Phone.Press("Delete"); });
+        Sees("Check internet connectivity: It seems internet is not working and we are unable to connect with our server");
+        Phone.Press("Ok");
         Phone.Click("lstracking/0/imgdelete");
         Sees("Delete Allergy Tracking: Are you sure you want to delete this allergy tracking ?");
         Phone.Press("Delete");
@@ -111,14 +122,14 @@ public class TrackingTests
         Phone.Click("txt_enddatetime");
         Refused("Warning: Please select Start date time first.");
         Phone.Click("txt_done");
+        Refused("Warning: Please select allergy Detail."); // no allergy chosen
+        Phone.Item("SpinnerAllergy", 1);
+        Phone.Click("txt_done");
         Refused("Warning: Please enter Start date time.");
         Pick("txt_startdatetime", "2024-05-01", "18:45");
         Pick("txt_enddatetime", "2024-05-01", "09:30");
         Phone.Click("txt_done");
         Refused("Warning: Start date/time should not be greater than end date/time.");
-        Pick("txt_enddatetime", "2024-05-02", "09:30");
-        Phone.Click("txt_done");
-        Refused("Error: We were unable to add the new allergy tracking."); // no allergy chosen
         lock (world.Store) Assert.DoesNotContain(world.Store.Trackers, t => t.UserId == me);
         Assert.Empty(Phone.Crashes);
     }

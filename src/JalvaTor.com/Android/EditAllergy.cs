@@ -303,7 +303,7 @@ namespace com.JalvaTor.com
             EditText txtallergyname = FindViewById<EditText>(Resource.Id.Txtallergyname);
             Spinner spinAllergy = FindViewById<Spinner>(Resource.Id.spinallergy);
             EditText txtcontact = FindViewById<EditText>(Resource.Id.txtContact);
-            string strAllergytype = spinAllergy.SelectedItem.ToString();
+            string strAllergytype = spinAllergy.SelectedItem?.ToString() ?? "Select Type of allergy";
             EditText txtemail = FindViewById<EditText>(Resource.Id.txtEmailerrer);
             EditText txtemailc = FindViewById<EditText>(Resource.Id.txtAddEmail);
             LinearLayout pg = FindViewById<LinearLayout>(Resource.Id.pg);
@@ -468,6 +468,7 @@ namespace com.JalvaTor.com
                 }
                 catch (Exception ex)
                 {
+                    AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
                 }
             }
             ArrayAdapter<string> adap = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, Name);

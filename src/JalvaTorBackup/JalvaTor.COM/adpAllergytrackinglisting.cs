@@ -165,18 +165,31 @@ namespace com.JalvaTor.com
 
         public async void deletecontact()
         {
-            string url = Common.GetServiceURL() + "DeleteAllergyTracker?allergytrakingid=" + allergyTrakingId.ToString() + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-
-            string text1 = await (new System.Net.Http.HttpClient()).GetStringAsync(url);
-
-            JArray jsonVal1 = (JArray)JArray.Parse(text1)[0]["DeleteAllergyTracker"];
-            if (jsonVal1.Count > 0)
+            try
             {
-                int status = Common.ConvertToInt(((JValue)jsonVal1[0]["status"]).ToString());
+                string url = Common.GetServiceURL() + "DeleteAllergyTracker?allergytrakingid=" + allergyTrakingId.ToString() + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
 
-                var addchild = new Intent(this.context, typeof(AllergyTrackingListing));
-                this.context.StartActivity(addchild);
-                this.context.OverridePendingTransition(global::Android.Resource.Animation.SlideInLeft, global::Android.Resource.Animation.SlideOutRight);
+                string text1 = await (new System.Net.Http.HttpClient()).GetStringAsync(url);
+
+                JArray jsonVal1 = (JArray)JArray.Parse(text1)[0]["DeleteAllergyTracker"];
+                if (jsonVal1.Count > 0)
+                {
+                    int status = Common.ConvertToInt(((JValue)jsonVal1[0]["status"]).ToString());
+                    if (status == 1)
+                    {
+                        var addchild = new Intent(this.context, typeof(AllergyTrackingListing));
+                        this.context.StartActivity(addchild);
+                        this.context.OverridePendingTransition(global::Android.Resource.Animation.SlideInLeft, global::Android.Resource.Animation.SlideOutRight);
+                    }
+                    else
+                    {
+                        Common.AlertDialog("Error", "We were unable to delete the allergy tracking.", "ok", context);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", context);
             }
 
         }

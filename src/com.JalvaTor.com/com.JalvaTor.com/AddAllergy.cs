@@ -182,6 +182,7 @@ namespace com.JalvaTor.com
                 }
                 catch (Exception e)
                 {
+                    AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
                 }
             }
 
@@ -407,12 +408,12 @@ namespace com.JalvaTor.com
             Spinner spnallg = FindViewById<Spinner>(Resource.Id.Spinnerallgy);
             EditText txtname = FindViewById<EditText>(Resource.Id.txtname);
 
-            string strtxtallergy = spnallg.SelectedItem.ToString();
-            string strspn = FindViewById<Spinner>(Resource.Id.Spinnercountry).SelectedItem.ToString();
+            string strtxtallergy = spnallg.SelectedItem?.ToString() ?? "Select Type of allergy";
+            string strspn = FindViewById<Spinner>(Resource.Id.Spinnercountry).SelectedItem?.ToString() ?? "Code";
 
 
 
-            string strallegytype = FindViewById<Spinner>(Resource.Id.Spinnerallgy).SelectedItem.ToString();
+            string strallegytype = FindViewById<Spinner>(Resource.Id.Spinnerallgy).SelectedItem?.ToString();
             EditText txtphone = FindViewById<EditText>(Resource.Id.txtnumber);
             EditText txtemail = FindViewById<EditText>(Resource.Id.txtemail);
             LinearLayout pg = FindViewById<LinearLayout>(Resource.Id.paAllergy);
@@ -420,7 +421,7 @@ namespace com.JalvaTor.com
             {
                 try
                 {
-                    if (strtxtallergy.Equals("Ex: pill,capsule,syrup etc."))
+                    if (strtxtallergy.Equals("Select Type of allergy"))
                     {
                         AlertDialog("Warning", "Please select allergy type.", "ok");
                         return;
@@ -496,7 +497,14 @@ namespace com.JalvaTor.com
                     if (codesellist.Count > 0)
                     {
                         int strresult = Common.ConvertToInt(codesellist[0]["status"].ToString());
-                        AlertDialog("success", "Your allergy was added successfully.", "ok");
+                        if (strresult > 0)
+                        {
+                            AlertDialog("success", "Your allergy was added successfully.", "ok");
+                        }
+                        else
+                        {
+                            AlertDialog("Error", "We were unable to add the new allergy.", "ok");
+                        }
                     }
                     else
                     {
