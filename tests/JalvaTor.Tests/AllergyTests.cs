@@ -169,10 +169,68 @@ public class AllergyTests
         Assert.IsType<AddExistingContact>(Phone.Current);
         Assert.Equal("Sam", Text("listview2/0/txtname"));
         Phone.Check("listview2/0/chkcheck");
+        Phone.Click("txtback"); // left without Done: the tick is not kept for the next visit
+        Phone.Click("imgadd");
+        Phone.Click("btnspecificdays");
+        Assert.False(((CheckBox)Phone.Find("listview2/0/chkcheck")).Checked);
+        Phone.Click("txtdone"); // nothing ticked: nothing is added
+        Assert.IsType<AddExistingContact>(Phone.Current);
+        Phone.Check("listview2/0/chkcheck");
         Phone.Click("txtdone");
         Assert.IsType<AllergylistingDetails>(Phone.Current);
         Assert.Equal("Sam", Text("lstemergancycontact/1/txtname"));
         Assert.Equal("+91 9833333333", Text("lstemergancycontact/1/txtphone"));
+        Assert.Empty(Phone.Crashes);
+    }
+
+    [Fact]
+    public void ContactsThatCantBeLoadedOrSavedAreToldAndNothingCrashes()
+    {
+        var me = OneAllergy();
+        AddAllergy(5, "txtmild", "Peanuts", "Sam", "9833333333");
+        const string down = "Check internet connectivity: It seems internet is not working and we are unable to connect with our server";
+        ServerDown(() => Phone.Item("lsallergy", 0)); // the contact list can't be loaded
+        Sees(down);
+        Phone.Press("Ok");
+
+        Phone.Click("txtback");
+        Phone.Item("lsallergy", 0);
+        Phone.Click("lstemergancycontact/0/imgdelete");
+        ServerDown(() => Phone.Press("Delete"));
+        Sees(down);
+        Phone.Press("Ok");
+
+        Phone.Click("imgadd");
+        ServerDown(() => Phone.Click("btnspecificdays")); // the existing contacts can't be loaded
+        Sees(down);
+        Phone.Press("Ok");
+        Phone.Click("txtback");
+        Phone.Click("imgadd");
+        Phone.Click("btnspecificdays");
+        Phone.Check("listview2/0/chkcheck");
+        ServerDown(() => Phone.Click("txtdone"));
+        Sees(down);
+        Phone.Press("Ok");
+        Assert.IsType<AddExistingContact>(Phone.Current);
+
+        Phone.Click("txtback");
+        Phone.Click("imgadd");
+        ServerDown(() => Phone.Click("btndaysinterval")); // no country list to pick from
+        Phone.Click("txtdoctor");
+        Phone.Type("txtcontactname", "Dr Rao");
+        Phone.Click("imgright");
+        Sees("Warning: Please select proper country code.");
+        Phone.Press("ok");
+        Phone.Click("imgcan");
+        Phone.Click("imgadd");
+        Phone.Click("btndaysinterval");
+        Phone.Type("txtcontactname", "Dr Rao");
+        Phone.Item("spincountry", 4);
+        Phone.Type("txtnumber", "9822222222");
+        Phone.Type("txtemail", "rao@example.com");
+        lock (world.Store) world.Store.Allergies.RemoveAll(a => a.UserId == me && a.ShortDesc == "Bee sting"); // deleted meanwhile
+        Phone.Click("imgright");
+        Sees("Error: We were unable to add the emergency contact.");
         Assert.Empty(Phone.Crashes);
     }
 }

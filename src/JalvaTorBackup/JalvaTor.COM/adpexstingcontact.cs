@@ -82,20 +82,16 @@ namespace com.JalvaTor.com
 
             CheckBox chkcheck = view.FindViewById<CheckBox>(Resource.Id.chkcheck);
             chkcheck.Tag = section.extuserid + ":" + section.emergencyId;
-           
-            if (emergencyId.Length > 0)
-            {
-
-                if (("@" + emergencyId + "@").IndexOf("@" + emergencyId + ",") != -1)
-                {
-                    chkcheck.Checked = true;
-                }
-                else
-                {
-                    chkcheck.Checked = false;
-                }
-            }
             chkcheck.SetOnCheckedChangeListener(null);
+
+            if (("@" + emergencyId + "@").IndexOf("@" + chkcheck.Tag + "@") != -1)
+            {
+                chkcheck.Checked = true;
+            }
+            else
+            {
+                chkcheck.Checked = false;
+            }
             chkcheck.SetOnCheckedChangeListener(new CheckChangeListener(context));
             return view;
         }

@@ -73,7 +73,8 @@ namespace com.JalvaTor.com
             ImageView imgimage = view.FindViewById<ImageView>(Resource.Id.imgimage);
 
             ImageView imgdelete = view.FindViewById<ImageView>(Resource.Id.imgdelete);
-            imgdelete.Tag = @item.emergencyId;
+            imgdelete.Tag = @item.emergencyId + ":" + @item.extuserId;
+            imgdelete.Click -= Imgdelete_Click;
             imgdelete.Click += Imgdelete_Click;
 
             ImageView imgedit = view.FindViewById<ImageView>(Resource.Id.imgedit);
@@ -83,7 +84,9 @@ namespace com.JalvaTor.com
             }
             else
             {
-                imgedit.Tag = @item.emergencyId;
+                imgedit.Visibility = Android.Views.ViewStates.Visible;
+                imgedit.Tag = @item.emergencyId + ":" + @item.allergyId;
+                imgedit.Click -= Imgedit_Click;
                 imgedit.Click += Imgedit_Click;
             }
 
@@ -114,10 +117,6 @@ namespace com.JalvaTor.com
             txtname.Text = @item.contactName.ToString();
             txtnumber.Text = @item.contactCode.ToString() + " " + @item.contactPhone.ToString();
 
-            AllergyID = Common.ConvertToInt(@item.allergyId);
-            EmergancyContactid = Common.ConvertToInt(@item.emergencyId);
-            extuserid = Common.ConvertToInt(@item.extuserId);
-
             return view;
         }
 
@@ -137,7 +136,8 @@ namespace com.JalvaTor.com
 
 
             string strval = myValue.ToString();
-            EmergancyContactid = Common.ConvertToInt(myValue.ToString());
+            EmergancyContactid = Common.ConvertToInt(strval.Split(':')[0]);
+            AllergyID = Common.ConvertToInt(strval.Split(':')[1]);
 
             builderpopEmecontact.Show();
 
@@ -416,7 +416,7 @@ namespace com.JalvaTor.com
                 }
                 catch (Exception)
                 {
-
+                    AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
                 }
             }
             else
@@ -514,7 +514,8 @@ namespace com.JalvaTor.com
             var myValue = ((Android.Views.View)sender).Tag;
 
             string strval = myValue.ToString();
-            EmergancyContactid = Common.ConvertToInt(myValue.ToString());
+            EmergancyContactid = Common.ConvertToInt(strval.Split(':')[0]);
+            extuserid = Common.ConvertToInt(strval.Split(':')[1]);
 
 
             Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(context);
@@ -538,33 +539,39 @@ namespace com.JalvaTor.com
         public async void deletecontact()
         {
 
-            string strurl = Common.GetServiceURL() + "deleteEmmergency?emergencyid=" + EmergancyContactid.ToString() + "&allergyid=" + AllergylistingDetails.AllergyID.ToString() + "&extuserId=" + extuserid.ToString();
-            var json = await new HttpClient().GetStringAsync(strurl);
-
-
-
-
-
-            int status = 0;
-
-            JArray jsonarray = (JArray)JArray.Parse(json).First["deleteemmergency"];
-
-            if (jsonarray.Count > 0)
+            try
             {
-                var secitem = jsonarray[0];
+                string strurl = Common.GetServiceURL() + "deleteEmmergency?emergencyid=" + EmergancyContactid.ToString() + "&allergyid=" + AllergylistingDetails.AllergyID.ToString() + "&extuserId=" + extuserid.ToString();
+                var json = await new HttpClient().GetStringAsync(strurl);
 
-                status = Common.ConvertToInt(@secitem["status"].ToString());
 
-                AlertDialog("Success", "Contact Delete Successfully.", "ok");
 
-                Intent intent_msg = new Intent(context, typeof(AllergylistingDetails));
-                string sttaa = Common.ConvertToInt(AllergylistingDetails.AllergyID).ToString() + "~" + Common.ConvertToInt(AllergylistingDetails.frdcount).ToString();
 
-                intent_msg.PutExtra("AllerrgyID", sttaa);
-                context.StartActivity(intent_msg);
-                context.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
+
+                int status = 0;
+
+                JArray jsonarray = (JArray)JArray.Parse(json).First["deleteemmergency"];
+
+                if (jsonarray.Count > 0)
+                {
+                    var secitem = jsonarray[0];
+
+                    status = Common.ConvertToInt(@secitem["status"].ToString());
+
+                    AlertDialog("Success", "Contact Delete Successfully.", "ok");
+
+                    Intent intent_msg = new Intent(context, typeof(AllergylistingDetails));
+                    string sttaa = Common.ConvertToInt(AllergylistingDetails.AllergyID).ToString() + "~" + Common.ConvertToInt(AllergylistingDetails.frdcount).ToString();
+
+                    intent_msg.PutExtra("AllerrgyID", sttaa);
+                    context.StartActivity(intent_msg);
+                    context.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
+                }
             }
-
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
 
         }
         private void close()

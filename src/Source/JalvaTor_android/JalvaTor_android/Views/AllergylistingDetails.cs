@@ -307,7 +307,8 @@ namespace com.JalvaTor.com
                 }
                 catch(Exception ex)
                 {
-
+                    pg.Visibility = ViewStates.Gone;
+                    AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
                 }
             }
             else
@@ -641,7 +642,7 @@ namespace com.JalvaTor.com
 
 
 
-            string strselectcountryco = popEmecontact.FindViewById<Spinner>(Resource.Id.spincountry).SelectedItem.ToString();
+            string strselectcountryco = popEmecontact.FindViewById<Spinner>(Resource.Id.spincountry).SelectedItem?.ToString() ?? "Code";
 
 
             if (Common.IsNetworkAvailable(this))
@@ -705,17 +706,21 @@ namespace com.JalvaTor.com
                     if (jObj.Count > 0)
                     {
                         userid = Common.ConvertToInt(jObj[0]["status"].ToString());
-                    }
 
-                    AlertDialog("success", "Allergy Emmergency contact added successfully.", "ok");
-                    clearall();
-                    builderpopEmecontact.Hide();
-                    bindEmergancyContact(AllergyID);
+                        AlertDialog("success", "Allergy Emmergency contact added successfully.", "ok");
+                        clearall();
+                        builderpopEmecontact.Hide();
+                        bindEmergancyContact(AllergyID);
+                    }
+                    else
+                    {
+                        AlertDialog("Error", "We were unable to add the emergency contact.", "ok");
+                    }
 
                 }
                 catch (Exception ex)
                 {
-
+                    AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
                 }
             }
             else

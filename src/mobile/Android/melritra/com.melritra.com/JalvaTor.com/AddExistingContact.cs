@@ -44,6 +44,7 @@ namespace com.JalvaTor.com
                 String[] getIntentvalues = Intent.GetStringExtra("AllerrgyID").Split("~");
                 AllergyID = Common.ConvertToInt(getIntentvalues[0].ToString());
                 frdcount = Common.ConvertToInt(getIntentvalues[1].ToString());
+                adpexstingcontact.emergencyId = "";
                 TextView txtback = FindViewById<TextView>(Resource.Id.txtback);
                 TextView txtdone = FindViewById<TextView>(Resource.Id.txtdone);
 
@@ -275,6 +276,7 @@ namespace com.JalvaTor.com
                 catch (Exception e)
                 {
                     LTpg.Visibility = ViewStates.Gone;
+                    AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
                 }
             }
             else
@@ -324,6 +326,8 @@ namespace com.JalvaTor.com
                         catch (Exception ex)
                         {
                             LTpg.Visibility = ViewStates.Gone;
+                            AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+                            return;
                         }
                     }
                     else
