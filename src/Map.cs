@@ -39,6 +39,7 @@ namespace com.JalvaTor.com
             }
             catch (Exception)
             {
+                Common.AlertDialog("Map", "No app on this phone can show the map.", "Ok", this);
             }
         }
         private void Txtback_Click(object sender, EventArgs e)

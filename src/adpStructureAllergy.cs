@@ -58,6 +58,7 @@ namespace com.JalvaTor.com
             row.FindViewById<TextView>(Resource.Id.txtemial).Text = item.Email.ToString();
             UrlImageViewHelper.SetUrlDrawable(row.FindViewById<ImageView>(Resource.Id.imgprofile), item.Img.ToString());
             LinearLayout linearppl = row.FindViewById<LinearLayout>(Resource.Id.linearppl);
+            linearppl.RemoveAllViews();
             for (int i = 0; i < item.AllergyStampList.Count; i++)
             {
                 ImageView im = new ImageView(context);

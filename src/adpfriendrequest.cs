@@ -66,7 +66,7 @@ namespace com.JalvaTor.com
         }
         private async void Btnreject_Click(object sender, EventArgs e)
         {
-            requestid = (int)((View)sender).Tag;
+            int requestid = (int)((View)sender).Tag;
             if (Common.IsNetworkAvailable(context))
             {
                 try
@@ -78,7 +78,7 @@ namespace com.JalvaTor.com
                     alert.SetMessage("Are you sure you want to reject friend request?");
                     alert.SetPositiveButton("OK", (senderAlert, args) =>
                     {
-                        rejectfrdrequest();
+                        rejectfrdrequest(requestid);
 
                     });
                     alert.SetNegativeButton("Cancel", (senderAlert, args) =>
@@ -123,7 +123,7 @@ namespace com.JalvaTor.com
         }
         private async void Btnaccept_Click(object sender, EventArgs e)
         {
-            requestid = (int)((View)sender).Tag;
+            int requestid = (int)((View)sender).Tag;
             if (Common.IsNetworkAvailable(context))
             {
                 try
@@ -134,7 +134,7 @@ namespace com.JalvaTor.com
                     alert.SetMessage("Are you sure you want to accept friend request?");
                     alert.SetPositiveButton("OK", (senderAlert, args) =>
                     {
-                        sendfrdrequest();
+                        sendfrdrequest(requestid);
 
                     });
                     alert.SetNegativeButton("Cancel", (senderAlert, args) =>
@@ -152,78 +152,108 @@ namespace com.JalvaTor.com
             }
 
         }
-        public async void rejectfrdrequest()
+        public async void rejectfrdrequest(int requestid)
         {
-            string serviceurl = Common.GetServiceURL() + "acceptrejectFriendRequest?requestid=" + requestid + "&isaccept=0";
-
-            HttpClient client = new HttpClient();
-            var json = await client.GetStringAsync(serviceurl);
-            var jsonArray = JArray.Parse(json); //parse as array  
-            foreach (JObject root in jsonArray)
+            try
             {
-                foreach (KeyValuePair<String, JToken> app in root)
+                string serviceurl = Common.GetServiceURL() + "acceptrejectFriendRequest?requestid=" + requestid + "&isaccept=0";
+
+                string status = "";
+                HttpClient client = new HttpClient();
+                var json = await client.GetStringAsync(serviceurl);
+                var jsonArray = JArray.Parse(json); //parse as array  
+                foreach (JObject root in jsonArray)
                 {
-                    JToken[] li = app.Value.ToArray<JToken>();
-
-                    for (int j = 0; j < li.Length; j++)
+                    foreach (KeyValuePair<String, JToken> app in root)
                     {
+                        JToken[] li = app.Value.ToArray<JToken>();
 
+                        for (int j = 0; j < li.Length; j++)
+                        {
+                            status = li[j]["status"].ToString();
+                        }
+                        break;
                     }
                     break;
                 }
-                break;
+                if (status == "1")
+                {
+                    Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(context);
+                    alert.SetTitle("Success");
+                    alert.SetMessage("Your friend request was rejected successfully.");
+                    alert.SetPositiveButton("OK", (senderAlert, args) =>
+                    {
+                        Intent myIntent = new Intent(context, typeof(Friends));
+                        context.StartActivity(myIntent);
+                        context.OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+
+                    });
+
+
+                    Dialog dialog = alert.Create();
+                    dialog.Show();
+                }
+                else
+                {
+                    AlertDialog("Error", "We were unable to reject the friend request.", "OK");
+                }
             }
-            Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(context);
-            alert.SetTitle("Success");
-            alert.SetMessage("Your friend request was rejected successfully.");
-            alert.SetPositiveButton("OK", (senderAlert, args) =>
+            catch (Exception)
             {
-                Intent myIntent = new Intent(context, typeof(Friends));
-                context.StartActivity(myIntent);
-                context.OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
-
-            });
-
-
-            Dialog dialog = alert.Create();
-            dialog.Show();
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
-        public async void sendfrdrequest()
+        public async void sendfrdrequest(int requestid)
         {
-
-            string serviceurl = Common.GetServiceURL() + "acceptrejectFriendRequest?requestid=" + requestid + "&isaccept=1";
-
-            HttpClient client = new HttpClient();
-            var json = await client.GetStringAsync(serviceurl);
-            var jsonArray = JArray.Parse(json); //parse as array  
-            foreach (JObject root in jsonArray)
+            try
             {
-                foreach (KeyValuePair<String, JToken> app in root)
+
+                string serviceurl = Common.GetServiceURL() + "acceptrejectFriendRequest?requestid=" + requestid + "&isaccept=1";
+
+                string status = "";
+                HttpClient client = new HttpClient();
+                var json = await client.GetStringAsync(serviceurl);
+                var jsonArray = JArray.Parse(json); //parse as array  
+                foreach (JObject root in jsonArray)
                 {
-                    JToken[] li = app.Value.ToArray<JToken>();
-
-                    for (int j = 0; j < li.Length; j++)
+                    foreach (KeyValuePair<String, JToken> app in root)
                     {
+                        JToken[] li = app.Value.ToArray<JToken>();
 
+                        for (int j = 0; j < li.Length; j++)
+                        {
+                            status = li[j]["status"].ToString();
+                        }
+                        break;
                     }
                     break;
                 }
-                break;
+                if (status == "1")
+                {
+                    Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(context);
+                    alert.SetTitle("Success");
+                    alert.SetMessage("Your friend request was accepted successfully.");
+                    alert.SetPositiveButton("OK", (senderAlert, args) =>
+                    {
+                        Intent myIntent = new Intent(context, typeof(Friends));
+                        context.StartActivity(myIntent);
+                        context.OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+
+                    });
+
+
+                    Dialog dialog = alert.Create();
+                    dialog.Show();
+                }
+                else
+                {
+                    AlertDialog("Error", "We were unable to accept the friend request.", "OK");
+                }
             }
-            Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(context);
-            alert.SetTitle("Success");
-            alert.SetMessage("Your friend request was accepted successfully.");
-            alert.SetPositiveButton("OK", (senderAlert, args) =>
+            catch (Exception)
             {
-                Intent myIntent = new Intent(context, typeof(Friends));
-                context.StartActivity(myIntent);
-                context.OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
-
-            });
-
-
-            Dialog dialog = alert.Create();
-            dialog.Show();
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         private void Imgcls_Click(object sender, EventArgs e)
         {

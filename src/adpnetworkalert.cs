@@ -61,6 +61,7 @@ namespace com.JalvaTor.com
             strlatitute = item.Latitude.ToString();
             img.Tag = strlongtitute.ToString() + "," + strlatitute.ToString();
 
+            img.Click -= Imgmap_Click;
             img.Click += Imgmap_Click;
             return row;
         }

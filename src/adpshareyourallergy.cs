@@ -22,6 +22,7 @@ namespace com.JalvaTor.com
         {
             context = _context;
             list = _list;
+            emergencyId = "";
         }
         public override int Count
         {
@@ -49,7 +50,6 @@ namespace com.JalvaTor.com
             View row = convertView;
             if (row == null)
             { row = context.LayoutInflater.Inflate(Resource.Layout.RowSearchpeople, parent, false); }
-            emergencyId = "";
             StructureFriendRequest item = this[position];
             UrlImageViewHelper.SetUrlDrawable(row.FindViewById<ImageView>(Resource.Id.imgprofile), item.Image.ToString());
             row.FindViewById<TextView>(Resource.Id.txtname).Text = item.Fristname.ToString() + " " + item.LastName.ToString();
@@ -57,20 +57,16 @@ namespace com.JalvaTor.com
             row.FindViewById<TextView>(Resource.Id.txtemial).Visibility = ViewStates.Gone;
             CheckBox checkbox = row.FindViewById<CheckBox>(Resource.Id.imgcheck);
             checkbox.Tag = item.UserID;
-            
-            if (emergencyId.Length > 0)
-            {
-                if (("," + emergencyId + ",").IndexOf("," + emergencyId + ",") != -1)
-                {
-
-                    checkbox.Checked = true;
-                }
-                else
-                {
-                    checkbox.Checked = false;
-                }
-            }
             checkbox.SetOnCheckedChangeListener(null);
+            if (("," + emergencyId + ",").IndexOf("," + item.UserID + ",") != -1)
+            {
+
+                checkbox.Checked = true;
+            }
+            else
+            {
+                checkbox.Checked = false;
+            }
             checkbox.SetOnCheckedChangeListener(new CheckChangeListener(context));
 
 

@@ -39,7 +39,8 @@ namespace com.JalvaTor.com
             public override void OnAdClosed()
             {
 
-                var alIntent = new Intent(that, typeof(AllergylistingDetails));
+                var alIntent = new Intent(that, that.chkflow == 1 ? typeof(AllergyListing) : typeof(AllergylistingDetails));
+                alIntent.PutExtra("AllerrgyID", that.AllergyID.ToString() + "~" + that.frdcount.ToString());
                 that.StartActivity(alIntent);
             }
         }

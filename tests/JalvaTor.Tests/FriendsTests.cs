@@ -98,6 +98,19 @@ public class FriendsTests
         Gone("btnfrdlist");
         Phone.Find("lnodata");
         lock (world.Store) Assert.DoesNotContain(world.Store.Requests, r => r.From == ib || r.To == ib);
+
+        // A request answered elsewhere (another of Asha's phones) while it still shows here is not answered again.
+        Api($"insertFriendRequest?userid={ib}&requestuserid={ia}");
+        Phone.Click("l3");
+        Api($"acceptrejectFriendRequest?requestid={Last(world.Store.Requests, r => r.Id)}&isaccept=0");
+        Phone.Click("btnfrdlist");
+        Phone.Click("l7/0/btnReject");
+        Phone.Press("OK");
+        Sees("Error: We were unable to reject the friend request.");
+        Phone.Press("OK");
+        Phone.Click("l7/0/btnAccept");
+        Phone.Press("OK");
+        Sees("Error: We were unable to accept the friend request.");
         Assert.Empty(Phone.Crashes);
     }
 
@@ -196,6 +209,31 @@ public class FriendsTests
         Phone.Click("lstFriendAlerts/0/image6");
         Assert.IsType<AlertMap>(Phone.Current);
         Sees("camera:48.8584,2.2945 markers:Chennai@48.8584,2.2945");
+        Assert.Empty(Phone.Crashes);
+    }
+
+    [Fact]
+    public void FindingAndAnsweringFriendsSaysWhenTheServiceIsOutOfReach()
+    {
+        string asha = Steps.NewPhone(), ben = Steps.NewPhone();
+        int ia = Steps.SignUp(world, "Asha", asha);
+        Phone.Reset();
+        Phone.Contacts.Add(("Asha", asha));
+        int ib = Steps.SignUp(world, "Ben", ben);
+        Api($"insertFriendRequest?userid={ia}&requestuserid={ib}");
+        FindFriends();
+        const string unreachable = "Check internet connectivity: It seems internet is not working and we are unable to connect with our server";
+        Steps.ServerDown(() => Phone.Click("btnfindinvite"));
+        Sees(unreachable);
+        Phone.Press("Ok");
+        Gone("lnprogress");
+        Steps.ServerDown(() => { Phone.Click("lstcontact/0/btnaddcontact"); Phone.Press("OK"); });
+        Sees(unreachable);
+        Phone.Press("Ok");
+        Phone.Click("txtback");
+        Phone.Click("btnfrdlist");
+        Steps.ServerDown(() => { Phone.Click("l7/0/btnAccept"); Phone.Press("OK"); });
+        Sees(unreachable);
         Assert.Empty(Phone.Crashes);
     }
 }

@@ -56,6 +56,7 @@ namespace com.JalvaTor.com
                 left_drawer.DrawerClosed += Left_drawer_DrawerClosed;
                 left_drawer.DrawerOpened += Left_drawer_DrawerOpened;
                 FindViewById<ImageView>(Resource.Id.imenu).Click += Imenu_Click;
+                BindSideBarMenu();
 
                 bindFriendlist();
                 BindFriend();
@@ -77,6 +78,7 @@ namespace com.JalvaTor.com
                 Intent in1 = new Intent(this, typeof(Login));
                 this.StartActivity(in1);
                 this.OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+                Finish();
             }
 
             if (isSMSpermission())

@@ -229,41 +229,48 @@ namespace com.JalvaTor.com
 
         public async void InsertFriend(string requserID)
         {
-            close();
-            string url = Common.GetServiceURL() + "insertFriendRequest?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&requestuserid=" + requserID;
-
-            string text = await (new System.Net.Http.HttpClient()).GetStringAsync(url);
-
-            JArray arry = (JArray)JArray.Parse(text)[0]["insertFriendRequest"];
-            string strcustid = "";
-            if (arry.Count > 0)
+            try
             {
-                strcustid = arry[0]["status"].ToString();
-                if (strcustid == "-1")
-                {
-                    AlertDialog("Alert", "You have already recieved friend request from this user. Kindly accept or reject the request.", "Ok");
-                }
-                else if (strcustid == "0")
-                {
-                    AlertDialog("Error", "Your friend request cannot be completed.", "Ok");
-                }
-                else
-                {
+                close();
+                string url = Common.GetServiceURL() + "insertFriendRequest?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&requestuserid=" + requserID;
 
-                    Android.App.AlertDialog.Builder builder = new AlertDialog.Builder(context);
-                    builder.SetTitle("Success");
-                    builder.SetMessage("Your friend request was sent successfully.");
-                    builder.SetPositiveButton("OK", (senderAlert, args) =>
+                string text = await (new System.Net.Http.HttpClient()).GetStringAsync(url);
+
+                JArray arry = (JArray)JArray.Parse(text)[0]["insertFriendRequest"];
+                string strcustid = "";
+                if (arry.Count > 0)
+                {
+                    strcustid = arry[0]["status"].ToString();
+                    if (strcustid == "-1")
                     {
-                        var addchild = new Intent(this.context, typeof(ContactList));
-                        addchild.PutExtra("temp", "1");
-                        this.context.StartActivity(addchild);
-                        this.context.OverridePendingTransition(global::Android.Resource.Animation.SlideInLeft, global::Android.Resource.Animation.SlideOutRight);
-                       
-                    });
+                        AlertDialog("Alert", "You have already recieved friend request from this user. Kindly accept or reject the request.", "Ok");
+                    }
+                    else if (strcustid == "0")
+                    {
+                        AlertDialog("Error", "Your friend request cannot be completed.", "Ok");
+                    }
+                    else
+                    {
 
-                    builder.Create().Show();
+                        Android.App.AlertDialog.Builder builder = new AlertDialog.Builder(context);
+                        builder.SetTitle("Success");
+                        builder.SetMessage("Your friend request was sent successfully.");
+                        builder.SetPositiveButton("OK", (senderAlert, args) =>
+                        {
+                            var addchild = new Intent(this.context, typeof(ContactList));
+                            addchild.PutExtra("temp", "1");
+                            this.context.StartActivity(addchild);
+                            this.context.OverridePendingTransition(global::Android.Resource.Animation.SlideInLeft, global::Android.Resource.Animation.SlideOutRight);
+                       
+                        });
+
+                        builder.Create().Show();
+                    }
                 }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
 
         }

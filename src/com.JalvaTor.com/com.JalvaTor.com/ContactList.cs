@@ -268,41 +268,49 @@ namespace com.JalvaTor.com
         {
             LinearLayout lnprogress = FindViewById<LinearLayout>(Resource.Id.lnprogress);
             lnprogress.Visibility = ViewStates.Visible;
-            var client = new HttpClient();
-            string url = Common.ServerURL("http://sync.example/syncno.aspx?");
-            var Maind1 = new FormUrlEncodedContent(new[]
-{
-                        new KeyValuePair<string, string>("contactlist", list),
-
-                      new KeyValuePair<string, string>("userid", Common.Getsession("userid").ToString()),
-                });
-            var response = await client.PostAsync(url, Maind1);
-            string result = await response.Content.ReadAsStringAsync();
-            mitems = new List<stcontact>();
-            foreach (JObject root in JArray.Parse(result))
+            try
             {
-                foreach (KeyValuePair<String, JToken> app in root)
+                var client = new HttpClient();
+                string url = Common.ServerURL("http://sync.example/syncno.aspx?");
+                var Maind1 = new FormUrlEncodedContent(new[]
+    {
+                            new KeyValuePair<string, string>("contactlist", list),
+
+                          new KeyValuePair<string, string>("userid", Common.Getsession("userid").ToString()),
+                    });
+                var response = await client.PostAsync(url, Maind1);
+                string result = await response.Content.ReadAsStringAsync();
+                mitems = new List<stcontact>();
+                foreach (JObject root in JArray.Parse(result))
                 {
-                    JToken[] sss = app.Value.ToArray();
-                    for (int h = 0; h < sss.Length; h++)
+                    foreach (KeyValuePair<String, JToken> app in root)
                     {
-                        mitems.Add(new stcontact()
+                        JToken[] sss = app.Value.ToArray();
+                        for (int h = 0; h < sss.Length; h++)
                         {
-                            id = int.Parse(sss[h]["userId"].ToString()),
-                            name = sss[h]["first_name"].ToString() + " " + sss[h]["last_name"].ToString(),
-                            phone = sss[h]["phone"].ToString(),
-                            image = sss[h]["image"].ToString(),
-                            status = int.Parse(sss[h]["isaccept"].ToString())
-                        });
+                            mitems.Add(new stcontact()
+                            {
+                                id = int.Parse(sss[h]["userId"].ToString()),
+                                name = sss[h]["first_name"].ToString() + " " + sss[h]["last_name"].ToString(),
+                                phone = sss[h]["phone"].ToString(),
+                                image = sss[h]["image"].ToString(),
+                                status = int.Parse(sss[h]["isaccept"].ToString())
+                            });
+                        }
                     }
                 }
+                ListView lstbuildordercartitem = FindViewById<ListView>(Resource.Id.lstcontact);
+                lstbuildordercartitem.Adapter = adc = new adpcontact(this, mitems);
+                var lp = lstbuildordercartitem.LayoutParameters;
+                lp.Height = (mitems.Count * 30);
+                lstbuildordercartitem.LayoutParameters = lp;
+                lnprogress.Visibility = ViewStates.Gone;
             }
-            ListView lstbuildordercartitem = FindViewById<ListView>(Resource.Id.lstcontact);
-            lstbuildordercartitem.Adapter = adc = new adpcontact(this, mitems);
-            var lp = lstbuildordercartitem.LayoutParameters;
-            lp.Height = (mitems.Count * 30);
-            lstbuildordercartitem.LayoutParameters = lp;
-            lnprogress.Visibility = ViewStates.Gone;
+            catch (Exception)
+            {
+                lnprogress.Visibility = ViewStates.Gone;
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
+            }
         }
         private bool iscontactpermission()
         {

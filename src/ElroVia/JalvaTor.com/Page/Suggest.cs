@@ -78,7 +78,7 @@ namespace com.JalvaTor.com
                     var jdata = JArray.Parse(json);
 
                     JArray _UserArray = (JArray)jdata.First["addfeedback"];
-                    if (_UserArray.Count > 0)
+                    if (_UserArray.Count > 0 && Common.ConvertToInt(_UserArray[0]["status"].ToString()) > 0)
                     {
 
                         int _status = Common.ConvertToInt(_UserArray[0]["status"].ToString());
@@ -97,7 +97,7 @@ namespace com.JalvaTor.com
                 }
                 catch (Exception)
                 {
-
+                    this.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
                 }
             }
             else

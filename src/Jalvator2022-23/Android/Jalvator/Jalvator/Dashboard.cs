@@ -91,7 +91,6 @@ namespace com.JalvaTor.com
 
             getdashdetails();
 
-            getAQI();
             if (Common.ConvertToInt(Common.Getsession("userid")) > 0)
             {
                 BindIntAds();
@@ -260,6 +259,7 @@ namespace com.JalvaTor.com
                         txtcityname.Text = strcityname.ToString();
 
                         gettempdata();
+                        getAQI();
                     }
                     catch (System.Exception ex)
                     {
