@@ -55,6 +55,7 @@ namespace com.JalvaTor.com
             }
             catch (Exception)
             {
+                Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", act);
             }
             ArrayAdapter<string> adapter = new ArrayAdapter<string>(act, Android.Resource.Layout.SimpleSpinnerItem, Name);
             adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
@@ -96,7 +97,7 @@ namespace com.JalvaTor.com
             string strphone = txtphone.Text;
             try
             {
-                var url = Common.GetServiceURL() + "reqsmscode?phone=" + strphone + "&countrycode=" + strcode + "&flag=1&userid=0&email=";
+                var url = Common.GetServiceURL() + "reqsmscode?phone=" + Uri.EscapeDataString(strphone) + "&countrycode=" + strcode + "&flag=1&userid=0&email=";
                 var content = await new HttpClient().GetStringAsync(url);
                 var getallalerts = (JArray)JArray.Parse(content).First["getallalerts"];
                 if (getallalerts.Count > 0 && Common.ConvertToInt(Convert.ToString(getallalerts[0]["userid"])) > 0)

@@ -40,16 +40,23 @@ namespace com.JalvaTor.com
         }
         private async void Btnresend_Click(object sender, EventArgs e)
         {
-            string email = "";
-            string url = Common.GetServiceURL() + "reqsmscode?phone=" + strnumber + "&countrycode=" + strcode + "&flag=1&userid=0&email=" + email;
-            HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
-            JArray a = (JArray)JArray.Parse(response).First["getallalerts"];
-            if (a.Count > 0)
+            try
             {
-                int status = Common.ConvertToInt(a[0]["status"].ToString());
-                struserid = a[0]["userid"].ToString();
-                smscode = (a[0]["smscode"].ToString());
+                string email = "";
+                string url = Common.GetServiceURL() + "reqsmscode?phone=" + Uri.EscapeDataString(strnumber) + "&countrycode=" + strcode + "&flag=1&userid=0&email=" + email;
+                HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
+                JArray a = (JArray)JArray.Parse(response).First["getallalerts"];
+                if (a.Count > 0)
+                {
+                    int status = Common.ConvertToInt(a[0]["status"].ToString());
+                    struserid = a[0]["userid"].ToString();
+                    smscode = (a[0]["smscode"].ToString());
 
+                }
+            }
+            catch (Exception)
+            {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
         private void Btnsumbit_Click(object sender, EventArgs e)

@@ -15,6 +15,7 @@ namespace com.JalvaTor.com
     public class splash : Activity
     {
         private ISharedPreferences prefs;
+        private bool started;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -23,6 +24,8 @@ namespace com.JalvaTor.com
         protected override void OnResume()
         {
             base.OnResume();
+            if (started) return; // one startup task, also when OnResume runs again during the delay
+            started = true;
             Task startupWork = new Task(() => { Task.Delay(1000).Wait(); });
             startupWork.ContinueWith(t =>
             {

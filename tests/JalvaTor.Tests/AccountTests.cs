@@ -73,6 +73,8 @@ public class AccountTests
         Phone.Type("txtsmscode", "1");
         Refused("btnsumbit", "Please check your verification code.");
         Assert.IsType<SMSvarificationpage>(Phone.Current);
+        Steps.ServerDown(() => Phone.Click("btnresend"));
+        Steps.Sees(NoInternet);
         Assert.Empty(Phone.Crashes);
     }
 
@@ -92,12 +94,37 @@ public class AccountTests
         Phone.Type("txtsmscode", Steps.Sms(world.Store, phone));
         Phone.Click("btnsumbit");
         Assert.IsType<ResetPassword>(Phone.Current);
-        Phone.Type("registerpassword", "newsecret9");
-        Phone.Type("resetconpass", "newsecret9");
+        Phone.Type("registerpassword", "new&secret9");
+        Phone.Type("resetconpass", "new&secret9");
         Phone.Click("Btnsubmit");
         Assert.IsType<Login>(Phone.Current);
-        lock (world.Store) Assert.Equal("newsecret9", world.Store.Users.Single(u => u.Id == id).Password);
+        lock (world.Store) Assert.Equal("new&secret9", world.Store.Users.Single(u => u.Id == id).Password);
         Assert.Equal(id, Steps.SignIn(world, phone));
+        Assert.Empty(Phone.Crashes);
+    }
+
+    [Fact]
+    public void RegisterTellsWhenTheServiceFailsAndSendsThePasswordWhole()
+    {
+        Steps.ToLogin();
+        Steps.ServerDown(() => Phone.Click("txtregister")); // no country list
+        Steps.Sees(NoInternet);
+        Phone.Press("Ok");
+        Refused("Btnsubmit", "Please enter your firstname.");
+        Phone.Back();
+        Phone.Click("txtregister");
+        var phone = Steps.NewPhone();
+        Steps.ServerDown(() => Steps.Register("Fay", $"fay{phone}@example.com", phone));
+        Steps.Sees(NoInternet);
+        Assert.Equal(Android.Views.ViewStates.Gone, Phone.Current.FindViewById(Resource.Id.loading).Visibility);
+        Phone.Press("Ok");
+
+        Phone.Type("registerpassword", "p&ss#word9");
+        Phone.Type("editText6", "p&ss#word9");
+        Phone.Click("Btnsubmit");
+        Phone.Press("Yes");
+        Assert.IsType<SMSvarificationpage>(Phone.Current);
+        lock (world.Store) Assert.Equal(("p&ss#word9", "4"), world.Store.Users.Where(u => u.Phone == phone).Select(u => (u.Password, u.CountryId)).Single());
         Assert.Empty(Phone.Crashes);
     }
 
@@ -131,6 +158,8 @@ public class AccountTests
         lock (world.Store) Assert.DoesNotContain(world.Store.Users, u => u.Email == "eve@example.com");
         Assert.Empty(Phone.Crashes);
     }
+
+    static readonly string NoInternet = Common.Nointernettitle() + ": " + Common.Nointernetdesc();
 
     // Taps the button and expects the dialog with this message, then closes it.
     static void Refused(string button, string message)

@@ -10,6 +10,8 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.Core.View;
 using AndroidX.Fragment.App;
+using Fragment = AndroidX.Fragment.App.Fragment;
+using FragmentManager = AndroidX.Fragment.App.FragmentManager;
 using AndroidX.ViewPager.Widget;
 
 namespace com.JalvaTor.com

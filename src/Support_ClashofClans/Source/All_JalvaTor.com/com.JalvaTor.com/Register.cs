@@ -114,6 +114,7 @@ namespace com.JalvaTor.com
             }
             catch (Exception)
             {
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
             ArrayAdapter<string> adapter = new ArrayAdapter<string>(this, Android.Resource.Layout.SimpleSpinnerItem, Name);
             adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
@@ -153,7 +154,7 @@ namespace com.JalvaTor.com
             EditText txtcountryccode = FindViewById<EditText>(Resource.Id.txtcountrycode);
             EditText txtphone = FindViewById<EditText>(Resource.Id.registernumber);
             var newcountrycode = FindViewById<Spinner>(Resource.Id.spnewcountrycode);
-            var selectcountrycode = newcountrycode.SelectedItem.ToString();
+            var selectcountrycode = Common.ConvertToString(newcountrycode.SelectedItem);
 
             // if validation failed, then display alert message
             if (txtfirstname.Text == string.Empty)
@@ -197,7 +198,7 @@ namespace com.JalvaTor.com
                 AlertDialog("Warning", "Confirm password doesn't match with your entered password.", "ok");
                 return;
             }
-            if (selectcountrycode.Equals("Code"))
+            if (selectcountrycode.Equals("Code") || selectcountrycode == string.Empty)
             {
                 AlertDialog("Warning", "Please select proper country code.", "ok");
                 return;
@@ -230,95 +231,104 @@ namespace com.JalvaTor.com
         {
             var loading1 = FindViewById<LinearLayout>(Resource.Id.loading);
             loading1.Visibility = Android.Views.ViewStates.Visible;
-            int status = 0;
-            var url = Common.GetServiceURL() + "insertUpdateUser?fname=" + strfirstname + "&lname=" + strlastname + "&email=" + stremail + "&phone=" + strphone + "&password=" + strpass + "&userId=0&countrycode=" + strcode + "&deviceid=0";
-            var post = new HttpClient();
-            var content = await post.GetStringAsync(url);
-            var result = JArray.Parse(content);
-            var insertuser = (JArray)result.First["inseruser"];
-
-            if (insertuser.Count > 0)
+            try
             {
+                int status = 0;
+                var url = Common.GetServiceURL() + "insertUpdateUser?fname=" + Uri.EscapeDataString(strfirstname) + "&lname=" + Uri.EscapeDataString(strlastname) + "&email=" + Uri.EscapeDataString(stremail) + "&phone=" + Uri.EscapeDataString(strphone) + "&password=" + Uri.EscapeDataString(strpass) + "&userId=0&countrycode=" + strcode + "&deviceid=0";
+                var post = new HttpClient();
+                var content = await post.GetStringAsync(url);
+                var result = JArray.Parse(content);
+                var insertuser = (JArray)result.First["inseruser"];
 
-
-                status = Common.ConvertToInt(Convert.ToString(insertuser[0]["status"]));
-
-                if (status.ToString() == "-1")
+                if (insertuser.Count > 0)
                 {
-                    var url1 = Common.GetServiceURL() + "reqsmscode?phone=" + strphone + "&countrycode=" + strcode + "&flag=1&userid=" + status.ToString() + "&email=" + stremail;
-                    var post1 = new HttpClient();
-                    var content1 = await post1.GetStringAsync(url1);
-                    var result1 = JArray.Parse(content1);
-                    var getresetpassword = (JArray)result1.First["getallalerts"];
 
-                    if (getresetpassword.Count > 0)
+
+                    status = Common.ConvertToInt(Convert.ToString(insertuser[0]["status"]));
+
+                    if (status.ToString() == "-1")
                     {
-                        var status1 = Convert.ToString(getresetpassword[0]["status"]);
+                        var url1 = Common.GetServiceURL() + "reqsmscode?phone=" + Uri.EscapeDataString(strphone) + "&countrycode=" + strcode + "&flag=1&userid=" + status.ToString() + "&email=" + Uri.EscapeDataString(stremail);
+                        var post1 = new HttpClient();
+                        var content1 = await post1.GetStringAsync(url1);
+                        var result1 = JArray.Parse(content1);
+                        var getresetpassword = (JArray)result1.First["getallalerts"];
 
-                        userid = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["userid"]));
+                        if (getresetpassword.Count > 0)
+                        {
+                            var status1 = Convert.ToString(getresetpassword[0]["status"]);
 
-                        smscode = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["smscode"]));
+                            userid = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["userid"]));
 
+                            smscode = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["smscode"]));
+
+                        }
+                        else
+                        {
+                            loading1.Visibility = Android.Views.ViewStates.Gone;
+                            AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok");
+                            return;
+                        }
+                        loading1.Visibility = Android.Views.ViewStates.Gone;
+                        Intent intent = new Intent(this, typeof(SMSvarificationpage));
+                        var codedetails = userid.ToString() + "~" + smscode.ToString() + "~" + strcode + "~" + strphone + "~" + status.ToString() + "~" + stremail;
+                        intent.PutExtra("codedetails", codedetails);
+                        StartActivity(intent);
+                        OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
                     }
                     else
                     {
-                        AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok");
-                        return;
+                        var url1 = Common.GetServiceURL() + "reqsmscode?phone=" + Uri.EscapeDataString(strphone) + "&countrycode=" + strcode + "&flag=1&userid=" + status.ToString() + "&email=" + Uri.EscapeDataString(stremail);
+                        var post1 = new HttpClient();
+                        var content1 = await post1.GetStringAsync(url1);
+                        var result1 = JArray.Parse(content1);
+                        var getresetpassword = (JArray)result1.First["getallalerts"];
+
+                        if (getresetpassword.Count > 0)
+                        {
+                            var status1 = Convert.ToString(getresetpassword[0]["status"]);
+
+                            userid = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["userid"]));
+
+                            smscode = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["smscode"]));
+
+                        }
+                        else
+                        {
+                            loading1.Visibility = Android.Views.ViewStates.Gone;
+                            AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok");
+                            return;
+                        }
+                        loading1.Visibility = Android.Views.ViewStates.Gone;
+                        Intent intent = new Intent(this, typeof(SMSvarificationpage));
+                        var codedetails = userid.ToString() + "~" + smscode.ToString() + "~" + strcode + "~" + strphone + "~" + status.ToString() + "~" + stremail;
+                        intent.PutExtra("codedetails", codedetails);
+                        StartActivity(intent);
+                        OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
                     }
+
                     loading1.Visibility = Android.Views.ViewStates.Gone;
-                    Intent intent = new Intent(this, typeof(SMSvarificationpage));
-                    var codedetails = userid.ToString() + "~" + smscode.ToString() + "~" + strcode + "~" + strphone + "~" + status.ToString() + "~" + stremail;
-                    intent.PutExtra("codedetails", codedetails);
-                    StartActivity(intent);
-                    OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
                 }
                 else
                 {
-                    var url1 = Common.GetServiceURL() + "reqsmscode?phone=" + strphone + "&countrycode=" + strcode + "&flag=1&userid=" + status.ToString() + "&email=" + stremail;
-                    var post1 = new HttpClient();
-                    var content1 = await post1.GetStringAsync(url1);
-                    var result1 = JArray.Parse(content1);
-                    var getresetpassword = (JArray)result1.First["getallalerts"];
-
-                    if (getresetpassword.Count > 0)
-                    {
-                        var status1 = Convert.ToString(getresetpassword[0]["status"]);
-
-                        userid = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["userid"]));
-
-                        smscode = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["smscode"]));
-
-                    }
-                    else
-                    {
-                        AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok");
-                        return;
-                    }
                     loading1.Visibility = Android.Views.ViewStates.Gone;
-                    Intent intent = new Intent(this, typeof(SMSvarificationpage));
-                    var codedetails = userid.ToString() + "~" + smscode.ToString() + "~" + strcode + "~" + strphone + "~" + status.ToString() + "~" + stremail;
-                    intent.PutExtra("codedetails", codedetails);
-                    StartActivity(intent);
-                    OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
+                    AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok");
+
+                    return;
+
+
+
                 }
 
+
+                SaveImageReq(bp, status.ToString() + ".Jpg");
                 loading1.Visibility = Android.Views.ViewStates.Gone;
             }
-            else
+            catch (Exception)
             {
                 loading1.Visibility = Android.Views.ViewStates.Gone;
-                AlertDialog("Error", "Your mobile number " + strcode + " " + strphone + " is not registered with us.", "Ok");
-
-                return;
-
-
-
+                AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
-
-
-            SaveImageReq(bp, status.ToString() + ".Jpg");
-            loading1.Visibility = Android.Views.ViewStates.Gone;
-
         }
         private void close()
         {

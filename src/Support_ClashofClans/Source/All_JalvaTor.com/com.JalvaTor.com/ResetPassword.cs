@@ -64,14 +64,14 @@ namespace com.JalvaTor.com
             {
                 try
                 {
-                    var url = Common.GetServiceURL() + "resetpassword?phone=" + strnumber + "&password=" + txtconpass.Text + "&userid=" + struserid;
+                    var url = Common.GetServiceURL() + "resetpassword?phone=" + Uri.EscapeDataString(strnumber) + "&password=" + Uri.EscapeDataString(txtconpass.Text) + "&userid=" + struserid;
 
                     var post = new HttpClient();
                     var content = await post.GetStringAsync(url);
                     var result = JArray.Parse(content);
                     var resetpassword = (JArray)result.First["resetpassword"];
 
-                    if (resetpassword.Count > 0)
+                    if (resetpassword.Count > 0 && Convert.ToString(resetpassword[0]["status"]) == "1")
                     {
                         var status = Common.ConvertToInt(Convert.ToString(resetpassword[0]["status"]));
                         AlertDialog("Success", "Your JalvaTor password has been successfully reset. Your are now ready to signin using new password.", "ok");
