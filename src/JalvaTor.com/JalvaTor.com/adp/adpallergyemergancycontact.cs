@@ -391,7 +391,7 @@ namespace com.JalvaTor.com
 
                     JArray jsonarray = (JArray)JArray.Parse(json).First["insertemmergency"];
 
-                    if (jsonarray.Count > 0)
+                    if (jsonarray.Count > 0 && Common.ConvertToInt(jsonarray[0]["status"].ToString()) > 0)
                     {
                         var secitem = jsonarray[0];
 

@@ -728,7 +728,7 @@ namespace com.JalvaTor.com
 
                     int userid = 0;
                     JArray jObj = (JArray)(JArray.Parse(content))[0]["insertemmergency"];
-                    if (jObj.Count > 0)
+                    if (jObj.Count > 0 && Common.ConvertToInt(jObj[0]["status"].ToString()) > 0)
                     {
                         userid = Common.ConvertToInt(jObj[0]["status"].ToString());
 
