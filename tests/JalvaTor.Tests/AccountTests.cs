@@ -74,7 +74,7 @@ public class AccountTests
         Refused("btnsumbit", "Please check your verification code.");
         Assert.IsType<SMSvarificationpage>(Phone.Current);
         Steps.ServerDown(() => Phone.Click("btnresend"));
-        Steps.Sees(NoInternet);
+        Steps.Sees(Steps.NoInternet);
         Assert.Empty(Phone.Crashes);
     }
 
@@ -108,14 +108,14 @@ public class AccountTests
     {
         Steps.ToLogin();
         Steps.ServerDown(() => Phone.Click("txtregister")); // no country list
-        Steps.Sees(NoInternet);
+        Steps.Sees(Steps.NoInternet);
         Phone.Press("Ok");
         Refused("Btnsubmit", "Please enter your firstname.");
         Phone.Back();
         Phone.Click("txtregister");
         var phone = Steps.NewPhone();
         Steps.ServerDown(() => Steps.Register("Fay", $"fay{phone}@example.com", phone));
-        Steps.Sees(NoInternet);
+        Steps.Sees(Steps.NoInternet);
         Assert.Equal(Android.Views.ViewStates.Gone, Phone.Current.FindViewById(Resource.Id.loading).Visibility);
         Phone.Press("Ok");
 
@@ -158,8 +158,6 @@ public class AccountTests
         lock (world.Store) Assert.DoesNotContain(world.Store.Users, u => u.Email == "eve@example.com");
         Assert.Empty(Phone.Crashes);
     }
-
-    static readonly string NoInternet = Common.Nointernettitle() + ": " + Common.Nointernetdesc();
 
     // Taps the button and expects the dialog with this message, then closes it.
     static void Refused(string button, string message)

@@ -72,7 +72,7 @@ public class AllergyTests
         OneAllergy();
         void Unloaded() // the form was opened while the service was down
         {
-            Sees("Check internet connectivity: It seems internet is not working and we are unable to connect with our server");
+            Sees(NoInternet);
             Phone.Press("Ok");
             Phone.Click("txtdone");
             Sees("Warning: Please select allergy type.");
@@ -211,28 +211,27 @@ public class AllergyTests
     {
         var me = OneAllergy();
         AddAllergy(5, "txtmild", "Peanuts", "Sam", "9833333333");
-        const string down = "Check internet connectivity: It seems internet is not working and we are unable to connect with our server";
         ServerDown(() => Phone.Item("lsallergy", 0)); // the contact list can't be loaded
-        Sees(down);
+        Sees(NoInternet);
         Phone.Press("Ok");
 
         Phone.Click("txtback");
         Phone.Item("lsallergy", 0);
         Phone.Click("lstemergancycontact/0/imgdelete");
         ServerDown(() => Phone.Press("Delete"));
-        Sees(down);
+        Sees(NoInternet);
         Phone.Press("Ok");
 
         Phone.Click("imgadd");
         ServerDown(() => Phone.Click("btnspecificdays")); // the existing contacts can't be loaded
-        Sees(down);
+        Sees(NoInternet);
         Phone.Press("Ok");
         Phone.Click("txtback");
         Phone.Click("imgadd");
         Phone.Click("btnspecificdays");
         Phone.Check("listview2/0/chkcheck");
         ServerDown(() => Phone.Click("txtdone"));
-        Sees(down);
+        Sees(NoInternet);
         Phone.Press("Ok");
         Assert.IsType<AddExistingContact>(Phone.Current);
 

@@ -222,18 +222,17 @@ public class FriendsTests
         int ib = Steps.SignUp(world, "Ben", ben);
         Api($"insertFriendRequest?userid={ia}&requestuserid={ib}");
         FindFriends();
-        const string unreachable = "Check internet connectivity: It seems internet is not working and we are unable to connect with our server";
         Steps.ServerDown(() => Phone.Click("btnfindinvite"));
-        Sees(unreachable);
+        Sees(NoInternet);
         Phone.Press("Ok");
         Gone("lnprogress");
         Steps.ServerDown(() => { Phone.Click("lstcontact/0/btnaddcontact"); Phone.Press("OK"); });
-        Sees(unreachable);
+        Sees(NoInternet);
         Phone.Press("Ok");
         Phone.Click("txtback");
         Phone.Click("btnfrdlist");
         Steps.ServerDown(() => { Phone.Click("l7/0/btnAccept"); Phone.Press("OK"); });
-        Sees(unreachable);
+        Sees(NoInternet);
         Assert.Empty(Phone.Crashes);
     }
 }

@@ -53,12 +53,11 @@ public class SosTests
         Steps.SignUp(world, "Ola", Steps.NewPhone());
         Phone.Click("l2");
         Steps.AddAllergy(6, "txtmedium", "Wasp sting", "Ravi", Steps.NewPhone(), shared: true);
-        var notice = Common.Nointernettitle() + ": " + Common.Nointernetdesc();
 
         void Sos(string sos, string panel)
         {
             Steps.ServerDown(() => Phone.Click(sos));
-            Steps.Sees(notice);
+            Steps.Sees(Steps.NoInternet);
             Phone.Press("Ok");
             Assert.DoesNotContain($"  {panel} (", Phone.Screen());
             Phone.Click(sos);
@@ -97,7 +96,7 @@ public class SosTests
         int shown = Phone.Dialogs.Count;
         Steps.ServerDown(() => Assert.True(Phone.WaitFor(() => Phone.Dialogs.Count >= shown + 12, 15000)));
         Assert.Equal(shown + 12, Phone.Dialogs.Count);
-        Steps.Sees(notice);
+        Steps.Sees(Steps.NoInternet);
         Assert.Empty(Phone.Crashes);
     }
 

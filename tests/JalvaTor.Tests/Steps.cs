@@ -116,6 +116,9 @@ public static class Steps
         finally { Environment.SetEnvironmentVariable("JALVATOR_SERVER", server); }
     }
 
+    // The alert a screen shows when its request to the service fails.
+    public const string NoInternet = "Check internet connectivity: It seems internet is not working and we are unable to connect with our server";
+
     // A call to the service as the app makes it (GET JalvaTor.asmx/<call>), for what a test sets up around the screens.
     public static string Service(string call) => new HttpClient().GetStringAsync(Common.GetServiceURL() + call).Result;
 }

@@ -104,7 +104,7 @@ public class TrackingTests
     {
         var me = AddTracker();
         ServerDown(() => { Phone.Click("lstracking/0/imgdelete"); Phone.Press("Delete"); });
-        Sees("Check internet connectivity: It seems internet is not working and we are unable to connect with our server");
+        Sees(NoInternet);
         Phone.Press("Ok");
         Phone.Click("lstracking/0/imgdelete");
         Sees("Delete Allergy Tracking: Are you sure you want to delete this allergy tracking ?");
