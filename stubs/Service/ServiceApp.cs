@@ -1,5 +1,5 @@
 // Replaces the app's servers (a stand-in for them): every address the app calls, over the in-memory Store.
-// GET /JalvaTor.asmx/<endpoint> (jobs.md §2), POST /JalvaTor.Ashx (photo), POST /syncno.aspx (contacts),
+// GET /JalvaTor.asmx/<endpoint>, POST /JalvaTor.Ashx (photo), POST /syncno.aspx (contacts),
 // GET /forecast/<key>/<lat>,<lng> (Dark Sky shape). Answers are JSON in the shapes and keys the app parses.
 using System.Text.Json;
 
