@@ -567,7 +567,7 @@ namespace com.JalvaTor.com
 
                     txtday.Text = System.DateTime.Now.DayOfWeek.ToString();
 
-                    var curr_temp = (int)Math.Round(Common.ConvertToDouble(((object)jsonObject["currently"]["temperature"]).ToString()));
+                    var curr_temp = (int)Math.Round(Common.ConvertToDouble(jsonObject["currently"]["temperature"].ToString()));
                     strtemp = curr_temp.ToString();
                     txttemp1.Text = (curr_temp.ToString()) + "°";
 
@@ -589,12 +589,12 @@ namespace com.JalvaTor.com
 
                     var icon = jsonObject["currently"]["icon"].ToString().Replace("-", "");
 
-                    var mintemp = (int)Math.Round(Common.ConvertToDouble(((object)jsonObject["daily"]["data"][0]["temperatureMin"]).ToString()));
+                    var mintemp = (int)Math.Round(Common.ConvertToDouble(jsonObject["daily"]["data"][0]["temperatureMin"].ToString()));
 
                     strtempmin = mintemp.ToString();
                     textmintemp.Text = ((mintemp.ToString()) + "°");
 
-                    var maxtemp = (int)Math.Round(Common.ConvertToDouble(((object)jsonObject["daily"]["data"][0]["temperatureMax"]).ToString()));
+                    var maxtemp = (int)Math.Round(Common.ConvertToDouble(jsonObject["daily"]["data"][0]["temperatureMax"].ToString()));
 
                     strtempmax = maxtemp.ToString();
                     txtmaxtemp.Text = ((maxtemp.ToString()) + "°");
@@ -972,7 +972,7 @@ namespace com.JalvaTor.com
         void HandllerNotingButton(object sender, DialogClickEventArgs e)
         {
             var alertSender = sender as AlertDialog;
-            var button = alertSender.GetButton((int)e.Which);
+            var button = alertSender.GetButton(e.Which);
         }
 
 
