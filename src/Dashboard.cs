@@ -181,7 +181,7 @@ namespace com.JalvaTor.com
         {
             if (requestCode == 1)
             {
-                if (grantResults.Length == 1 && (int)grantResults[0] == 0)//permission granted
+                if (grantResults.Length == 1 && grantResults[0] == Android.Content.PM.Permission.Granted)//permission granted
                 {
                     getlocationdetails();
                 }
@@ -281,7 +281,7 @@ namespace com.JalvaTor.com
 
         private bool islocationpermission()
         {
-            if ((int)Build.VERSION.SdkInt >= 23)//check permission then just use it
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M)//check permission then just use it
 
             {
 
@@ -740,7 +740,7 @@ namespace com.JalvaTor.com
         {
             secondUpdate++;
 
-            if (secondUpdate <= 10)
+            if (secondUpdate <= t)
             {
                 initCircularProgressBar.SetProgress(t - secondUpdate);
             }
