@@ -315,12 +315,10 @@ namespace com.JalvaTor.com
                 var strurl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
 
                 HttpClient strclient1 = new HttpClient();
-                var uri1 = strurl;
 
 
-                var webResponse1111 = await strclient1.GetStringAsync(uri1);
-                var jsonObject1 = JArray.Parse(webResponse1111);
-                var json1 = (JArray)jsonObject1.First["checksoscontact"];
+                var webResponse1111 = await strclient1.GetStringAsync(strurl);
+                var json1 = (JArray)JArray.Parse(webResponse1111).First["checksoscontact"];
                 if (json1.Count > 0)
                 {
                     if(json1[0]["status"].ToString()=="1")
@@ -406,12 +404,10 @@ namespace com.JalvaTor.com
                     var strurl = Common.GetServiceURL() + "getaqidata?latitude=" + Common.Getsession("Latitude") + "&longitude=" + Common.Getsession("Longitude");
 
                     HttpClient strclient1 = new HttpClient();
-                    var uri1 = strurl;
 
 
-                    var webResponse1111 = await strclient1.GetStringAsync(uri1);
-                    var jsonObject1 = JArray.Parse(webResponse1111);
-                    var json1 = (JArray)jsonObject1.First["getaqidata"];
+                    var webResponse1111 = await strclient1.GetStringAsync(strurl);
+                    var json1 = (JArray)JArray.Parse(webResponse1111).First["getaqidata"];
                     if (json1.Count > 0)
                     {
                         txtaqinumber.Text = json1[0]["aqi"].ToString();
@@ -683,12 +679,10 @@ namespace com.JalvaTor.com
                     var strurl = Common.GetServiceURL() + "getdashboard?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
 
                     HttpClient strclient1 = new HttpClient();
-                    var uri1 = strurl;
 
 
-                    var webResponse1111 = await strclient1.GetStringAsync(uri1);
-                    var jsonObject1 = JArray.Parse(webResponse1111);
-                    var json1 = (JArray)jsonObject1.First["getdashboard"];
+                    var webResponse1111 = await strclient1.GetStringAsync(strurl);
+                    var json1 = (JArray)JArray.Parse(webResponse1111).First["getdashboard"];
                     if (json1.Count > 0)
                     {
                         txtmyfriend.Text = json1[0]["friends"].ToString();
@@ -770,12 +764,10 @@ namespace com.JalvaTor.com
                 var strurl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + latitude + "&lng=" + longitude;
 
                 HttpClient strclient1 = new HttpClient();
-                var uri1 = strurl;
 
 
-                var webResponse1111 = await strclient1.GetStringAsync(uri1);
-                var jsonObject1 = JArray.Parse(webResponse1111);
-                var json1 = (JArray)jsonObject1.First["sendSosEmail"];
+                var webResponse1111 = await strclient1.GetStringAsync(strurl);
+                var json1 = (JArray)JArray.Parse(webResponse1111).First["sendSosEmail"];
                 if (json1.Count > 0)
                 {
                     if (json1[0]["status"].ToString() == "1")
@@ -863,8 +855,7 @@ namespace com.JalvaTor.com
 
         private int ConvertPixelsToDp(float pixelValue)
         {
-            var dp = (int)((pixelValue) / Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)((pixelValue) / Resources.DisplayMetrics.Density);
         }
 
         private void Left_drawer_DrawerOpened(object sender, DrawerLayout.DrawerOpenedEventArgs e)
