@@ -57,7 +57,7 @@ namespace com.JalvaTor.com
         AlertDialog builderads;
         string strtemp = "", strtempmin = "", strtempmax = "", strtempC = "", strtempminC = "", strtempmaxC = "";
         string strprecipitation = "", strhumidity = "", strwind = "", strwindC = "";
-        string strcityname = "", strthing = "";
+        string strcityname = "", straddress = "";
 
         System.Timers.Timer Timer;
 
@@ -213,7 +213,7 @@ namespace com.JalvaTor.com
                             {
                                 addressText.Text = "Could not find any addresses.";
                             }
-                            strthing = addressText.Text;
+                            straddress = addressText.Text;
                             Common.Setsession("Latitude", location.Latitude.ToString());
                             Common.Setsession("Longitude", location.Longitude.ToString());
                         }
@@ -238,9 +238,9 @@ namespace com.JalvaTor.com
 
                     try
                     {
-                        if (!string.IsNullOrEmpty(strthing))
+                        if (!string.IsNullOrEmpty(straddress))
                         {
-                            var locations = await Xamarin.Essentials.Geocoding.GetLocationsAsync(strthing);
+                            var locations = await Xamarin.Essentials.Geocoding.GetLocationsAsync(straddress);
                             var location = locations?.FirstOrDefault();
                             if (location != null)
                             {
@@ -314,14 +314,14 @@ namespace com.JalvaTor.com
             {
                 var strurl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
 
-                HttpClient strclient1 = new HttpClient();
+                HttpClient client = new HttpClient();
 
 
-                var webResponse1111 = await strclient1.GetStringAsync(strurl);
-                var json1 = (JArray)JArray.Parse(webResponse1111).First["checksoscontact"];
-                if (json1.Count > 0)
+                var json = await client.GetStringAsync(strurl);
+                var result = (JArray)JArray.Parse(json).First["checksoscontact"];
+                if (result.Count > 0)
                 {
-                    if(json1[0]["status"].ToString()=="1")
+                    if(result[0]["status"].ToString()=="1")
                     {
                         FnInitializeCircleBar();
                         FnStartTimer();
@@ -403,48 +403,48 @@ namespace com.JalvaTor.com
 
                     var strurl = Common.GetServiceURL() + "getaqidata?latitude=" + Common.Getsession("Latitude") + "&longitude=" + Common.Getsession("Longitude");
 
-                    HttpClient strclient1 = new HttpClient();
+                    HttpClient client = new HttpClient();
 
 
-                    var webResponse1111 = await strclient1.GetStringAsync(strurl);
-                    var json1 = (JArray)JArray.Parse(webResponse1111).First["getaqidata"];
-                    if (json1.Count > 0)
+                    var json = await client.GetStringAsync(strurl);
+                    var result = (JArray)JArray.Parse(json).First["getaqidata"];
+                    if (result.Count > 0)
                     {
-                        txtaqinumber.Text = json1[0]["aqi"].ToString();
-                        txtaqitype.Text = json1[0]["desc"].ToString();
+                        txtaqinumber.Text = result[0]["aqi"].ToString();
+                        txtaqitype.Text = result[0]["desc"].ToString();
 
-                        txtpm25.Text = json1[0]["pm25"].ToString();
-                        txto3.Text = json1[0]["o3"].ToString();
-                        txtno2.Text = json1[0]["no2"].ToString();
-                        txtso2.Text = json1[0]["so2"].ToString();
-                        txtco.Text = json1[0]["co"].ToString();
+                        txtpm25.Text = result[0]["pm25"].ToString();
+                        txto3.Text = result[0]["o3"].ToString();
+                        txtno2.Text = result[0]["no2"].ToString();
+                        txtso2.Text = result[0]["so2"].ToString();
+                        txtco.Text = result[0]["co"].ToString();
 
-                        if (json1[0]["range"].ToString() == "1")
+                        if (result[0]["range"].ToString() == "1")
                         {
                             txtaqinumber.SetTextColor(Android.Graphics.Color.ParseColor("#009966"));
                             txtaqitype.SetTextColor(Android.Graphics.Color.ParseColor("#009966"));
                         }
-                        else if (json1[0]["range"].ToString() == "2")
+                        else if (result[0]["range"].ToString() == "2")
                         {
                             txtaqinumber.SetTextColor(Android.Graphics.Color.ParseColor("#FFBA00"));
                             txtaqitype.SetTextColor(Android.Graphics.Color.ParseColor("#FFBA00"));
                         }
-                        else if (json1[0]["range"].ToString() == "3")
+                        else if (result[0]["range"].ToString() == "3")
                         {
                             txtaqinumber.SetTextColor(Android.Graphics.Color.ParseColor("#FF9933"));
                             txtaqitype.SetTextColor(Android.Graphics.Color.ParseColor("#FF9933"));
                         }
-                        else if (json1[0]["range"].ToString() == "4")
+                        else if (result[0]["range"].ToString() == "4")
                         {
                             txtaqinumber.SetTextColor(Android.Graphics.Color.ParseColor("#CC0033"));
                             txtaqitype.SetTextColor(Android.Graphics.Color.ParseColor("#CC0033"));
                         }
-                        else if (json1[0]["range"].ToString() == "5")
+                        else if (result[0]["range"].ToString() == "5")
                         {
                             txtaqinumber.SetTextColor(Android.Graphics.Color.ParseColor("#660099"));
                             txtaqitype.SetTextColor(Android.Graphics.Color.ParseColor("#660099"));
                         }
-                        else if (json1[0]["range"].ToString() == "6")
+                        else if (result[0]["range"].ToString() == "6")
                         {
                             txtaqinumber.SetTextColor(Android.Graphics.Color.ParseColor("#7E0023"));
                             txtaqitype.SetTextColor(Android.Graphics.Color.ParseColor("#7E0023"));
@@ -555,9 +555,9 @@ namespace com.JalvaTor.com
                 try
                 {
                     pg.Visibility = ViewStates.Visible;
-                    var res1 = Common.ServerURL("https://api.forecast.io/forecast/YOUR_DARKSKY_API_KEY/" + Common.Getsession("Latitude") + "," + Common.Getsession("Longitude"));
+                    var url = Common.ServerURL("https://api.forecast.io/forecast/YOUR_DARKSKY_API_KEY/" + Common.Getsession("Latitude") + "," + Common.Getsession("Longitude"));
                     HttpClient client1 = new HttpClient();
-                    var webContent1 = await client1.GetStringAsync(res1);
+                    var webContent1 = await client1.GetStringAsync(url);
 
                     var jsonObject = JObject.Parse(webContent1);
 
@@ -678,16 +678,16 @@ namespace com.JalvaTor.com
                     pg.Visibility = ViewStates.Visible;
                     var strurl = Common.GetServiceURL() + "getdashboard?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
 
-                    HttpClient strclient1 = new HttpClient();
+                    HttpClient client = new HttpClient();
 
 
-                    var webResponse1111 = await strclient1.GetStringAsync(strurl);
-                    var json1 = (JArray)JArray.Parse(webResponse1111).First["getdashboard"];
-                    if (json1.Count > 0)
+                    var json = await client.GetStringAsync(strurl);
+                    var result = (JArray)JArray.Parse(json).First["getdashboard"];
+                    if (result.Count > 0)
                     {
-                        txtmyfriend.Text = json1[0]["friends"].ToString();
-                        txtmyallergies.Text = json1[0]["sharedallergy"].ToString();
-                        txtsharedallergies.Text = json1[0]["sharedallergyother"].ToString();
+                        txtmyfriend.Text = result[0]["friends"].ToString();
+                        txtmyallergies.Text = result[0]["sharedallergy"].ToString();
+                        txtsharedallergies.Text = result[0]["sharedallergyother"].ToString();
                     }
                     pg.Visibility = ViewStates.Gone;
                 }
@@ -763,14 +763,14 @@ namespace com.JalvaTor.com
 
                 var strurl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + latitude + "&lng=" + longitude;
 
-                HttpClient strclient1 = new HttpClient();
+                HttpClient client = new HttpClient();
 
 
-                var webResponse1111 = await strclient1.GetStringAsync(strurl);
-                var json1 = (JArray)JArray.Parse(webResponse1111).First["sendSosEmail"];
-                if (json1.Count > 0)
+                var json = await client.GetStringAsync(strurl);
+                var result = (JArray)JArray.Parse(json).First["sendSosEmail"];
+                if (result.Count > 0)
                 {
-                    if (json1[0]["status"].ToString() == "1")
+                    if (result[0]["status"].ToString() == "1")
                     {
                     }
                     else
