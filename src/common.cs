@@ -466,7 +466,7 @@ namespace com.JalvaTor.com
                 case 1:
                 {
 
-                        var product1 = new Intent((Context)c, typeof(AllergyTrackingListing));
+                        var product1 = new Intent(c, typeof(AllergyTrackingListing));
                         product1.PutExtra("pid", page);
                         (c as Activity).StartActivity(product1);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
@@ -475,7 +475,7 @@ namespace com.JalvaTor.com
                 case 2:
                     {
 
-                        var product1 = new Intent((Context)c, typeof(AllergyTrackingLog));
+                        var product1 = new Intent(c, typeof(AllergyTrackingLog));
                         product1.PutExtra("pid", page);
                         (c as Activity).StartActivity(product1);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
@@ -511,7 +511,7 @@ namespace com.JalvaTor.com
                     break;
                 case 6:
                     {
-                        var product1 = new Intent((Context)c, typeof(InApp));
+                        var product1 = new Intent(c, typeof(InApp));
                         product1.PutExtra("pid", page);
                         (c as Activity).StartActivity(product1);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
@@ -567,7 +567,7 @@ namespace com.JalvaTor.com
                     break;
                 case 10:
                     {
-                        var product1 = new Intent((Context)c, typeof(about));
+                        var product1 = new Intent(c, typeof(about));
                         product1.PutExtra("pid", page);
                         (c as Activity).StartActivity(product1);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
