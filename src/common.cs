@@ -159,9 +159,8 @@ namespace com.JalvaTor.com
 
         public static string GetServiceURL()
         {
-            string s = ServerURL("http://service.example/JalvaTor.asmx/");
+            return ServerURL("http://service.example/JalvaTor.asmx/");
 
-            return s;
         }
 
         // JALVATOR_SERVER, when set, replaces the scheme and host of the addresses the app calls.
