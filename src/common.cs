@@ -465,36 +465,36 @@ namespace com.JalvaTor.com
                 case 1:
                 {
 
-                        var product1 = new Intent(c, typeof(AllergyTrackingListing));
-                        product1.PutExtra("pid", page);
-                        (c as Activity).StartActivity(product1);
+                        var intent = new Intent(c, typeof(AllergyTrackingListing));
+                        intent.PutExtra("pid", page);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                     }
                     break;
                 case 2:
                     {
 
-                        var product1 = new Intent(c, typeof(AllergyTrackingLog));
-                        product1.PutExtra("pid", page);
-                        (c as Activity).StartActivity(product1);
+                        var intent = new Intent(c, typeof(AllergyTrackingLog));
+                        intent.PutExtra("pid", page);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                     }
                     break;
                 case 3:
                     {
 
-                        var product1 = new Intent(c, typeof(Allergycard));
-                        product1.PutExtra("pid", page);
-                        (c as Activity).StartActivity(product1);
+                        var intent = new Intent(c, typeof(Allergycard));
+                        intent.PutExtra("pid", page);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                     }
                     break;
                 case 4:
                     {
 
-                        var product1 = new Intent(c, typeof(Map));
-                        product1.PutExtra("pid", page);
-                        (c as Activity).StartActivity(product1);
+                        var intent = new Intent(c, typeof(Map));
+                        intent.PutExtra("pid", page);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                     }
 
@@ -502,25 +502,25 @@ namespace com.JalvaTor.com
                 case 5:
                     {
 
-                        var product1 = new Intent(c, typeof(onboarding));
-                        product1.PutExtra("pid", page);
-                        (c as Activity).StartActivity(product1);
+                        var intent = new Intent(c, typeof(onboarding));
+                        intent.PutExtra("pid", page);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                     }
                     break;
                 case 6:
                     {
-                        var product1 = new Intent(c, typeof(InApp));
-                        product1.PutExtra("pid", page);
-                        (c as Activity).StartActivity(product1);
+                        var intent = new Intent(c, typeof(InApp));
+                        intent.PutExtra("pid", page);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                     }
                     break;
                 case 7:
                     {
-                        var product1 = new Intent(c, typeof(Suggest));
-                        product1.PutExtra("pid", page);
-                        (c as Activity).StartActivity(product1);
+                        var intent = new Intent(c, typeof(Suggest));
+                        intent.PutExtra("pid", page);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
 
                     }
@@ -566,9 +566,9 @@ namespace com.JalvaTor.com
                     break;
                 case 10:
                     {
-                        var product1 = new Intent(c, typeof(about));
-                        product1.PutExtra("pid", page);
-                        (c as Activity).StartActivity(product1);
+                        var intent = new Intent(c, typeof(about));
+                        intent.PutExtra("pid", page);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
 
                     }
@@ -585,45 +585,45 @@ namespace com.JalvaTor.com
             {
                 case 0:
                     {
-                        var product1 = new Intent(c, typeof(Dashboard));
+                        var intent = new Intent(c, typeof(Dashboard));
 
 
-                        (c as Activity).StartActivity(product1);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                         
                         break;
                     }
                 case 1://Send back to Dashboard Screen
                     {
-                        var product1 = new Intent(c, typeof(Dashboard));
+                        var intent = new Intent(c, typeof(Dashboard));
 
 
-                        (c as Activity).StartActivity(product1);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                         break;
                     }
                 case 2:
                     {
-                        var product1 = new Intent(c, typeof(AllergyListing));
-                        (c as Activity).StartActivity(product1);
+                        var intent = new Intent(c, typeof(AllergyListing));
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                         break;
                     }
                 case 3:
                     {
-                        var product1 = new Intent(c, typeof(Friends));
+                        var intent = new Intent(c, typeof(Friends));
 
 
-                        (c as Activity).StartActivity(product1);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                         break;
                     }
                 case 4:
                     {
-                        var product1 = new Intent(c, typeof(Network));
+                        var intent = new Intent(c, typeof(Network));
 
 
-                        (c as Activity).StartActivity(product1);
+                        (c as Activity).StartActivity(intent);
                         (c as Activity).OverridePendingTransition(global::Android.Resource.Animation.FadeIn, global::Android.Resource.Animation.FadeOut);
                         break;
                     }
