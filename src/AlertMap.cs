@@ -163,7 +163,7 @@ namespace com.JalvaTor.com
         private async void HandllerNotingButton(object sender, DialogClickEventArgs e)
         {
             Android.App.AlertDialog alertDialog = sender as Android.App.AlertDialog;
-            Android.Widget.Button gogele = alertDialog.GetButton((int)e.Which);
+            Android.Widget.Button gogele = alertDialog.GetButton(e.Which);
             gogele.Click += BtnClicked_Click;
 
         }

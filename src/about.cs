@@ -68,7 +68,7 @@ namespace com.JalvaTor.com
         private void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
             AlertDialog d = sender as AlertDialog;
-            d.GetButton((int)e.Which);
+            d.GetButton(e.Which);
         }
 
         private void Txtback_Click(object sender, EventArgs e)
