@@ -56,8 +56,7 @@ namespace com.JalvaTor.com
 
         void AlertDialog(String maintitle, String message, String btntext)
         {
-            AlertDialog.Builder builder1 = new AlertDialog.Builder(this);
-            AlertDialog aleritdialog = builder1.Create();
+            AlertDialog aleritdialog = new AlertDialog.Builder(this).Create();
 
             aleritdialog.SetMessage(message);
             aleritdialog.SetTitle(maintitle);

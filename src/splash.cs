@@ -43,8 +43,7 @@ namespace com.JalvaTor.com
                 string checkStr = ap.getAccessKey();
                 if (checkStr == "")
                 {
-                    string value = "1";
-                    ap.saveAccessKey(value); //Save Preference
+                    ap.saveAccessKey("1"); //Save Preference
                     this.StartActivity(new Intent(Android.App.Application.Context, typeof(presignup)));
                 }
                 else
@@ -57,8 +56,7 @@ namespace com.JalvaTor.com
         }
         private int ConvertPixelsToDp(float pixelValue)
         {
-            var dp = (int)((pixelValue) / Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)((pixelValue) / Resources.DisplayMetrics.Density);
         }
         public class AppPreferences
         {
