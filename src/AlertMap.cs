@@ -163,8 +163,8 @@ namespace com.JalvaTor.com
         private async void HandllerNotingButton(object sender, DialogClickEventArgs e)
         {
             Android.App.AlertDialog alertDialog = sender as Android.App.AlertDialog;
-            Android.Widget.Button gogele = alertDialog.GetButton(e.Which);
-            gogele.Click += BtnClicked_Click;
+            Android.Widget.Button button = alertDialog.GetButton(e.Which);
+            button.Click += BtnClicked_Click;
 
         }
         private void BtnClicked_Click(object sender, EventArgs e)

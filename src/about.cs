@@ -32,8 +32,8 @@ namespace com.JalvaTor.com
 
             SetContentView(Resource.Layout.aboutlayout);
 
-            var abouttneulayout = FindViewById<LinearLayout>(Resource.Id.aboutmainlayoyt);
-            abouttneulayout.Visibility = ViewStates.Visible;
+            var aboutmainlayout = FindViewById<LinearLayout>(Resource.Id.aboutmainlayoyt);
+            aboutmainlayout.Visibility = ViewStates.Visible;
             TextView Txtback = FindViewById<TextView>(Resource.Id.aboutbackbtn);
             Txtback.Click += Txtback_Click;
             
@@ -48,9 +48,9 @@ namespace com.JalvaTor.com
             else
             {
                 AlertDialog("Check internet connectivity", "It seems internet is not working and we are unable to connect with our server", "Ok");
-                abouttneulayout.Visibility = ViewStates.Gone;
+                aboutmainlayout.Visibility = ViewStates.Gone;
             }
-            abouttneulayout.Visibility = ViewStates.Gone;
+            aboutmainlayout.Visibility = ViewStates.Gone;
 
         }
 
