@@ -273,7 +273,7 @@ namespace com.JalvaTor.com
                 var httpClientread = new HttpClient();
                 var readresults = await httpClientread.GetStringAsync(responceonread_url);
                 var readroot = (JArray)JArray.Parse(readresults).First["checksoscontact"];
-                if (((JArray)readroot).Count > 0)
+                if (readroot.Count > 0)
                 {
                     if (readroot[0]["status"].ToString() == "1")
                     {
@@ -572,7 +572,7 @@ namespace com.JalvaTor.com
         }
         void handllerNotingButton(Object sender, DialogClickEventArgs e)
         {
-            (sender as Android.App.AlertDialog).GetButton((int)e.Which);
+            (sender as Android.App.AlertDialog).GetButton(e.Which);
         }
 
         private void Txtback_Click(object sender, EventArgs e)
