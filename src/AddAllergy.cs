@@ -588,13 +588,13 @@ namespace com.JalvaTor.com
             ImageView img = FindViewById<ImageView>(Resource.Id.imgon);
             if (((ImageView)sender).Tag.ToString() == "1")
             {
-                img.SetImageResource(2131231231);
+                img.SetImageResource(Resource.Drawable.on_click);
                 Isshare = 1;
                 img.Tag = "2";
             }
             else
             {
-                img.SetImageResource(2131231230);
+                img.SetImageResource(Resource.Drawable.off_click);
                 Isshare = 0;
                 img.Tag = "1";
             }
@@ -627,34 +627,34 @@ namespace com.JalvaTor.com
             TextView txtfamily = FindViewById<TextView>(Resource.Id.txtfamily);
             TextView txtfriend = FindViewById<TextView>(Resource.Id.txtfriends);
 
-            txthospital.SetBackgroundResource(2131230852);
-            txtdoctor.SetBackgroundResource(2131230852);
-            txtfamily.SetBackgroundResource(2131230852);
-            txtfriend.SetBackgroundResource(2131230852);
+            txthospital.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtdoctor.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtfamily.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtfriend.SetBackgroundResource(Resource.Drawable.icon_normal);
 
             if (tag == "1" || tag.ToUpper() == "HOSPITAL")
             {
                 sharetype = 1;
                 strsharetype = "Hospital";
-                txthospital.SetBackgroundResource(2131231179);
+                txthospital.SetBackgroundResource(Resource.Drawable.medium);
             }
             if (tag == "2" || tag.ToUpper() == "DOCTOR")
             {
                 sharetype = 2;
                 strsharetype = "Doctor";
-                txtdoctor.SetBackgroundResource(2131231179);
+                txtdoctor.SetBackgroundResource(Resource.Drawable.medium);
             }
             if (tag == "3" || tag.ToUpper() == "FAMILY")
             {
                 sharetype = 3;
                 strsharetype = "Family";
-                txtfamily.SetBackgroundResource(2131231179);
+                txtfamily.SetBackgroundResource(Resource.Drawable.medium);
             }
             if (tag == "4" || tag.ToUpper() == "FRIEND")
             {
                 sharetype = 4;
                 strsharetype = "Friend";
-                txtfriend.SetBackgroundResource(2131231179);
+                txtfriend.SetBackgroundResource(Resource.Drawable.medium);
             }
         }
 
@@ -671,46 +671,46 @@ namespace com.JalvaTor.com
             TextView txtmedium = FindViewById<TextView>(Resource.Id.txtmedium);
             TextView txthigh = FindViewById<TextView>(Resource.Id.txthigh);
             TextView txtsevere = FindViewById<TextView>(Resource.Id.txtsevere);
-            txtmild.SetBackgroundResource(2131230852);
-            txtlow.SetBackgroundResource(2131230852);
-            txtmedium.SetBackgroundResource(2131230852);
-            txthigh.SetBackgroundResource(2131230852);
-            txtsevere.SetBackgroundResource(2131230852);
+            txtmild.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtlow.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtmedium.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txthigh.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtsevere.SetBackgroundResource(Resource.Drawable.icon_normal);
 
             if (tag == "1" || tag.ToUpper() == "MILD")
             {
                 imagestring = "A1";
                 severity = 1;
                 strseverity = "Mild";
-                txtmild.SetBackgroundResource(2131231185);
+                txtmild.SetBackgroundResource(Resource.Drawable.mild);
             }
             if (tag == "2" || tag.ToUpper() == "LOW")
             {
                 imagestring = "A2";
                 severity = 2;
                 strseverity = "Low";
-                txtlow.SetBackgroundResource(2131231165);
+                txtlow.SetBackgroundResource(Resource.Drawable.low);
             }
             if (tag == "3" || tag.ToUpper() == "MEDIUM")
             {
                 imagestring = "A3";
                 severity = 3;
                 strseverity = "Medium";
-                txtmedium.SetBackgroundResource(2131231179);
+                txtmedium.SetBackgroundResource(Resource.Drawable.medium);
             }
             if (tag == "4" || tag.ToUpper() == "HIGH")
             {
                 imagestring = "A4";
                 severity = 4;
                 strseverity = "High";
-                txthigh.SetBackgroundResource(2131230951);
+                txthigh.SetBackgroundResource(Resource.Drawable.high_active);
             }
             if (tag == "5" || tag.ToUpper() == "SEVERE")
             {
                 imagestring = "A5";
                 severity = 5;
                 strseverity = "Severe";
-                txtsevere.SetBackgroundResource(2131231270);
+                txtsevere.SetBackgroundResource(Resource.Drawable.severe);
             }
         }
        
