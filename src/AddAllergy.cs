@@ -269,13 +269,13 @@ namespace com.JalvaTor.com
         {
             try
             {
-                string responceonread_url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-                var httpClientread = new HttpClient();
-                var readresults = await httpClientread.GetStringAsync(responceonread_url);
-                var readroot = (JArray)JArray.Parse(readresults).First["checksoscontact"];
-                if (readroot.Count > 0)
+                string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                var httpClient = new HttpClient();
+                var json = await httpClient.GetStringAsync(url);
+                var jsonarray = (JArray)JArray.Parse(json).First["checksoscontact"];
+                if (jsonarray.Count > 0)
                 {
-                    if (readroot[0]["status"].ToString() == "1")
+                    if (jsonarray[0]["status"].ToString() == "1")
                     {
                         FnInitializeCircleBar();
                         FnStartTimer();
@@ -360,13 +360,13 @@ namespace com.JalvaTor.com
             {
                 string lat = Common.Getsession("Latitude");
                 string lon = Common.Getsession("Longitude");
-                string strurlres = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + Uri.EscapeDataString(Common.ConvertToString(lat)) + "&lng=" + Uri.EscapeDataString(Common.ConvertToString(lon));
-                var httpClientres = new HttpClient();
-                var mdocsres = await httpClientres.GetStringAsync(strurlres);
-                JArray codesellist = (JArray)JArray.Parse(mdocsres).First["sendSosEmail"];
-                if (codesellist.Count > 0)
+                string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + Uri.EscapeDataString(Common.ConvertToString(lat)) + "&lng=" + Uri.EscapeDataString(Common.ConvertToString(lon));
+                var httpClient = new HttpClient();
+                var json = await httpClient.GetStringAsync(url);
+                JArray jsonarray = (JArray)JArray.Parse(json).First["sendSosEmail"];
+                if (jsonarray.Count > 0)
                 {
-                    string str = codesellist[0]["status"].ToString();
+                    string str = jsonarray[0]["status"].ToString();
                     if (str == "1")
                     {
 
@@ -389,20 +389,20 @@ namespace com.JalvaTor.com
 
         private void L1_Click(object sender, EventArgs e)
         {
-            string url = ((LinearLayout)sender).Tag.ToString();
-            if (url == "1")
+            string tag = ((LinearLayout)sender).Tag.ToString();
+            if (tag == "1")
             {
                 var Act = new Intent(this, typeof(Dashboard));
                 this.StartActivity(Act);
                 this.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
             }
-            if (url == "2")
+            if (tag == "2")
             {
                 var Act = new Intent(this, typeof(AllergyListing));
                 this.StartActivity(Act);
                 this.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
             }
-            if (url == "3")
+            if (tag == "3")
             {
                 var Act = new Intent(this, typeof(Friends));
                 this.StartActivity(Act);
@@ -410,7 +410,7 @@ namespace com.JalvaTor.com
 
             }
 
-            if (url == "4")
+            if (tag == "4")
             {
                 var Act = new Intent(this, typeof(Network));
                 this.StartActivity(Act);
@@ -660,8 +660,8 @@ namespace com.JalvaTor.com
 
         private void Txtmild_Click(object sender, EventArgs e)
         {
-            string rag = ((TextView)sender).Tag.ToString();
-            bindallergyseverity(rag);
+            string tag = ((TextView)sender).Tag.ToString();
+            bindallergyseverity(tag);
         }
         public void bindallergyseverity(string tag)
         {
