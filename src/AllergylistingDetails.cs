@@ -478,7 +478,7 @@ namespace com.JalvaTor.com
         void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
             var dialog = sender as AlertDialog;
-            var positiveButton = dialog.GetButton((int)e.Which);
+            var positiveButton = dialog.GetButton(e.Which);
         }
 
         private void AlertDialog(string maintitle, string message, string btntext)
