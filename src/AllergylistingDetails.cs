@@ -291,25 +291,25 @@ namespace com.JalvaTor.com
                     mitems = new List<Structureemergancycontact>();
                     foreach (JObject result in JArray.Parse(content))
                     {
-                        foreach (KeyValuePair<String, JToken> notification in result)
+                        foreach (KeyValuePair<String, JToken> item in result)
                         {
-                            var _myS1Array = notification.Value.ToArray();
-                            for (int i = 0; i < _myS1Array.Length; i++)
+                            var items = item.Value.ToArray();
+                            for (int i = 0; i < items.Length; i++)
                             {
                                 mitems.Add(new Structureemergancycontact
                                 {
-                                    emergencyId = Common.ConvertToInt(_myS1Array[i]["emergencyId"].ToString()),
-                                    contactTo = _myS1Array[i]["contactTo"].ToString(),
-                                    contactName = _myS1Array[i]["contactName"].ToString(),
-                                    countryId = _myS1Array[i]["countryId"].ToString(),
-                                    contactCode = _myS1Array[i]["contactCode"].ToString(),
-                                    contactPhone = _myS1Array[i]["contactPhone"].ToString(),
-                                    contactEmail = _myS1Array[i]["contactEmail"].ToString(),
-                                    allergyId = _myS1Array[i]["allergyId"].ToString(),
-                                    extuserId = _myS1Array[i]["extuserId"].ToString(),
-                                    isemergencyid = _myS1Array[i]["isemergencyid"].ToString(),
-                                    image = _myS1Array[i]["image"].ToString(),
-                                    isnodelete = _myS1Array[i]["isnodelete"].ToString()
+                                    emergencyId = Common.ConvertToInt(items[i]["emergencyId"].ToString()),
+                                    contactTo = items[i]["contactTo"].ToString(),
+                                    contactName = items[i]["contactName"].ToString(),
+                                    countryId = items[i]["countryId"].ToString(),
+                                    contactCode = items[i]["contactCode"].ToString(),
+                                    contactPhone = items[i]["contactPhone"].ToString(),
+                                    contactEmail = items[i]["contactEmail"].ToString(),
+                                    allergyId = items[i]["allergyId"].ToString(),
+                                    extuserId = items[i]["extuserId"].ToString(),
+                                    isemergencyid = items[i]["isemergencyid"].ToString(),
+                                    image = items[i]["image"].ToString(),
+                                    isnodelete = items[i]["isnodelete"].ToString()
                                 });
                             }
                             break;
@@ -496,13 +496,13 @@ namespace com.JalvaTor.com
         {
             builderpopdays.Show();
 
-            Button btntheraphy = popdays.FindViewById<Button>(Resource.Id.btnspecificdays);
-            btntheraphy.Click -= Specificdays_Click;
-            btntheraphy.Click += Specificdays_Click;
+            Button btnspecificdays = popdays.FindViewById<Button>(Resource.Id.btnspecificdays);
+            btnspecificdays.Click -= Specificdays_Click;
+            btnspecificdays.Click += Specificdays_Click;
 
-            Button btnroom = popdays.FindViewById<Button>(Resource.Id.btndaysinterval);
-            btnroom.Click -= Daysinterval_Click;
-            btnroom.Click += Daysinterval_Click;
+            Button btndaysinterval = popdays.FindViewById<Button>(Resource.Id.btndaysinterval);
+            btndaysinterval.Click -= Daysinterval_Click;
+            btndaysinterval.Click += Daysinterval_Click;
 
 
             ImageView imgcan = popdays.FindViewById<ImageView>(Resource.Id.imgcan);
@@ -562,10 +562,10 @@ namespace com.JalvaTor.com
             {
                 try
                 {
-                    string url1 = Common.GetServiceURL() + "getCountryList";
+                    string url = Common.GetServiceURL() + "getCountryList";
 
                     HttpClient client = new HttpClient();
-                    var content = await client.GetStringAsync(url1);
+                    var content = await client.GetStringAsync(url);
 
                     foreach (JObject result in JArray.Parse(content))
                     {
