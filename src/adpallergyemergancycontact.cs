@@ -132,10 +132,9 @@ namespace com.JalvaTor.com
             builderpopEmecontact.SetCanceledOnTouchOutside(false);
 
 
-            var myValue = ((Android.Views.View)sender).Tag;
 
 
-            string strval = myValue.ToString();
+            string strval = ((Android.Views.View)sender).Tag.ToString();
             EmergancyContactid = Common.ConvertToInt(strval.Split(':')[0]);
             AllergyID = Common.ConvertToInt(strval.Split(':')[1]);
 
@@ -180,9 +179,8 @@ namespace com.JalvaTor.com
                         foreach (var jsonOrders in jsonOrdersArray)
                         {
 
-                            var kv = jsonOrders;
 
-                            var items = kv.Value.ToArray();
+                            var items = jsonOrders.Value.ToArray();
                             for (int i = 0; i < items.Length; i++)
                             {
                                 txtcode.Text = strselectcountryid;
@@ -292,9 +290,8 @@ namespace com.JalvaTor.com
                             ID.Add("0");
                             Code.Add("0");
 
-                            var kv = jsonOrders;
 
-                            var items = kv.Value.ToArray();
+                            var items = jsonOrders.Value.ToArray();
                             for (int i = 0; i < items.Length; i++)
                             {
                                 Name.Add(@items[i]["Name"].ToString() + " ( "+ @items[i]["countryCode"].ToString()  + " )");
@@ -393,9 +390,8 @@ namespace com.JalvaTor.com
 
                     if (jsonarray.Count > 0 && Common.ConvertToInt(jsonarray[0]["status"].ToString()) > 0)
                     {
-                        var secitem = jsonarray[0];
 
-                        var status = Common.ConvertToInt(@secitem["status"].ToString());
+                        var status = Common.ConvertToInt(jsonarray[0]["status"].ToString());
 
                         AlertDialog("success", "Your emergency contact was Updated successfully.", "ok");
                     }
@@ -430,8 +426,7 @@ namespace com.JalvaTor.com
         private void Txthospital_Click(object sender, EventArgs e)
         {
 
-            var myValue = ((Android.Views.View)sender).Tag;
-            string strval = myValue.ToString();
+            string strval = ((Android.Views.View)sender).Tag.ToString();
 
             TextView txthospital = popEmecontact.FindViewById<TextView>(Resource.Id.txthospital);
             TextView txtdoctor = popEmecontact.FindViewById<TextView>(Resource.Id.txtdoctor);
@@ -511,9 +506,8 @@ namespace com.JalvaTor.com
 
         private void Imgdelete_Click(object sender, EventArgs e)
         {
-            var myValue = ((Android.Views.View)sender).Tag;
 
-            string strval = myValue.ToString();
+            string strval = ((Android.Views.View)sender).Tag.ToString();
             EmergancyContactid = Common.ConvertToInt(strval.Split(':')[0]);
             extuserid = Common.ConvertToInt(strval.Split(':')[1]);
 
@@ -554,9 +548,8 @@ namespace com.JalvaTor.com
 
                 if (jsonarray.Count > 0)
                 {
-                    var secitem = jsonarray[0];
 
-                    status = Common.ConvertToInt(@secitem["status"].ToString());
+                    status = Common.ConvertToInt(jsonarray[0]["status"].ToString());
 
                     AlertDialog("Success", "Contact Delete Successfully.", "ok");
 
