@@ -174,13 +174,13 @@ namespace com.JalvaTor.com
                     string strurl = Common.GetServiceURL() + "getemergencybyid?Emergancyid=" + EmergancyContactid.ToString();
                     var json = await new HttpClient().GetStringAsync(strurl);
 
-                    foreach (JObject jsonOrdersArray in JArray.Parse(json))
+                    foreach (JObject result in JArray.Parse(json))
                     {
-                        foreach (var jsonOrders in jsonOrdersArray)
+                        foreach (var item in result)
                         {
 
 
-                            var items = jsonOrders.Value.ToArray();
+                            var items = item.Value.ToArray();
                             for (int i = 0; i < items.Length; i++)
                             {
                                 txtcode.Text = strselectcountryid;
@@ -282,16 +282,16 @@ namespace com.JalvaTor.com
                     string strurl = Common.GetServiceURL() + "getCountryList";
                     var json = await new HttpClient().GetStringAsync(strurl);
 
-                    foreach (JObject jsonOrdersArray in JArray.Parse(json))
+                    foreach (JObject result in JArray.Parse(json))
                     {
-                        foreach (var jsonOrders in jsonOrdersArray)
+                        foreach (var item in result)
                         {
                             Name.Add("Code");
                             ID.Add("0");
                             Code.Add("0");
 
 
-                            var items = jsonOrders.Value.ToArray();
+                            var items = item.Value.ToArray();
                             for (int i = 0; i < items.Length; i++)
                             {
                                 Name.Add(@items[i]["Name"].ToString() + " ( "+ @items[i]["countryCode"].ToString()  + " )");
@@ -403,9 +403,9 @@ namespace com.JalvaTor.com
                     clearall();
                     builderpopEmecontact.Hide();
 
-                    Intent intent_msg = new Intent(context, typeof(AllergylistingDetails));
-                    intent_msg.PutExtra("AllerrgyID", AllergyID + "~" + AllergylistingDetails.frdcount);
-                    context.StartActivity(intent_msg);
+                    Intent intent = new Intent(context, typeof(AllergylistingDetails));
+                    intent.PutExtra("AllerrgyID", AllergyID + "~" + AllergylistingDetails.frdcount);
+                    context.StartActivity(intent);
                     context.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
 
 
@@ -553,11 +553,11 @@ namespace com.JalvaTor.com
 
                     AlertDialog("Success", "Contact Delete Successfully.", "ok");
 
-                    Intent intent_msg = new Intent(context, typeof(AllergylistingDetails));
-                    string sttaa = Common.ConvertToInt(AllergylistingDetails.AllergyID).ToString() + "~" + Common.ConvertToInt(AllergylistingDetails.frdcount).ToString();
+                    Intent intent = new Intent(context, typeof(AllergylistingDetails));
+                    string allid = Common.ConvertToInt(AllergylistingDetails.AllergyID).ToString() + "~" + Common.ConvertToInt(AllergylistingDetails.frdcount).ToString();
 
-                    intent_msg.PutExtra("AllerrgyID", sttaa);
-                    context.StartActivity(intent_msg);
+                    intent.PutExtra("AllerrgyID", allid);
+                    context.StartActivity(intent);
                     context.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
                 }
             }
