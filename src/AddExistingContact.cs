@@ -314,7 +314,7 @@ namespace com.JalvaTor.com
         private void handllerNotingButton(Object sender, DialogClickEventArgs e)
         {
             var dialog = sender as AlertDialog;
-            dialog.GetButton((int)e.Which);
+            dialog.GetButton(e.Which);
         }
         private void AlertDialog(String maintitle, String message, String btntext)
         {
