@@ -18,7 +18,7 @@ namespace com.JalvaTor.com
     {
         private int AllergyID;
         private int status;
-        string sideorderitemids = "";
+        string selectedids = "";
 
 
 
@@ -78,8 +78,8 @@ namespace com.JalvaTor.com
             }
             else
             {
-                Intent Addres = new Intent(this, typeof(Login));
-                this.StartActivity(Addres);
+                Intent intent = new Intent(this, typeof(Login));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
             }
         }
@@ -88,9 +88,9 @@ namespace com.JalvaTor.com
             try
             {
 
-                string getLatestVersionUrl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
                 HttpClient hc = new HttpClient();
-                var result = (JArray)JArray.Parse(await hc.GetStringAsync(getLatestVersionUrl)).First["checksoscontact"];
+                var result = (JArray)JArray.Parse(await hc.GetStringAsync(url)).First["checksoscontact"];
                 if (result.Count > 0)
                 {
                     string val = result[0]["status"].ToString();
@@ -186,9 +186,9 @@ namespace com.JalvaTor.com
 
                 String latitude = Common.Getsession("Latitude");
                 String longitute = Common.Getsession("Longitude");
-                string getLatestVersionUrl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + latitude + "&lng=" + longitute;
+                string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + latitude + "&lng=" + longitute;
                 HttpClient hc = new HttpClient();
-                var result = (JArray)JArray.Parse(await hc.GetStringAsync(getLatestVersionUrl)).First["sendSosEmail"];
+                var result = (JArray)JArray.Parse(await hc.GetStringAsync(url)).First["sendSosEmail"];
                 if (result.Count > 0)
                 {
                     string val = result[0]["status"].ToString();
@@ -218,26 +218,26 @@ namespace com.JalvaTor.com
         }
         private void L1_Click(object sender, EventArgs e)
         {
-            string getval = ((LinearLayout)sender).Tag.ToString();
-            if (getval == "1")
+            string tag = ((LinearLayout)sender).Tag.ToString();
+            if (tag == "1")
             {
                 Intent Dashboard = new Intent(this, typeof(Dashboard));
                 this.StartActivity(Dashboard);
                 OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
             }
-            if (getval == "2")
+            if (tag == "2")
             {
                 Intent Records = new Intent(this, typeof(AllergyListing));
                 this.StartActivity(Records);
                 OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
             }
-            if (getval == "3")
+            if (tag == "3")
             {
                 Intent Friends = new Intent(this, typeof(Friends));
                 this.StartActivity(Friends);
                 OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
             }
-            if (getval == "4")
+            if (tag == "4")
             {
                 Intent Network = new Intent(this, typeof(Network));
                 this.StartActivity(Network);
@@ -253,27 +253,27 @@ namespace com.JalvaTor.com
                 try
                 {
                     LTpg.Visibility = ViewStates.Visible;
-                    string getLatestUrl = Common.GetServiceURL() + "getExistingEmmergencyContactList?allergyid=" + AllergyID.ToString() + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                    string url = Common.GetServiceURL() + "getExistingEmmergencyContactList?allergyid=" + AllergyID.ToString() + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
                     HttpClient hc = new HttpClient();
-                    var getResult = await hc.GetStringAsync(getLatestUrl);
+                    var json = await hc.GetStringAsync(url);
                     mitems = new List<Structureexsitngcontact>();
-                    foreach (JObject oValue in JArray.Parse(getResult))
+                    foreach (JObject result in JArray.Parse(json))
                     {
-                        foreach (KeyValuePair<string, JToken> item in oValue)
+                        foreach (KeyValuePair<string, JToken> item in result)
                         {
-                            JToken[] medicinedic1;
-                            medicinedic1 = item.Value.ToArray();
-                            for (int j = 0; j < medicinedic1.Length; j++)
+                            JToken[] items;
+                            items = item.Value.ToArray();
+                            for (int j = 0; j < items.Length; j++)
                             {
                                 mitems.Add(new Structureexsitngcontact
                                 {
-                                    Name = medicinedic1[j]["Name"].ToString(),
-                                    phone = medicinedic1[j]["phone"].ToString(),
-                                    extuserid = medicinedic1[j]["extuserid"].ToString(),
-                                    isemergencyId = medicinedic1[j]["isemergencyId"].ToString(),
-                                    emergencyId = medicinedic1[j]["emergencyId"].ToString(),
-                                    image = medicinedic1[j]["image"].ToString(),
-                                    contactto = medicinedic1[j]["contactto"].ToString()
+                                    Name = items[j]["Name"].ToString(),
+                                    phone = items[j]["phone"].ToString(),
+                                    extuserid = items[j]["extuserid"].ToString(),
+                                    isemergencyId = items[j]["isemergencyId"].ToString(),
+                                    emergencyId = items[j]["emergencyId"].ToString(),
+                                    image = items[j]["image"].ToString(),
+                                    contactto = items[j]["contactto"].ToString()
                                 });
                             }
                             break;
@@ -327,24 +327,24 @@ namespace com.JalvaTor.com
         }
         private async void Txtdone_Click(object sender, EventArgs e)
         {
-            sideorderitemids = adpexstingcontact.emergencyId;
+            selectedids = adpexstingcontact.emergencyId;
             LinearLayout LTpg = FindViewById<LinearLayout>(Resource.Id.pg);
-            if (sideorderitemids.Length > 0)
+            if (selectedids.Length > 0)
             {
-                string[] medicinedic = sideorderitemids.Split(",,");
-                foreach (string item in medicinedic)
+                string[] ids = selectedids.Split(",,");
+                foreach (string item in ids)
                 {
                     if (Common.IsNetworkAvailable(this))
                     {
                         LTpg.Visibility = ViewStates.Visible;
                         try
                         {
-                            string getLatestUrl = Common.GetServiceURL() + "insertEmmergency?allergyid=" + AllergyID.ToString() + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&extuserids=" + item;
+                            string url = Common.GetServiceURL() + "insertEmmergency?allergyid=" + AllergyID.ToString() + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&extuserids=" + item;
                             HttpClient hc = new HttpClient();
-                            var getResult = (JArray)JArray.Parse(await hc.GetStringAsync(getLatestUrl)).First["insertEmmergency"];
-                            if (getResult.Count > 0)
+                            var result = (JArray)JArray.Parse(await hc.GetStringAsync(url)).First["insertEmmergency"];
+                            if (result.Count > 0)
                             {
-                                status = Common.ConvertToInt(getResult[0]["status"].ToString());
+                                status = Common.ConvertToInt(result[0]["status"].ToString());
                             }
 
                         }
@@ -382,9 +382,9 @@ namespace com.JalvaTor.com
         }
         private void Txtback_Click(object sender, EventArgs e)
         {
-            Intent Dashboard = new Intent(this, typeof(AllergylistingDetails));
-            Dashboard.PutExtra("AllerrgyID", AllergyID.ToString() + "~" + frdcount.ToString());
-            this.StartActivity(Dashboard);
+            Intent intent = new Intent(this, typeof(AllergylistingDetails));
+            intent.PutExtra("AllerrgyID", AllergyID.ToString() + "~" + frdcount.ToString());
+            this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
         }
     }
