@@ -100,8 +100,8 @@ namespace com.JalvaTor.com
             }
             else
             {
-                Intent classname = new Intent(this, typeof(Login));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(Login));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
         }
@@ -250,27 +250,27 @@ namespace com.JalvaTor.com
             if (tag == "1")
             {
 
-                Intent classname = new Intent(this, typeof(Dashboard));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(Dashboard));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
             if (tag == "2")
             {
 
-                Intent classname = new Intent(this, typeof(AllergyListing));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(AllergyListing));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
             if (tag == "3")
             {
-                Intent classname = new Intent(this, typeof(Friends));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(Friends));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
             if (tag == "4")
             {
-                Intent classname = new Intent(this, typeof(Network));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(Network));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
         }
@@ -625,9 +625,9 @@ namespace com.JalvaTor.com
         }
         private void Specificdays_Click(object sender, EventArgs e)
         {
-            Intent classname = new Intent(this, typeof(AddExistingContact));
-            classname.PutExtra("AllerrgyID", AllergyID.ToString()+"~"+ frdcount.ToString());
-            this.StartActivity(classname);
+            Intent intent = new Intent(this, typeof(AddExistingContact));
+            intent.PutExtra("AllerrgyID", AllergyID.ToString()+"~"+ frdcount.ToString());
+            this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
         }
 
@@ -640,9 +640,9 @@ namespace com.JalvaTor.com
                 return;
             }
             string allid = Common.ConvertToInt(AllergyID).ToString() + "~" + Common.ConvertToInt(frdcount).ToString();
-            Intent classname = new Intent(this, typeof(ShareYourAllergy));
-            classname.PutExtra("AllerrgyID", allid);
-            this.StartActivity(classname);
+            Intent intent = new Intent(this, typeof(ShareYourAllergy));
+            intent.PutExtra("AllerrgyID", allid);
+            this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
         }
 
@@ -828,16 +828,16 @@ namespace com.JalvaTor.com
         private void Txtedit_Click(object sender, EventArgs e)
         {
             string allid = AllergyID.ToString() + "~" + frdcount.ToString();
-            Intent classname = new Intent(this, typeof(EditAllergy));
-            classname.PutExtra("AllerrgyID", allid);
-            this.StartActivity(classname);
+            Intent intent = new Intent(this, typeof(EditAllergy));
+            intent.PutExtra("AllerrgyID", allid);
+            this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
         }
 
         private void Txtback_Click(object sender, EventArgs e)
         {
-            Intent classname = new Intent(this, typeof(AllergyListing));
-            this.StartActivity(classname);
+            Intent intent = new Intent(this, typeof(AllergyListing));
+            this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
         }
     }
