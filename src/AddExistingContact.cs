@@ -372,9 +372,9 @@ namespace com.JalvaTor.com
                 {
 
                     AlertDialog("", "Your emergency contacts added successfully", "Ok");
-                    Intent lstng = new Intent(this, typeof(AllergylistingDetails));
-                    lstng.PutExtra("AllerrgyID", AllergyID.ToString() + "~" + frdcount.ToString());
-                    this.StartActivity(lstng);
+                    Intent intent = new Intent(this, typeof(AllergylistingDetails));
+                    intent.PutExtra("AllerrgyID", AllergyID.ToString() + "~" + frdcount.ToString());
+                    this.StartActivity(intent);
                     OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
                 }
             }
