@@ -269,13 +269,13 @@ namespace com.JalvaTor.com
         {
             try
             {
-                string responceonread_url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-                var httpClientread = new HttpClient();
-                var readresults = await httpClientread.GetStringAsync(responceonread_url);
-                var readroot = (JArray)JArray.Parse(readresults).First["checksoscontact"];
-                if (((JArray)readroot).Count > 0)
+                string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
+                var httpClient = new HttpClient();
+                var json = await httpClient.GetStringAsync(url);
+                var jsonarray = (JArray)JArray.Parse(json).First["checksoscontact"];
+                if (jsonarray.Count > 0)
                 {
-                    if (readroot[0]["status"].ToString() == "1")
+                    if (jsonarray[0]["status"].ToString() == "1")
                     {
                         FnInitializeCircleBar();
                         FnStartTimer();
@@ -360,13 +360,13 @@ namespace com.JalvaTor.com
             {
                 string lat = Common.Getsession("Latitude");
                 string lon = Common.Getsession("Longitude");
-                string strurlres = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + Uri.EscapeDataString(Common.ConvertToString(lat)) + "&lng=" + Uri.EscapeDataString(Common.ConvertToString(lon));
-                var httpClientres = new HttpClient();
-                var mdocsres = await httpClientres.GetStringAsync(strurlres);
-                JArray codesellist = (JArray)JArray.Parse(mdocsres).First["sendSosEmail"];
-                if (codesellist.Count > 0)
+                string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + Uri.EscapeDataString(Common.ConvertToString(lat)) + "&lng=" + Uri.EscapeDataString(Common.ConvertToString(lon));
+                var httpClient = new HttpClient();
+                var json = await httpClient.GetStringAsync(url);
+                JArray jsonarray = (JArray)JArray.Parse(json).First["sendSosEmail"];
+                if (jsonarray.Count > 0)
                 {
-                    string str = codesellist[0]["status"].ToString();
+                    string str = jsonarray[0]["status"].ToString();
                     if (str == "1")
                     {
 
@@ -389,20 +389,20 @@ namespace com.JalvaTor.com
 
         private void L1_Click(object sender, EventArgs e)
         {
-            string url = ((LinearLayout)sender).Tag.ToString();
-            if (url == "1")
+            string tag = ((LinearLayout)sender).Tag.ToString();
+            if (tag == "1")
             {
                 var Act = new Intent(this, typeof(Dashboard));
                 this.StartActivity(Act);
                 this.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
             }
-            if (url == "2")
+            if (tag == "2")
             {
                 var Act = new Intent(this, typeof(AllergyListing));
                 this.StartActivity(Act);
                 this.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
             }
-            if (url == "3")
+            if (tag == "3")
             {
                 var Act = new Intent(this, typeof(Friends));
                 this.StartActivity(Act);
@@ -410,7 +410,7 @@ namespace com.JalvaTor.com
 
             }
 
-            if (url == "4")
+            if (tag == "4")
             {
                 var Act = new Intent(this, typeof(Network));
                 this.StartActivity(Act);
@@ -572,7 +572,7 @@ namespace com.JalvaTor.com
         }
         void handllerNotingButton(Object sender, DialogClickEventArgs e)
         {
-            (sender as Android.App.AlertDialog).GetButton((int)e.Which);
+            (sender as Android.App.AlertDialog).GetButton(e.Which);
         }
 
         private void Txtback_Click(object sender, EventArgs e)
@@ -588,13 +588,13 @@ namespace com.JalvaTor.com
             ImageView img = FindViewById<ImageView>(Resource.Id.imgon);
             if (((ImageView)sender).Tag.ToString() == "1")
             {
-                img.SetImageResource(2131231231);
+                img.SetImageResource(Resource.Drawable.on_click);
                 Isshare = 1;
                 img.Tag = "2";
             }
             else
             {
-                img.SetImageResource(2131231230);
+                img.SetImageResource(Resource.Drawable.off_click);
                 Isshare = 0;
                 img.Tag = "1";
             }
@@ -627,41 +627,41 @@ namespace com.JalvaTor.com
             TextView txtfamily = FindViewById<TextView>(Resource.Id.txtfamily);
             TextView txtfriend = FindViewById<TextView>(Resource.Id.txtfriends);
 
-            txthospital.SetBackgroundResource(2131230852);
-            txtdoctor.SetBackgroundResource(2131230852);
-            txtfamily.SetBackgroundResource(2131230852);
-            txtfriend.SetBackgroundResource(2131230852);
+            txthospital.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtdoctor.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtfamily.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtfriend.SetBackgroundResource(Resource.Drawable.icon_normal);
 
             if (tag == "1" || tag.ToUpper() == "HOSPITAL")
             {
                 sharetype = 1;
                 strsharetype = "Hospital";
-                txthospital.SetBackgroundResource(2131231179);
+                txthospital.SetBackgroundResource(Resource.Drawable.medium);
             }
             if (tag == "2" || tag.ToUpper() == "DOCTOR")
             {
                 sharetype = 2;
                 strsharetype = "Doctor";
-                txtdoctor.SetBackgroundResource(2131231179);
+                txtdoctor.SetBackgroundResource(Resource.Drawable.medium);
             }
             if (tag == "3" || tag.ToUpper() == "FAMILY")
             {
                 sharetype = 3;
                 strsharetype = "Family";
-                txtfamily.SetBackgroundResource(2131231179);
+                txtfamily.SetBackgroundResource(Resource.Drawable.medium);
             }
             if (tag == "4" || tag.ToUpper() == "FRIEND")
             {
                 sharetype = 4;
                 strsharetype = "Friend";
-                txtfriend.SetBackgroundResource(2131231179);
+                txtfriend.SetBackgroundResource(Resource.Drawable.medium);
             }
         }
 
         private void Txtmild_Click(object sender, EventArgs e)
         {
-            string rag = ((TextView)sender).Tag.ToString();
-            bindallergyseverity(rag);
+            string tag = ((TextView)sender).Tag.ToString();
+            bindallergyseverity(tag);
         }
         public void bindallergyseverity(string tag)
         {
@@ -671,46 +671,46 @@ namespace com.JalvaTor.com
             TextView txtmedium = FindViewById<TextView>(Resource.Id.txtmedium);
             TextView txthigh = FindViewById<TextView>(Resource.Id.txthigh);
             TextView txtsevere = FindViewById<TextView>(Resource.Id.txtsevere);
-            txtmild.SetBackgroundResource(2131230852);
-            txtlow.SetBackgroundResource(2131230852);
-            txtmedium.SetBackgroundResource(2131230852);
-            txthigh.SetBackgroundResource(2131230852);
-            txtsevere.SetBackgroundResource(2131230852);
+            txtmild.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtlow.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtmedium.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txthigh.SetBackgroundResource(Resource.Drawable.icon_normal);
+            txtsevere.SetBackgroundResource(Resource.Drawable.icon_normal);
 
             if (tag == "1" || tag.ToUpper() == "MILD")
             {
                 imagestring = "A1";
                 severity = 1;
                 strseverity = "Mild";
-                txtmild.SetBackgroundResource(2131231185);
+                txtmild.SetBackgroundResource(Resource.Drawable.mild);
             }
             if (tag == "2" || tag.ToUpper() == "LOW")
             {
                 imagestring = "A2";
                 severity = 2;
                 strseverity = "Low";
-                txtlow.SetBackgroundResource(2131231165);
+                txtlow.SetBackgroundResource(Resource.Drawable.low);
             }
             if (tag == "3" || tag.ToUpper() == "MEDIUM")
             {
                 imagestring = "A3";
                 severity = 3;
                 strseverity = "Medium";
-                txtmedium.SetBackgroundResource(2131231179);
+                txtmedium.SetBackgroundResource(Resource.Drawable.medium);
             }
             if (tag == "4" || tag.ToUpper() == "HIGH")
             {
                 imagestring = "A4";
                 severity = 4;
                 strseverity = "High";
-                txthigh.SetBackgroundResource(2131230951);
+                txthigh.SetBackgroundResource(Resource.Drawable.high_active);
             }
             if (tag == "5" || tag.ToUpper() == "SEVERE")
             {
                 imagestring = "A5";
                 severity = 5;
                 strseverity = "Severe";
-                txtsevere.SetBackgroundResource(2131231270);
+                txtsevere.SetBackgroundResource(Resource.Drawable.severe);
             }
         }
        

@@ -100,8 +100,8 @@ namespace com.JalvaTor.com
             }
             else
             {
-                Intent classname = new Intent(this, typeof(Login));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(Login));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
         }
@@ -250,27 +250,27 @@ namespace com.JalvaTor.com
             if (tag == "1")
             {
 
-                Intent classname = new Intent(this, typeof(Dashboard));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(Dashboard));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
             if (tag == "2")
             {
 
-                Intent classname = new Intent(this, typeof(AllergyListing));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(AllergyListing));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
             if (tag == "3")
             {
-                Intent classname = new Intent(this, typeof(Friends));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(Friends));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
             if (tag == "4")
             {
-                Intent classname = new Intent(this, typeof(Network));
-                this.StartActivity(classname);
+                Intent intent = new Intent(this, typeof(Network));
+                this.StartActivity(intent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
             }
         }
@@ -291,25 +291,25 @@ namespace com.JalvaTor.com
                     mitems = new List<Structureemergancycontact>();
                     foreach (JObject result in JArray.Parse(content))
                     {
-                        foreach (KeyValuePair<String, JToken> notification in result)
+                        foreach (KeyValuePair<String, JToken> item in result)
                         {
-                            var _myS1Array = notification.Value.ToArray();
-                            for (int i = 0; i < _myS1Array.Length; i++)
+                            var items = item.Value.ToArray();
+                            for (int i = 0; i < items.Length; i++)
                             {
                                 mitems.Add(new Structureemergancycontact
                                 {
-                                    emergencyId = Common.ConvertToInt(_myS1Array[i]["emergencyId"].ToString()),
-                                    contactTo = _myS1Array[i]["contactTo"].ToString(),
-                                    contactName = _myS1Array[i]["contactName"].ToString(),
-                                    countryId = _myS1Array[i]["countryId"].ToString(),
-                                    contactCode = _myS1Array[i]["contactCode"].ToString(),
-                                    contactPhone = _myS1Array[i]["contactPhone"].ToString(),
-                                    contactEmail = _myS1Array[i]["contactEmail"].ToString(),
-                                    allergyId = _myS1Array[i]["allergyId"].ToString(),
-                                    extuserId = _myS1Array[i]["extuserId"].ToString(),
-                                    isemergencyid = _myS1Array[i]["isemergencyid"].ToString(),
-                                    image = _myS1Array[i]["image"].ToString(),
-                                    isnodelete = _myS1Array[i]["isnodelete"].ToString()
+                                    emergencyId = Common.ConvertToInt(items[i]["emergencyId"].ToString()),
+                                    contactTo = items[i]["contactTo"].ToString(),
+                                    contactName = items[i]["contactName"].ToString(),
+                                    countryId = items[i]["countryId"].ToString(),
+                                    contactCode = items[i]["contactCode"].ToString(),
+                                    contactPhone = items[i]["contactPhone"].ToString(),
+                                    contactEmail = items[i]["contactEmail"].ToString(),
+                                    allergyId = items[i]["allergyId"].ToString(),
+                                    extuserId = items[i]["extuserId"].ToString(),
+                                    isemergencyid = items[i]["isemergencyid"].ToString(),
+                                    image = items[i]["image"].ToString(),
+                                    isnodelete = items[i]["isnodelete"].ToString()
                                 });
                             }
                             break;
@@ -478,7 +478,7 @@ namespace com.JalvaTor.com
         void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
             var dialog = sender as AlertDialog;
-            var positiveButton = dialog.GetButton((int)e.Which);
+            var positiveButton = dialog.GetButton(e.Which);
         }
 
         private void AlertDialog(string maintitle, string message, string btntext)
@@ -496,13 +496,13 @@ namespace com.JalvaTor.com
         {
             builderpopdays.Show();
 
-            Button btntheraphy = popdays.FindViewById<Button>(Resource.Id.btnspecificdays);
-            btntheraphy.Click -= Specificdays_Click;
-            btntheraphy.Click += Specificdays_Click;
+            Button btnspecificdays = popdays.FindViewById<Button>(Resource.Id.btnspecificdays);
+            btnspecificdays.Click -= Specificdays_Click;
+            btnspecificdays.Click += Specificdays_Click;
 
-            Button btnroom = popdays.FindViewById<Button>(Resource.Id.btndaysinterval);
-            btnroom.Click -= Daysinterval_Click;
-            btnroom.Click += Daysinterval_Click;
+            Button btndaysinterval = popdays.FindViewById<Button>(Resource.Id.btndaysinterval);
+            btndaysinterval.Click -= Daysinterval_Click;
+            btndaysinterval.Click += Daysinterval_Click;
 
 
             ImageView imgcan = popdays.FindViewById<ImageView>(Resource.Id.imgcan);
@@ -562,10 +562,10 @@ namespace com.JalvaTor.com
             {
                 try
                 {
-                    string url1 = Common.GetServiceURL() + "getCountryList";
+                    string url = Common.GetServiceURL() + "getCountryList";
 
                     HttpClient client = new HttpClient();
-                    var content = await client.GetStringAsync(url1);
+                    var content = await client.GetStringAsync(url);
 
                     foreach (JObject result in JArray.Parse(content))
                     {
@@ -625,9 +625,9 @@ namespace com.JalvaTor.com
         }
         private void Specificdays_Click(object sender, EventArgs e)
         {
-            Intent classname = new Intent(this, typeof(AddExistingContact));
-            classname.PutExtra("AllerrgyID", AllergyID.ToString()+"~"+ frdcount.ToString());
-            this.StartActivity(classname);
+            Intent intent = new Intent(this, typeof(AddExistingContact));
+            intent.PutExtra("AllerrgyID", AllergyID.ToString()+"~"+ frdcount.ToString());
+            this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
         }
 
@@ -640,9 +640,9 @@ namespace com.JalvaTor.com
                 return;
             }
             string allid = Common.ConvertToInt(AllergyID).ToString() + "~" + Common.ConvertToInt(frdcount).ToString();
-            Intent classname = new Intent(this, typeof(ShareYourAllergy));
-            classname.PutExtra("AllerrgyID", allid);
-            this.StartActivity(classname);
+            Intent intent = new Intent(this, typeof(ShareYourAllergy));
+            intent.PutExtra("AllerrgyID", allid);
+            this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
         }
 
@@ -828,16 +828,16 @@ namespace com.JalvaTor.com
         private void Txtedit_Click(object sender, EventArgs e)
         {
             string allid = AllergyID.ToString() + "~" + frdcount.ToString();
-            Intent classname = new Intent(this, typeof(EditAllergy));
-            classname.PutExtra("AllerrgyID", allid);
-            this.StartActivity(classname);
+            Intent intent = new Intent(this, typeof(EditAllergy));
+            intent.PutExtra("AllerrgyID", allid);
+            this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
         }
 
         private void Txtback_Click(object sender, EventArgs e)
         {
-            Intent classname = new Intent(this, typeof(AllergyListing));
-            this.StartActivity(classname);
+            Intent intent = new Intent(this, typeof(AllergyListing));
+            this.StartActivity(intent);
             OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
         }
     }

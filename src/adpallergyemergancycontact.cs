@@ -132,10 +132,9 @@ namespace com.JalvaTor.com
             builderpopEmecontact.SetCanceledOnTouchOutside(false);
 
 
-            var myValue = ((Android.Views.View)sender).Tag;
 
 
-            string strval = myValue.ToString();
+            string strval = ((Android.Views.View)sender).Tag.ToString();
             EmergancyContactid = Common.ConvertToInt(strval.Split(':')[0]);
             AllergyID = Common.ConvertToInt(strval.Split(':')[1]);
 
@@ -175,14 +174,13 @@ namespace com.JalvaTor.com
                     string strurl = Common.GetServiceURL() + "getemergencybyid?Emergancyid=" + EmergancyContactid.ToString();
                     var json = await new HttpClient().GetStringAsync(strurl);
 
-                    foreach (JObject jsonOrdersArray in JArray.Parse(json))
+                    foreach (JObject result in JArray.Parse(json))
                     {
-                        foreach (var jsonOrders in jsonOrdersArray)
+                        foreach (var item in result)
                         {
 
-                            var kv = jsonOrders;
 
-                            var items = kv.Value.ToArray();
+                            var items = item.Value.ToArray();
                             for (int i = 0; i < items.Length; i++)
                             {
                                 txtcode.Text = strselectcountryid;
@@ -284,17 +282,16 @@ namespace com.JalvaTor.com
                     string strurl = Common.GetServiceURL() + "getCountryList";
                     var json = await new HttpClient().GetStringAsync(strurl);
 
-                    foreach (JObject jsonOrdersArray in JArray.Parse(json))
+                    foreach (JObject result in JArray.Parse(json))
                     {
-                        foreach (var jsonOrders in jsonOrdersArray)
+                        foreach (var item in result)
                         {
                             Name.Add("Code");
                             ID.Add("0");
                             Code.Add("0");
 
-                            var kv = jsonOrders;
 
-                            var items = kv.Value.ToArray();
+                            var items = item.Value.ToArray();
                             for (int i = 0; i < items.Length; i++)
                             {
                                 Name.Add(@items[i]["Name"].ToString() + " ( "+ @items[i]["countryCode"].ToString()  + " )");
@@ -393,9 +390,8 @@ namespace com.JalvaTor.com
 
                     if (jsonarray.Count > 0 && Common.ConvertToInt(jsonarray[0]["status"].ToString()) > 0)
                     {
-                        var secitem = jsonarray[0];
 
-                        var status = Common.ConvertToInt(@secitem["status"].ToString());
+                        var status = Common.ConvertToInt(jsonarray[0]["status"].ToString());
 
                         AlertDialog("success", "Your emergency contact was Updated successfully.", "ok");
                     }
@@ -407,9 +403,9 @@ namespace com.JalvaTor.com
                     clearall();
                     builderpopEmecontact.Hide();
 
-                    Intent intent_msg = new Intent(context, typeof(AllergylistingDetails));
-                    intent_msg.PutExtra("AllerrgyID", AllergyID + "~" + AllergylistingDetails.frdcount);
-                    context.StartActivity(intent_msg);
+                    Intent intent = new Intent(context, typeof(AllergylistingDetails));
+                    intent.PutExtra("AllerrgyID", AllergyID + "~" + AllergylistingDetails.frdcount);
+                    context.StartActivity(intent);
                     context.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
 
 
@@ -430,8 +426,7 @@ namespace com.JalvaTor.com
         private void Txthospital_Click(object sender, EventArgs e)
         {
 
-            var myValue = ((Android.Views.View)sender).Tag;
-            string strval = myValue.ToString();
+            string strval = ((Android.Views.View)sender).Tag.ToString();
 
             TextView txthospital = popEmecontact.FindViewById<TextView>(Resource.Id.txthospital);
             TextView txtdoctor = popEmecontact.FindViewById<TextView>(Resource.Id.txtdoctor);
@@ -511,9 +506,8 @@ namespace com.JalvaTor.com
 
         private void Imgdelete_Click(object sender, EventArgs e)
         {
-            var myValue = ((Android.Views.View)sender).Tag;
 
-            string strval = myValue.ToString();
+            string strval = ((Android.Views.View)sender).Tag.ToString();
             EmergancyContactid = Common.ConvertToInt(strval.Split(':')[0]);
             extuserid = Common.ConvertToInt(strval.Split(':')[1]);
 
@@ -554,17 +548,16 @@ namespace com.JalvaTor.com
 
                 if (jsonarray.Count > 0)
                 {
-                    var secitem = jsonarray[0];
 
-                    status = Common.ConvertToInt(@secitem["status"].ToString());
+                    status = Common.ConvertToInt(jsonarray[0]["status"].ToString());
 
                     AlertDialog("Success", "Contact Delete Successfully.", "ok");
 
-                    Intent intent_msg = new Intent(context, typeof(AllergylistingDetails));
-                    string sttaa = Common.ConvertToInt(AllergylistingDetails.AllergyID).ToString() + "~" + Common.ConvertToInt(AllergylistingDetails.frdcount).ToString();
+                    Intent intent = new Intent(context, typeof(AllergylistingDetails));
+                    string allid = Common.ConvertToInt(AllergylistingDetails.AllergyID).ToString() + "~" + Common.ConvertToInt(AllergylistingDetails.frdcount).ToString();
 
-                    intent_msg.PutExtra("AllerrgyID", sttaa);
-                    context.StartActivity(intent_msg);
+                    intent.PutExtra("AllerrgyID", allid);
+                    context.StartActivity(intent);
                     context.OverridePendingTransition(Android.Resource.Animation.SlideInLeft, Android.Resource.Animation.SlideOutRight);
                 }
             }
