@@ -101,15 +101,15 @@ namespace com.JalvaTor.com
                         {
                             mitems.Add(new StructureAllergyDetail
                             {
-                                AllerrgyID = Common.ConvertToInt(((object)objResult[i]["allergyId"]).ToString()),
-                                TypeID = ((object)objResult[i]["TypeId"]).ToString(),
-                                allergyType = ((object)objResult[i]["allergyType"]).ToString(),
-                                allergyLevel = ((object)objResult[i]["allergyLevel"]).ToString(),
-                                isshared = Common.ConvertToInt(((object)objResult[i]["isshared"]).ToString()),
-                                image = ((object)objResult[i]["image"]).ToString(),
-                                recomed = ((object)objResult[i]["recomed"]).ToString(),
-                                notes = ((object)objResult[i]["notes"]).ToString(),
-                        shortDesc = ((object)objResult[i]["shortDesc"]).ToString()
+                                AllerrgyID = Common.ConvertToInt(objResult[i]["allergyId"].ToString()),
+                                TypeID = objResult[i]["TypeId"].ToString(),
+                                allergyType = objResult[i]["allergyType"].ToString(),
+                                allergyLevel = objResult[i]["allergyLevel"].ToString(),
+                                isshared = Common.ConvertToInt(objResult[i]["isshared"].ToString()),
+                                image = objResult[i]["image"].ToString(),
+                                recomed = objResult[i]["recomed"].ToString(),
+                                notes = objResult[i]["notes"].ToString(),
+                        shortDesc = objResult[i]["shortDesc"].ToString()
                     });
                         }
                         ListView lblsallergy = FindViewById<ListView>(Resource.Id.lblsallergy);

@@ -34,7 +34,7 @@ namespace com.JalvaTor.com
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.allergylisting);
-            RelativeLayout rlmain = (RelativeLayout)FindViewById<RelativeLayout>(Resource.Id.rlmain);
+            RelativeLayout rlmain = FindViewById<RelativeLayout>(Resource.Id.rlmain);
             rlmain.Clickable = true;
             rlmain.Click += Lnmain_Click;
             if (Common.ConvertToInt(Common.Getsession("userid")) > 0)
@@ -48,7 +48,7 @@ namespace com.JalvaTor.com
                 mInterstitialAd1 = new InterstitialAd(this);
                 mInterstitialAd1.AdUnitId = GetString(Resource.String.interestial_full_screen);
                 mInterstitialAd1.AdListener = new AdListener(this);
-                left_drawer = (DrawerLayout)FindViewById<DrawerLayout>(Resource.Id.left_drawer);
+                left_drawer = FindViewById<DrawerLayout>(Resource.Id.left_drawer);
                 left_drawer.DrawerClosed += Left_drawer_DrawerClosed;
                 left_drawer.DrawerOpened += Left_drawer_DrawerOpened;
                 ImageView imenu = FindViewById<ImageView>(Resource.Id.imenu);
@@ -103,7 +103,7 @@ namespace com.JalvaTor.com
         private void Txtlog_Click(object sender, EventArgs e)
         {
             RelativeLayout rllmain = FindViewById<RelativeLayout>(Resource.Id.rllmain);
-            ListView left_drawer_list = (ListView)FindViewById<ListView>(Resource.Id.left_drawer_list);
+            ListView left_drawer_list = FindViewById<ListView>(Resource.Id.left_drawer_list);
             rllmain.Visibility = ViewStates.Gone;
             left_drawer.CloseDrawer(left_drawer_list);
             AlertDialog.Builder alertDiag = new AlertDialog.Builder(this);
@@ -135,7 +135,7 @@ namespace com.JalvaTor.com
                 var objResult = JArray.Parse(json).First["checksoscontact"];
                 if (objResult.Count() > 0)
                 {
-                    if (((object)objResult[0]["status"]).ToString() == "1")
+                    if (objResult[0]["status"].ToString() == "1")
                     {
                         FnInitializeCircleBar();
                         FnStartTimer();
@@ -225,7 +225,7 @@ namespace com.JalvaTor.com
                 var serviceUrl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + logn;
                 var json = await new HttpClient().GetStringAsync(serviceUrl);
                 var objResult = JArray.Parse(json).First["sendSosEmail"];
-                if (objResult.Count() == 0 || ((object)objResult[0]["status"]).ToString() != "1")
+                if (objResult.Count() == 0 || objResult[0]["status"].ToString() != "1")
                 {
                     AlertDialog("Error", "We were unable to send the SOS.", "ok");
                 }
@@ -249,7 +249,7 @@ namespace com.JalvaTor.com
         private void Imenu_Click(object sender, EventArgs e)
         {
             RelativeLayout rllmain = FindViewById<RelativeLayout>(Resource.Id.rllmain);
-            ListView left_drawer_list = (ListView)FindViewById<ListView>(Resource.Id.left_drawer_list);
+            ListView left_drawer_list = FindViewById<ListView>(Resource.Id.left_drawer_list);
             rllmain.Visibility = ViewStates.Visible;
             left_drawer.OpenDrawer(left_drawer_list);
         }
@@ -269,7 +269,7 @@ namespace com.JalvaTor.com
         {
             var a = Common.ConvertToInt(apm[e.Position].Tag);
             RelativeLayout rllmain = FindViewById<RelativeLayout>(Resource.Id.rllmain);
-            ListView left_drawer_list = (ListView)FindViewById<ListView>(Resource.Id.left_drawer_list);
+            ListView left_drawer_list = FindViewById<ListView>(Resource.Id.left_drawer_list);
             rllmain.Visibility = ViewStates.Gone;
             left_drawer.CloseDrawer(left_drawer_list);
             Common.CallMenuclick(a, this, 2);
@@ -277,7 +277,7 @@ namespace com.JalvaTor.com
         private void Lnmain_Click(object sender, EventArgs e)
         {
             RelativeLayout rllmain = FindViewById<RelativeLayout>(Resource.Id.rllmain);
-            ListView left_drawer_list = (ListView)FindViewById<ListView>(Resource.Id.left_drawer_list);
+            ListView left_drawer_list = FindViewById<ListView>(Resource.Id.left_drawer_list);
             rllmain.Visibility = ViewStates.Gone;
             left_drawer.CloseDrawer(left_drawer_list);
         }
@@ -308,16 +308,16 @@ namespace com.JalvaTor.com
                             {
                                 mitems.Add(new StructureAllergylisting
                                 {
-                                    AllerrgyID = Common.ConvertToInt(((object)objResult[i]["allergyId"]).ToString()),
-                                    TypeID = ((object)objResult[i]["TypeId"]).ToString(),
-                                    allergyType = ((object)objResult[i]["allergyType"]).ToString(),
-                                    shortDesc = ((object)objResult[i]["shortDesc"]).ToString(),
-                                    notes = ((object)objResult[i]["notes"]).ToString(),
-                                    recomed = ((object)objResult[i]["recomed"]).ToString(),
-                                    isshared = Common.ConvertToInt(((object)objResult[i]["isshared"]).ToString()),
-                                    allergyLevel = ((object)objResult[i]["allergyLevel"]).ToString(),
-                                    image = ((object)objResult[i]["image"]).ToString(),
-                                    friendcount = ((object)objResult[i]["friendcount"]).ToString()
+                                    AllerrgyID = Common.ConvertToInt(objResult[i]["allergyId"].ToString()),
+                                    TypeID = objResult[i]["TypeId"].ToString(),
+                                    allergyType = objResult[i]["allergyType"].ToString(),
+                                    shortDesc = objResult[i]["shortDesc"].ToString(),
+                                    notes = objResult[i]["notes"].ToString(),
+                                    recomed = objResult[i]["recomed"].ToString(),
+                                    isshared = Common.ConvertToInt(objResult[i]["isshared"].ToString()),
+                                    allergyLevel = objResult[i]["allergyLevel"].ToString(),
+                                    image = objResult[i]["image"].ToString(),
+                                    friendcount = objResult[i]["friendcount"].ToString()
 
                                 }); ;
                             }

@@ -426,7 +426,7 @@ namespace com.JalvaTor.com
         private void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
             var btn = (Android.App.AlertDialog)sender;
-            var ss = btn.GetButton((int)e.Which);
+            var ss = btn.GetButton(e.Which);
         }
         private void Txtback_Click(object sender, EventArgs e)
         {

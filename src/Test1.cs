@@ -475,7 +475,7 @@ namespace com.JalvaTor.com
         }
         private void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
-            (sender as AlertDialog).GetButton((int)e.Which);
+            (sender as AlertDialog).GetButton(e.Which);
         }
         private void Txtback_Click(object sender, EventArgs e)
         {
