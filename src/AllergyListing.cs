@@ -171,14 +171,14 @@ namespace com.JalvaTor.com
         void FnInitializeCircleBar()
         {
             initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.circularProgress);
-            initCircularProgressBar.SetMax(10);
+            initCircularProgressBar.SetMax(t);
             initCircularProgressBar.ClearAnimation();
             initCircularProgressBar.SetTextSize(60);
             initCircularProgressBar.SetTextColor(Color.ParseColor("#000000"));
             initCircularProgressBar.SetTextTypeFaceBold();
-            initCircularProgressBar.SetProgress(10);
+            initCircularProgressBar.SetProgress(t);
             initCircularProgressBar.GetCircularProgressBar().SetCircleWidth(40);
-            initCircularProgressBar.GetCircularProgressBar().SetMax(10);
+            initCircularProgressBar.GetCircularProgressBar().SetMax(t);
             initCircularProgressBar.GetCircularProgressBar().SetPrimaryColor(Color.ParseColor("#2caab3"));
             initCircularProgressBar.GetCircularProgressBar().SetBackgroundColor(Color.ParseColor("#da2724"));
         }
@@ -198,7 +198,7 @@ namespace com.JalvaTor.com
         public void FnUpdateProgress()
         {
             secondUpdate = secondUpdate + 1;
-            if (secondUpdate <= 10)
+            if (secondUpdate <= t)
             {
                 initCircularProgressBar.SetProgress(t - secondUpdate);
             }

@@ -153,14 +153,14 @@ namespace com.JalvaTor.com
         private void FnInitializeCircleBar()
         {
             initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.actBarView);
-            initCircularProgressBar.SetMax(10);
+            initCircularProgressBar.SetMax(t);
             initCircularProgressBar.ClearAnimation();
             initCircularProgressBar.SetTextSize(60);
             initCircularProgressBar.SetTextColor(Android.Graphics.Color.ParseColor("#000000"));
             initCircularProgressBar.SetTextTypeFaceBold();
-            initCircularProgressBar.SetProgress(10);
+            initCircularProgressBar.SetProgress(t);
             initCircularProgressBar.GetCircularProgressBar().SetCircleWidth(40);
-            initCircularProgressBar.GetCircularProgressBar().SetMax(10);
+            initCircularProgressBar.GetCircularProgressBar().SetMax(t);
             initCircularProgressBar.GetCircularProgressBar().SetPrimaryColor(Android.Graphics.Color.ParseColor("#2caab3"));
             initCircularProgressBar.GetCircularProgressBar().SetBackgroundColor(Android.Graphics.Color.ParseColor("#da2724"));
         }
@@ -180,7 +180,7 @@ namespace com.JalvaTor.com
         public void FnUpdateProgress()
         {
             secondUpdate = secondUpdate + 1;
-            if (secondUpdate <= 10)
+            if (secondUpdate <= t)
             {
                 initCircularProgressBar.SetProgress(t - secondUpdate);
             }

@@ -240,7 +240,7 @@ namespace com.JalvaTor.com
 
             initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.myCircle);
 
-            initCircularProgressBar.SetMax(10);
+            initCircularProgressBar.SetMax(t);
 
             initCircularProgressBar.ClearAnimation();
 
@@ -254,7 +254,7 @@ namespace com.JalvaTor.com
 
             initCircularProgressBar.GetCircularProgressBar().SetCircleWidth(40);
 
-            initCircularProgressBar.GetCircularProgressBar().SetMax(10);
+            initCircularProgressBar.GetCircularProgressBar().SetMax(t);
 
             initCircularProgressBar.GetCircularProgressBar().SetPrimaryColor(Color.ParseColor("#2caab3"));
 
@@ -280,7 +280,7 @@ namespace com.JalvaTor.com
         {
             secondUpdate++;
 
-            if (secondUpdate <= 10)
+            if (secondUpdate <= t)
             {
                 initCircularProgressBar.SetProgress(t - secondUpdate);
             }

@@ -111,7 +111,7 @@ namespace com.JalvaTor.com
         private bool isSMSpermission()
         {
             
-            if (Android.OS.Build.VERSION.SdkInt >= (Android.OS.BuildVersionCodes)23)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
             {
                 if (AndroidX.Core.Content.ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.SendSms) == Android.Content.PM.Permission.Granted)
                 {
@@ -159,14 +159,14 @@ namespace com.JalvaTor.com
 
             initCircularProgressBar = FindViewById(Resource.Id.Initcircularbar) as InitCircularProgressClass;
 
-            initCircularProgressBar.SetMax(10);
+            initCircularProgressBar.SetMax(t);
             initCircularProgressBar.ClearAnimation();
             initCircularProgressBar.SetTextSize(60);
             initCircularProgressBar.SetTextColor(Color.ParseColor("#000000"));
             initCircularProgressBar.SetTextTypeFaceBold();
             initCircularProgressBar.SetProgress(0);
             initCircularProgressBar.GetCircularProgressBar().SetCircleWidth(40);
-            initCircularProgressBar.GetCircularProgressBar().SetMax(10);
+            initCircularProgressBar.GetCircularProgressBar().SetMax(t);
             initCircularProgressBar.GetCircularProgressBar().SetPrimaryColor(Color.ParseColor("#2caab3"));
             initCircularProgressBar.GetCircularProgressBar().SetBackgroundColor(Color.ParseColor("#da2724"));
         }
@@ -195,7 +195,7 @@ namespace com.JalvaTor.com
             secondUpdate++;
 
             // while seconds are 10 or less the circle bar is updated
-            if (secondUpdate <= 10)
+            if (secondUpdate <= t)
             {
                 // used to change in the circle bar ui
                 initCircularProgressBar.SetProgress(t - secondUpdate);
