@@ -93,21 +93,21 @@ namespace com.JalvaTor.com
             {
                 try
                 {
-                    string _data = Common.GetServiceURL() + "getAllergyTypeList";
-                    var result = await new HttpClient().GetStringAsync(_data);
+                    string url = Common.GetServiceURL() + "getAllergyTypeList";
+                    var result = await new HttpClient().GetStringAsync(url);
                     var arr = JArray.Parse(result);
                     foreach (JObject obj in arr)
                     {
 
                         foreach (var pair in obj)
                         {
-                            var using1 = pair.Value.ToArray();
+                            var objResult = pair.Value.ToArray();
                             Name.Add("Name");
                             ID.Add("0");
-                            for (int ct = 0; ct < (using1.Length); ct++)
+                            for (int ct = 0; ct < (objResult.Length); ct++)
                             {
-                                Name.Add(using1[ct]["Name"].ToString());
-                                ID.Add(using1[ct]["typeId"].ToString());
+                                Name.Add(objResult[ct]["Name"].ToString());
+                                ID.Add(objResult[ct]["typeId"].ToString());
                             }
                             break;
                         }
@@ -144,23 +144,23 @@ namespace com.JalvaTor.com
             {
                 try
                 {
-                    string _data = Common.GetServiceURL() + "getCountryList";
-                    var result = await new HttpClient().GetStringAsync(_data);
+                    string url = Common.GetServiceURL() + "getCountryList";
+                    var result = await new HttpClient().GetStringAsync(url);
                     var arr = JArray.Parse(result);
                     foreach (JObject obj in arr)
                     {
 
                         foreach (var pair in obj)
                         {
-                            var using1 = pair.Value.ToArray();
+                            var objResult = pair.Value.ToArray();
                             Name1.Add("Code");
                             ID1.Add("0");
                             Code1.Add("0");
-                            for (int ct = 0; ct < (using1.Length); ct++)
+                            for (int ct = 0; ct < (objResult.Length); ct++)
                             {
-                                Name1.Add(using1[ct]["Name"].ToString()+" ( "+using1[ct]["countryCode"].ToString()+" )");
-                                ID1.Add(using1[ct]["countryid"].ToString());
-                                Code1.Add(using1[ct]["countryCode"].ToString());
+                                Name1.Add(objResult[ct]["Name"].ToString()+" ( "+objResult[ct]["countryCode"].ToString()+" )");
+                                ID1.Add(objResult[ct]["countryid"].ToString());
+                                Code1.Add(objResult[ct]["countryCode"].ToString());
                             }
                             break;
                         }
@@ -306,10 +306,10 @@ namespace com.JalvaTor.com
                 string _URL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")) + "&lat="+lat+"&lng="+lng;
                 var result = await new HttpClient().GetStringAsync(_URL);
                 var Jarr1 = JArray.Parse(result);
-                JArray gerjD1 = (JArray)Jarr1.First["sendSosEmail"];
-                if (gerjD1.Count > 0)
+                JArray sosresult = (JArray)Jarr1.First["sendSosEmail"];
+                if (sosresult.Count > 0)
                 {
-                    if (gerjD1[0]["status"].ToString() == "1")
+                    if (sosresult[0]["status"].ToString() == "1")
                     {
                     }
                     else
@@ -411,19 +411,19 @@ namespace com.JalvaTor.com
                     string _URL = Common.GetServiceURL()+ "insertUpdateAllergy?allergytype="+ strselectAllergyID + "&shortdesc="+Uri.EscapeDataString(Common.ConvertToString(txtshort.Text))+ "&notes="+Uri.EscapeDataString(Common.ConvertToString(txtnotes.Text))+ "&recomed="+Uri.EscapeDataString(Common.ConvertToString(txtrecommed.Text))+ "&userid="+Common.ConvertToInt(Common.Getsession("userid"))+ "&allergyid="+allergyid+ "&isshared="+Isshare+"&level="+strseverity;
                     var result = await new HttpClient().GetStringAsync(_URL);
                     var Jarr1 = JArray.Parse(result);
-                    JArray gerjD1 = (JArray)Jarr1.First["inserallergy"];
-                    if (gerjD1.Count > 0)
+                    JArray allergyresult = (JArray)Jarr1.First["inserallergy"];
+                    if (allergyresult.Count > 0)
                     {
-                        allergyid = Common.ConvertToInt(gerjD1[0]["status"].ToString());
+                        allergyid = Common.ConvertToInt(allergyresult[0]["status"].ToString());
                     }
                     code.Text = strselectcountryid;
                     _URL = Common.GetServiceURL()+ "insertUpdateEmmergency?allergyid="+allergyid+ "&emergencyid=0&contactto="+sharetype+ "&contactname="+Uri.EscapeDataString(Common.ConvertToString(txtname.Text))+ "&contactphone="+Uri.EscapeDataString(Common.ConvertToString(Number.Text))+ "&countrycode="+strselectcountryid+ "&contactemail="+Uri.EscapeDataString(txtemail.Text)+ "&userid="+Common.ConvertToInt(Common.Getsession("userid"))+ "&extuserid=0&isextemergencyid=0";
                     result = await new HttpClient().GetStringAsync(_URL);
                     Jarr1 = JArray.Parse(result);
-                    JArray gerjD2 = (JArray)Jarr1.First["insertemmergency"];
-                    if (gerjD2.Count > 0)
+                    JArray emergencyresult = (JArray)Jarr1.First["insertemmergency"];
+                    if (emergencyresult.Count > 0)
                     {
-                        var status = Common.ConvertToInt(gerjD2[0]["status"].ToString());
+                        var status = Common.ConvertToInt(emergencyresult[0]["status"].ToString());
                         if (status > 0)
                             AlertDialog("success", "Your allergy was added successfully.", "ok");
                         else
@@ -452,19 +452,19 @@ namespace com.JalvaTor.com
         }
         private void AlertDialog(string maintitle, string message, string btntext)
         {
-            var input = new AlertDialog.Builder(this).Create();
-            input.Window.SetGravity(Android.Views.GravityFlags.Center);
-            input.SetMessage(message);
-            input.SetTitle(maintitle);
+            var dialog = new AlertDialog.Builder(this).Create();
+            dialog.Window.SetGravity(Android.Views.GravityFlags.Center);
+            dialog.SetMessage(message);
+            dialog.SetTitle(maintitle);
             if (maintitle == "success")
             {
-                input.SetButton(btntext, handllerSuccess);
+                dialog.SetButton(btntext, handllerSuccess);
             }
             else
             {
-                input.SetButton(btntext, handllerNotingButton);
+                dialog.SetButton(btntext, handllerNotingButton);
             }
-            input.Show();
+            dialog.Show();
         }
         private void handllerSuccess(object sender, DialogClickEventArgs e)
         {
@@ -485,18 +485,18 @@ namespace com.JalvaTor.com
         }
         private void Imgon_Click(object sender, EventArgs e)
         {
-            ImageView imagebutton1 = FindViewById<ImageView>(Resource.Id.imgon);
+            ImageView imgon = FindViewById<ImageView>(Resource.Id.imgon);
             if (((ImageView)sender).Tag.ToString() == "1")
             {
-                imagebutton1.SetImageResource(Resource.Drawable.offb);
+                imgon.SetImageResource(Resource.Drawable.offb);
                 Isshare = 1;
-                imagebutton1.Tag = "2";
+                imgon.Tag = "2";
             }
             else
             {
-                imagebutton1.SetImageResource(Resource.Drawable.on);
+                imgon.SetImageResource(Resource.Drawable.on);
                 Isshare = 0;
-                imagebutton1.Tag = "1";
+                imgon.Tag = "1";
             }
         }
         private void Txthospital_Click(object sender, EventArgs e)
@@ -507,25 +507,25 @@ namespace com.JalvaTor.com
         public void bindshare(string tag)
         {
 
-            var txtmild = FindViewById<TextView>(Resource.Id.txtdoctor);
-            var txtdoctor = FindViewById<TextView>(Resource.Id.txtmild);
+            var txtdoctor = FindViewById<TextView>(Resource.Id.txtdoctor);
+            var txthospital = FindViewById<TextView>(Resource.Id.txtmild);
             var txtfamily = FindViewById<TextView>(Resource.Id.txtfamily);
             var txtfriend = FindViewById<TextView>(Resource.Id.txtfriend);
-            txtmild.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
             txtdoctor.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
+            txthospital.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
             txtfamily.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
             txtfriend.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
             if (tag == "1" || tag.ToUpper() == "HOSPITAL")
             {
                 sharetype = 1;
                 strsharetype = "Hospital";
-                txtdoctor.SetBackgroundResource(Resource.Drawable.san);
+                txthospital.SetBackgroundResource(Resource.Drawable.san);
             }
             if (tag == "2" || tag.ToUpper() == "DOCTOR")
             {   
                 sharetype = 2;
                 strsharetype = "Doctor";
-                txtmild.SetBackgroundResource(Resource.Drawable.san);
+                txtdoctor.SetBackgroundResource(Resource.Drawable.san);
             }
             if (tag == "3" || tag.ToUpper() == "FAMILY")
             {
@@ -551,15 +551,15 @@ namespace com.JalvaTor.com
         {
 
             var txtmild = FindViewById<TextView>(Resource.Id.txtani);
-            var txtdoctor = FindViewById<TextView>(Resource.Id.txtdrug);
-            var txtfamily = FindViewById<TextView>(Resource.Id.txtfood);
-            var txtfriend = FindViewById<TextView>(Resource.Id.txtother);
-            var txtshare = FindViewById<TextView>(Resource.Id.txtinsect);
+            var txtlow = FindViewById<TextView>(Resource.Id.txtdrug);
+            var txtmedium = FindViewById<TextView>(Resource.Id.txtfood);
+            var txthigh = FindViewById<TextView>(Resource.Id.txtother);
+            var txtsevere = FindViewById<TextView>(Resource.Id.txtinsect);
             txtmild.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
-            txtdoctor.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
-            txtfamily.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
-            txtfriend.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
-            txtshare.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
+            txtlow.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
+            txtmedium.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
+            txthigh.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
+            txtsevere.SetBackgroundResource(Resource.Drawable.roundcdrolbtn);
             if (tag == "1" || tag.ToUpper() == "MILD")
             {
                 imagestring = "A1";
@@ -572,28 +572,28 @@ namespace com.JalvaTor.com
                 imagestring = "A2";
                 severity = 2;
                 strseverity = "Low";
-                txtdoctor.SetBackgroundResource(Resource.Drawable.syellow);
+                txtlow.SetBackgroundResource(Resource.Drawable.syellow);
             }
             if (tag == "3" || tag.ToUpper() == "MEDIUM")
             {
                 imagestring = "A3";
                 severity = 3;
                 strseverity = "Medium";
-                txtfamily.SetBackgroundResource(Resource.Drawable.san);
+                txtmedium.SetBackgroundResource(Resource.Drawable.san);
             }
             if (tag == "4" || tag.ToUpper() == "HIGH")
             {
                 imagestring = "A4";
                 severity = 4;
                 strseverity = "High";
-                txtfriend.SetBackgroundResource(Resource.Drawable.sorange);
+                txthigh.SetBackgroundResource(Resource.Drawable.sorange);
             }
             if (tag == "5" || tag.ToUpper() == "SEVERE")
             {
                 imagestring = "A5";
                 severity = 5;
                 strseverity = "Severe";
-                txtshare.SetBackgroundResource(Resource.Drawable.sred);
+                txtsevere.SetBackgroundResource(Resource.Drawable.sred);
             }
 
         }
