@@ -113,12 +113,12 @@ namespace com.JalvaTor.com
             try
             {
                 string API_URL = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
-                var responselng = await new HttpClient().GetStringAsync(API_URL);
-                JArray rentarray = (JArray)JArray.Parse(responselng).First["checksoscontact"];
+                var json = await new HttpClient().GetStringAsync(API_URL);
+                JArray result = (JArray)JArray.Parse(json).First["checksoscontact"];
 
-                if (rentarray.Count > 0)
+                if (result.Count > 0)
                 {
-                    if (rentarray[0]["status"].ToString() == "1")
+                    if (result[0]["status"].ToString() == "1")
                     {
                         FnInitializeCircleBar();
                         FnStartTimer();
@@ -205,9 +205,9 @@ namespace com.JalvaTor.com
                 string Latitude = Common.Getsession("Latitude");
                 string Longitude = Common.Getsession("Longitude");
                 string API_URL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + Latitude + "&lng=" + Longitude;
-                var responselng = await new HttpClient().GetStringAsync(API_URL);
-                JArray rentarray = (JArray)JArray.Parse(responselng).First["sendSosEmail"];
-                if (rentarray.Count == 0 || rentarray[0]["status"].ToString() != "1")
+                var json = await new HttpClient().GetStringAsync(API_URL);
+                JArray result = (JArray)JArray.Parse(json).First["sendSosEmail"];
+                if (result.Count == 0 || result[0]["status"].ToString() != "1")
                 {
                     AlertDialog("Error", "We were unable to send the SOS.", "ok");
                 }
@@ -226,22 +226,22 @@ namespace com.JalvaTor.com
                 try
                 {
                     string API_URL = Common.GetServiceURL() + "getAllergybyId?allergyid=" + AllergyID.ToString();
-                    var responselng = await new HttpClient().GetStringAsync(API_URL);
-                    JArray rentarray = (JArray)JArray.Parse(responselng).First["allergybyid"];
+                    var json = await new HttpClient().GetStringAsync(API_URL);
+                    JArray result = (JArray)JArray.Parse(json).First["allergybyid"];
 
                     EditText Txtshortdesc = FindViewById<EditText>(Resource.Id.txtshortdesc);
                     EditText edtNotes = FindViewById<EditText>(Resource.Id.edtNotes);
                     EditText Txtmedcine = FindViewById<EditText>(Resource.Id.Txtmedcine);
                     ImageView imgon = FindViewById<ImageView>(Resource.Id.imgon);
 
-                    if (rentarray.Count > 0)
+                    if (result.Count > 0)
                     {
-                        Txtshortdesc.Text = rentarray[0]["shortDesc"].ToString();
-                        edtNotes.Text = rentarray[0]["notes"].ToString();
-                        Txtmedcine.Text = rentarray[0]["recomed"].ToString();
+                        Txtshortdesc.Text = result[0]["shortDesc"].ToString();
+                        edtNotes.Text = result[0]["notes"].ToString();
+                        Txtmedcine.Text = result[0]["recomed"].ToString();
 
                         //share allergy type
-                        if (rentarray[0]["isshared"].ToString() == "1")
+                        if (result[0]["isshared"].ToString() == "1")
                         {
                             imgon.SetImageResource(Resource.Drawable.on_click);
                             Isshare = 1;
@@ -252,12 +252,12 @@ namespace com.JalvaTor.com
                             Isshare = 0;
                         }
 
-                        bindallergyseverity(rentarray[0]["allergyLevel"].ToString());
+                        bindallergyseverity(result[0]["allergyLevel"].ToString());
 
                         //bind spinner value                       
                         Spinner spinAllergytype = FindViewById<Spinner>(Resource.Id.spinallergy);
-                        spinAllergytype.SetSelection(getIndex(spinAllergytype, rentarray[0]["allergyType"].ToString()));
-                        strselectAllergyID = rentarray[0]["TypeId"].ToString();
+                        spinAllergytype.SetSelection(getIndex(spinAllergytype, result[0]["allergyType"].ToString()));
+                        strselectAllergyID = result[0]["TypeId"].ToString();
                     }
                     pg.Visibility = ViewStates.Gone;
                 }
@@ -370,11 +370,11 @@ namespace com.JalvaTor.com
                                         pg.Visibility = ViewStates.Visible;
 
                                         string API_URL = Common.GetServiceURL() + "insertUpdateAllergy?allergytype=" + strselectAllergyID + "&shortdesc=" + Uri.EscapeDataString(Common.ConvertToString(txtshortdesc.Text)) + "&notes=" + Uri.EscapeDataString(Common.ConvertToString(txtnotes.Text)) + "&recomed=" + Uri.EscapeDataString(Common.ConvertToString(txtmadicine.Text)) + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergyid=" + AllergyID.ToString() + "&isshared=" + Isshare.ToString() + "&level=" + strseverity;
-                                        var responselng = await new HttpClient().GetStringAsync(API_URL);
-                                        JArray rentarray = (JArray)JArray.Parse(responselng).First["inserallergy"];
-                                        if (rentarray.Count > 0)
+                                        var json = await new HttpClient().GetStringAsync(API_URL);
+                                        JArray result = (JArray)JArray.Parse(json).First["inserallergy"];
+                                        if (result.Count > 0)
                                         {
-                                            AllergyID = Common.ConvertToInt(rentarray[0]["status"].ToString());
+                                            AllergyID = Common.ConvertToInt(result[0]["status"].ToString());
                                             AlertDialog("success", "Your allergy was updated successfully.", "ok");
                                         }
                                         else
@@ -425,14 +425,14 @@ namespace com.JalvaTor.com
         }
         private void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
-            var btn = (Android.App.AlertDialog)sender;
-            var ss = btn.GetButton(e.Which);
+            var dialog = (Android.App.AlertDialog)sender;
+            var button = dialog.GetButton(e.Which);
         }
         private void Txtback_Click(object sender, EventArgs e)
         {
-            string Addobjlst = AllergyID.ToString() + "~" + frdcount.ToString();
+            string allid = AllergyID.ToString() + "~" + frdcount.ToString();
             Intent intent = new Intent(this, typeof(AllergylistingDetails));
-            intent.PutExtra("AllerrgyID", Addobjlst);
+            intent.PutExtra("AllerrgyID", allid);
             StartActivity(intent);
             OverridePendingTransition(Resource.Animation.abc_fade_in, Resource.Animation.abc_fade_out);
         }
@@ -471,16 +471,16 @@ namespace com.JalvaTor.com
                     JArray array = JArray.Parse(await new HttpClient().GetStringAsync(API_URL));
                     foreach (JObject root in array)
                     {
-                        foreach (KeyValuePair<String, JToken> app in root)
+                        foreach (KeyValuePair<String, JToken> pair in root)
                         {
 
-                            var notedescription = app.Value.ToArray();
+                            var objResult = pair.Value.ToArray();
                             Name.Add("Select Type of allergy");
                             ID.Add("0");
-                            for (int i = 0; i < notedescription.Length; i++)
+                            for (int i = 0; i < objResult.Length; i++)
                             {
-                                Name.Add(notedescription[i]["Name"].ToString());
-                                ID.Add(notedescription[i]["typeId"].ToString());
+                                Name.Add(objResult[i]["Name"].ToString());
+                                ID.Add(objResult[i]["typeId"].ToString());
                             }
                             break;
                         }
