@@ -22,17 +22,17 @@ namespace com.JalvaTor.com
     {
         List<StructureAllergyDetail> mitems;
         adpAllergyDetail asa;
-        int shareallergyID, typeID;
+        int sharebyid, typeID;
         protected override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.allergydetail);
             if (Common.ConvertToInt(Common.Getsession("userid")) > 0)
             {
-                var sallergyid = Intent.GetStringExtra("IDs").Split(new string[] { "~" }, StringSplitOptions.None);
-                shareallergyID = Common.ConvertToInt(sallergyid[0].ToString());
-                typeID = Common.ConvertToInt(sallergyid[1].ToString());
-                BindAllergyDetail(shareallergyID, typeID);
+                var ids = Intent.GetStringExtra("IDs").Split(new string[] { "~" }, StringSplitOptions.None);
+                sharebyid = Common.ConvertToInt(ids[0].ToString());
+                typeID = Common.ConvertToInt(ids[1].ToString());
+                BindAllergyDetail(sharebyid, typeID);
                 TextView txtback = FindViewById<TextView>(Resource.Id.txtback);
                 LinearLayout lbtnhome = FindViewById<LinearLayout>(Resource.Id.lbtnhome);
                 LinearLayout lbtnallergy = FindViewById<LinearLayout>(Resource.Id.lbtnallergy);
@@ -84,14 +84,14 @@ namespace com.JalvaTor.com
             OverridePendingTransition(Android.Resource.Animation.FadeIn,
                 Android.Resource.Animation.FadeOut);
         }
-        public async void BindAllergyDetail(int shareallergyID, int typeid)
+        public async void BindAllergyDetail(int sharebyid, int typeid)
         {
             LinearLayout lnshareallegry = FindViewById<LinearLayout>(Resource.Id.lnshareallegry);
             if (Common.IsNetworkAvailable(this))
             {
                 try
                 {
-                    var serviceUrl = Common.GetServiceURL() + "getshareAllergyDetail?shareByUserId=" + shareallergyID.ToString() + "&sharedToUserID=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergyType=" + typeid.ToString();
+                    var serviceUrl = Common.GetServiceURL() + "getshareAllergyDetail?shareByUserId=" + sharebyid.ToString() + "&sharedToUserID=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergyType=" + typeid.ToString();
                     var json = await new HttpClient().GetStringAsync(serviceUrl);
                     var objResult = JArray.Parse(json).First["getshareAllergyDetail"];
                     mitems = new List<StructureAllergyDetail>();

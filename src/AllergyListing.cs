@@ -358,9 +358,9 @@ namespace com.JalvaTor.com
 
         private void Lsallergy_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var t = Common.ConvertToInt(ap[e.Position].AllerrgyID) + "~" + Common.ConvertToInt(ap[e.Position].friendcount);
+            var allid = Common.ConvertToInt(ap[e.Position].AllerrgyID) + "~" + Common.ConvertToInt(ap[e.Position].friendcount);
             var i = new Intent(this, typeof(AllergylistingDetails));
-            i.PutExtra("AllerrgyID", t);
+            i.PutExtra("AllerrgyID", allid);
             StartActivity(i);
             OverridePendingTransition(Android.Resource.Animation.FadeIn,
                             Android.Resource.Animation.FadeOut);
