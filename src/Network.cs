@@ -46,7 +46,7 @@ namespace com.JalvaTor.com
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.Network);
 
-            View lnmain1 = (View)FindViewById<RelativeLayout>(Resource.Id.lnview);
+            View lnmain1 = FindViewById<RelativeLayout>(Resource.Id.lnview);
             lnmain1.Clickable = true;
             lnmain1.Click += Lnmain1_Click;
             LinearLayout adview;
@@ -54,38 +54,38 @@ namespace com.JalvaTor.com
 
             if (Common.ConvertToInt(Common.Getsession("userid")) > 0)
             {
-                View btnshared = (View)FindViewById<Button>(Resource.Id.btnShared);
+                View btnshared = FindViewById<Button>(Resource.Id.btnShared);
                 btnshared.Click += Shared_Click;
 
-                View btnalerts = (View)FindViewById<Button>(Resource.Id.btnAlerts);
+                View btnalerts = FindViewById<Button>(Resource.Id.btnAlerts);
                 btnalerts.Click += Alert_Click;
 
-                View btnhome = (View)FindViewById<LinearLayout>(Resource.Id.btndashboard);
+                View btnhome = FindViewById<LinearLayout>(Resource.Id.btndashboard);
                 btnhome.Click += L1_Click;
 
-                View lnclergy = (View)FindViewById<LinearLayout>(Resource.Id.lnallergies);
+                View lnclergy = FindViewById<LinearLayout>(Resource.Id.lnallergies);
                 lnclergy.Click += L1_Click;
 
-                View btnfriends = (View)FindViewById<LinearLayout>(Resource.Id.btnfriends);
+                View btnfriends = FindViewById<LinearLayout>(Resource.Id.btnfriends);
                 btnfriends.Click += L1_Click;
 
-                View btnnetwork = (View)FindViewById<LinearLayout>(Resource.Id.btnnetwork);
+                View btnnetwork = FindViewById<LinearLayout>(Resource.Id.btnnetwork);
                 btnnetwork.Click += L1_Click;
 
-                View lnamergency = (View)FindViewById<LinearLayout>(Resource.Id.lnemergency);
+                View lnamergency = FindViewById<LinearLayout>(Resource.Id.lnemergency);
                 lnamergency.Click += Lnsos_Click;
 
-                View txtlog = (View)FindViewById<LinearLayout>(Resource.Id.btnlogout);
+                View txtlog = FindViewById<LinearLayout>(Resource.Id.btnlogout);
                 txtlog.Click += Txtlog_Click;
 
                 left_drawer = FindViewById<AndroidX.DrawerLayout.Widget.DrawerLayout>(Resource.Id.left_drawer);
                 left_drawer.DrawerClosed += Left_drawer_DrawerClosed;
                 left_drawer.DrawerOpened += Left_drawer_DrawerOpened;
 
-                View imenu = (View)FindViewById<ImageView>(Resource.Id.imenu);
+                View imenu = FindViewById<ImageView>(Resource.Id.imenu);
                 imenu.Click += Imenu_Click;
 
-                ((TextView)FindViewById<Button>(Resource.Id.btnShared)).SetTextColor(Color.Argb(255, 255, 255, 255));
+                FindViewById<Button>(Resource.Id.btnShared).SetTextColor(Color.Argb(255, 255, 255, 255));
                 BindsharedAllergyListing();
                 BindSideBarMenu();
 
@@ -160,10 +160,10 @@ namespace com.JalvaTor.com
                     {
                         FnInitializeCircleBar();
                         FnStartTimer();
-                        View lnsos = (View)FindViewById<LinearLayout>(Resource.Id.lnsos);
+                        View lnsos = FindViewById<LinearLayout>(Resource.Id.lnsos);
                         lnsos.Visibility = ViewStates.Visible;
 
-                        View btncancel = (View)FindViewById<Button>(Resource.Id.btncancel);
+                        View btncancel = FindViewById<Button>(Resource.Id.btncancel);
                         btncancel.Click -= Btncancel_Click;
                         btncancel.Click += Btncancel_Click;
                     }
@@ -184,7 +184,7 @@ namespace com.JalvaTor.com
 
         private void Btncancel_Click(object sender, EventArgs e)
         {
-            View lnsos = (View)FindViewById<LinearLayout>(Resource.Id.lnsos);
+            View lnsos = FindViewById<LinearLayout>(Resource.Id.lnsos);
             lnsos.Visibility = ViewStates.Gone;
             Timer.Enabled = false;
             initCircularProgressBar.ClearAnimation();
@@ -231,7 +231,7 @@ namespace com.JalvaTor.com
             }
             else
             {
-                View lnsos = (View)FindViewById<LinearLayout>(Resource.Id.lnsos);
+                View lnsos = FindViewById<LinearLayout>(Resource.Id.lnsos);
                 lnsos.Visibility = ViewStates.Gone;
                 Timer.Enabled = false;
                 initCircularProgressBar.ClearAnimation();
@@ -336,8 +336,8 @@ namespace com.JalvaTor.com
         {
             var btnmyallergy = FindViewById<Button>(Resource.Id.btnShared);
             var btnmyalert = FindViewById<Button>(Resource.Id.btnAlerts);
-            ((TextView)btnmyallergy).SetTextColor(Color.Argb(255, 0, 0, 0));
-            ((TextView)btnmyalert).SetTextColor(Color.Argb(255, 255, 255, 255));
+            btnmyallergy.SetTextColor(Color.Argb(255, 0, 0, 0));
+            btnmyalert.SetTextColor(Color.Argb(255, 255, 255, 255));
 
             btnmyallergy.SetBackgroundColor(Color.Argb(255, 158, 233, 239));
             btnmyalert.SetBackgroundColor(Color.Argb(255, 9, 157, 169));
@@ -351,8 +351,8 @@ namespace com.JalvaTor.com
             var btnmyalert = FindViewById<Button>(Resource.Id.btnAlerts);
             btnmyallergy.SetBackgroundColor(Color.Argb(255, 9, 157, 169));
             btnmyalert.SetBackgroundColor(Color.Argb(255, 158, 233, 239));
-            ((TextView)btnmyalert).SetTextColor(Color.Argb(255, 0, 0, 0));
-            ((TextView)btnmyallergy).SetTextColor(Color.Argb(255, 255, 255, 255));
+            btnmyalert.SetTextColor(Color.Argb(255, 0, 0, 0));
+            btnmyallergy.SetTextColor(Color.Argb(255, 255, 255, 255));
             BindsharedAllergyListing();
         }
 
