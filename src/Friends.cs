@@ -44,29 +44,29 @@ namespace com.JalvaTor.com
             // Set our view from the "main" layout resource
             SetContentView(Resource.Layout.Friends);
 
-            var main = (View)FindViewById<RelativeLayout>(Resource.Id.lnmain);
+            var main = FindViewById<RelativeLayout>(Resource.Id.lnmain);
             main.Clickable = true;
             main.Click += Lnmain_Click;
 
             if (Common.ConvertToInt(Common.Getsession("userid")) > 0)
             {
-                ((View)FindViewById<LinearLayout>(Resource.Id.l1)).Click += L1_Click;
-                ((View)FindViewById<LinearLayout>(Resource.Id.l2)).Click += L1_Click;
-                ((View)FindViewById<LinearLayout>(Resource.Id.l3)).Click += L1_Click;
-                ((View)FindViewById<LinearLayout>(Resource.Id.l4)).Click += L1_Click;
+                FindViewById<LinearLayout>(Resource.Id.l1).Click += L1_Click;
+                FindViewById<LinearLayout>(Resource.Id.l2).Click += L1_Click;
+                FindViewById<LinearLayout>(Resource.Id.l3).Click += L1_Click;
+                FindViewById<LinearLayout>(Resource.Id.l4).Click += L1_Click;
 
-                ((View)FindViewById<LinearLayout>(Resource.Id.l5)).Click += Lnsos_Click;
-                ((View)FindViewById<LinearLayout>(Resource.Id.l11)).Click += Txtlog_Click;
+                FindViewById<LinearLayout>(Resource.Id.l5).Click += Lnsos_Click;
+                FindViewById<LinearLayout>(Resource.Id.l11).Click += Txtlog_Click;
 
-                ((View)FindViewById<ImageView>(Resource.Id.isearchbig)).Click += Isearchbig_Click;
-                ((View)FindViewById<ImageView>(Resource.Id.isearchsmall)).Click += Isearchsmall_Click;
+                FindViewById<ImageView>(Resource.Id.isearchbig).Click += Isearchbig_Click;
+                FindViewById<ImageView>(Resource.Id.isearchsmall).Click += Isearchsmall_Click;
 
-                ((View)FindViewById<Button>(Resource.Id.btnfrdlist)).Click += Btnfrdlist_Click;
+                FindViewById<Button>(Resource.Id.btnfrdlist).Click += Btnfrdlist_Click;
 
                 left_drawer = FindViewById<DrawerLayout>(Resource.Id.drawer_layout);
                 left_drawer.DrawerClosed += Left_drawer_DrawerClosed;
                 left_drawer.DrawerOpened += Left_drawer_DrawerOpened;
-                ((View)FindViewById<ImageView>(Resource.Id.imenu)).Click += Imenu_Click;
+                FindViewById<ImageView>(Resource.Id.imenu).Click += Imenu_Click;
 
 
                 BindSideBarMenu();
@@ -76,7 +76,7 @@ namespace com.JalvaTor.com
                 var loadad = FindViewById<LinearLayout>(Resource.Id.adview);
                 if (Common.ConvertToInt(Common.Getsession("isadfree")) == 1 || Common.ConvertToInt(Common.Getsession("ispremium")) == 1)
                 {
-                    ((View)loadad).Visibility = ViewStates.Gone;
+                    loadad.Visibility = ViewStates.Gone;
                 }
                 else
                 {
@@ -104,7 +104,7 @@ namespace com.JalvaTor.com
             var leftdrawer = FindViewById<ListView>(Resource.Id.left_drawer);
 
 
-            ((View)lnleftmenu).Visibility = ViewStates.Gone;
+            lnleftmenu.Visibility = ViewStates.Gone;
             left_drawer.CloseDrawer(leftdrawer);
 
             Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(this);
@@ -150,9 +150,9 @@ namespace com.JalvaTor.com
                         FnStartTimer();
 
                         var shwmodelpopup = FindViewById<LinearLayout>(Resource.Id.l33);
-                        ((View)shwmodelpopup).Visibility = ViewStates.Visible;
-                        ((View)FindViewById<Button>(Resource.Id.btncancel)).Click -= Btncancel_Click;
-                        ((View)FindViewById<Button>(Resource.Id.btncancel)).Click += Btncancel_Click;
+                        shwmodelpopup.Visibility = ViewStates.Visible;
+                        FindViewById<Button>(Resource.Id.btncancel).Click -= Btncancel_Click;
+                        FindViewById<Button>(Resource.Id.btncancel).Click += Btncancel_Click;
                     }
                     else
                     {
@@ -168,7 +168,7 @@ namespace com.JalvaTor.com
         }
         void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
-            (sender as AlertDialog).GetButton((int)e.Which);
+            (sender as AlertDialog).GetButton(e.Which);
         }
         void AlertDialog(string maintitle, string message,string btntext)
         {
@@ -186,10 +186,10 @@ namespace com.JalvaTor.com
         private void Btncancel_Click(object sender, EventArgs e)
         {
             var shwmodelpopup = FindViewById<LinearLayout>(Resource.Id.l33);
-            ((View)shwmodelpopup).Visibility = ViewStates.Gone;
+            shwmodelpopup.Visibility = ViewStates.Gone;
 
             Timer.Enabled = false;
-            ((View)initCircularProgressBar).ClearAnimation();
+            initCircularProgressBar.ClearAnimation();
             initCircularProgressBar = null;
             initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.circularProgressbar1);
             secondUpdate = 0;
@@ -199,7 +199,7 @@ namespace com.JalvaTor.com
         {
             initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.circularProgressbar1);
             initCircularProgressBar.SetMax(TOTAL_SEC);
-            ((View)initCircularProgressBar).ClearAnimation();
+            initCircularProgressBar.ClearAnimation();
             initCircularProgressBar.SetTextSize(60f);
             initCircularProgressBar.SetTextColor(Android.Graphics.Color.ParseColor("#000000"));
             initCircularProgressBar.SetTextTypeFaceBold();
@@ -232,10 +232,10 @@ namespace com.JalvaTor.com
             else
             {
                 var shwmodelpopup = FindViewById<LinearLayout>(Resource.Id.l33);
-                ((View)shwmodelpopup).Visibility = ViewStates.Gone;
+                shwmodelpopup.Visibility = ViewStates.Gone;
 
                 Timer.Enabled = false;
-                ((View)initCircularProgressBar).ClearAnimation();
+                initCircularProgressBar.ClearAnimation();
                 initCircularProgressBar = null;
                 initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.circularProgressbar1);
                 secondUpdate = 0;
@@ -268,19 +268,19 @@ namespace com.JalvaTor.com
         private void Left_drawer_DrawerOpened(object sender, DrawerLayout.DrawerOpenedEventArgs e)
         {
             var left_drawerb = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
-            ((View)left_drawerb).Visibility = ViewStates.Visible;
+            left_drawerb.Visibility = ViewStates.Visible;
         }
         private void Left_drawer_DrawerClosed(object sender, DrawerLayout.DrawerClosedEventArgs e)
         {
             var left_drawerb = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
-            ((View)left_drawerb).Visibility = ViewStates.Gone;
+            left_drawerb.Visibility = ViewStates.Gone;
         }
         private void Imenu_Click(object sender, EventArgs e)
         {
             var left_drawerb = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
             var leftdrawer = FindViewById<ListView>(Resource.Id.left_drawer);
 
-            ((View)left_drawerb).Visibility = ViewStates.Visible;
+            left_drawerb.Visibility = ViewStates.Visible;
             left_drawer.OpenDrawer(leftdrawer);
 
         }
@@ -303,7 +303,7 @@ namespace com.JalvaTor.com
             var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu);
             var leftdrawer = FindViewById<ListView>(Resource.Id.left_drawer);
 
-            ((View)lnleftmenu).Visibility = ViewStates.Gone;
+            lnleftmenu.Visibility = ViewStates.Gone;
             left_drawer.CloseDrawer(leftdrawer);
 
             Common.CallMenuclick(id, this, 3);
@@ -313,7 +313,7 @@ namespace com.JalvaTor.com
             var left_drawerb = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
             var leftdrawer = FindViewById<ListView>(Resource.Id.left_drawer);
 
-            ((View)left_drawerb).Visibility = ViewStates.Gone;
+            left_drawerb.Visibility = ViewStates.Gone;
             left_drawer.CloseDrawer(leftdrawer);
 
         }
@@ -323,12 +323,12 @@ namespace com.JalvaTor.com
 
             if (!show)
             {
-                ((View)lnallergydetail).Visibility = ViewStates.Visible;
+                lnallergydetail.Visibility = ViewStates.Visible;
                 show = true;
             }
             else
             {
-                ((View)lnallergydetail).Visibility = ViewStates.Gone;
+                lnallergydetail.Visibility = ViewStates.Gone;
                 show = false;
             }
         }
@@ -341,7 +341,7 @@ namespace com.JalvaTor.com
             var lnodata = FindViewById<LinearLayout>(Resource.Id.lnodata);
 
             var pg = FindViewById<LinearLayout>(Resource.Id.pg);
-            ((View)pg).Visibility = ViewStates.Visible;
+            pg.Visibility = ViewStates.Visible;
 
             if (Common.IsNetworkAvailable(this))
             {
@@ -378,29 +378,29 @@ namespace com.JalvaTor.com
                     {
                         l9.Adapter = afl = new adpfriendlist(this, mitems);
 
-                        ((View)lnodata).Visibility = ViewStates.Gone;
-                        ((View)contactlist).Visibility = ViewStates.Visible;
+                        lnodata.Visibility = ViewStates.Gone;
+                        contactlist.Visibility = ViewStates.Visible;
                     }
                     else
                     {
                         l9.Adapter = afl = new adpfriendlist(this, mitems);
-                        ((View)lnodata).Visibility = ViewStates.Visible;
-                        ((View)contactlist).Visibility = ViewStates.Gone;
+                        lnodata.Visibility = ViewStates.Visible;
+                        contactlist.Visibility = ViewStates.Gone;
 
                     }
                 }
                 catch (Exception ex)
                 {
-                    ((View)pg).Visibility = ViewStates.Gone;
+                    pg.Visibility = ViewStates.Gone;
                 }
             }
             else
             {
-                ((View)pg).Visibility = ViewStates.Gone;
+                pg.Visibility = ViewStates.Gone;
             }
 
 
-            ((View)pg).Visibility = ViewStates.Gone;
+            pg.Visibility = ViewStates.Gone;
         }
         public async void bindFriendlist()
         {
@@ -409,7 +409,7 @@ namespace com.JalvaTor.com
             var lnodata = FindViewById<LinearLayout>(Resource.Id.lnodata);
 
             var pg = FindViewById<LinearLayout>(Resource.Id.pg);
-            ((View)pg).Visibility = ViewStates.Visible;
+            pg.Visibility = ViewStates.Visible;
 
             if (Common.IsNetworkAvailable(this))
             {
@@ -447,25 +447,25 @@ namespace com.JalvaTor.com
                     var l8 = FindViewById<TextView>(Resource.Id.l8);
                     if (mitems.Count > 0)
                     {
-                        ((View)lnfrdrequest).Visibility = ViewStates.Visible;
+                        lnfrdrequest.Visibility = ViewStates.Visible;
                     }
                     else
                     {
-                        ((View)lnfrdrequest).Visibility = ViewStates.Gone;
+                        lnfrdrequest.Visibility = ViewStates.Gone;
                     }
                 }
                 catch (Exception ex)
                 {
-                    ((View)pg).Visibility = ViewStates.Gone;
+                    pg.Visibility = ViewStates.Gone;
                 }
             }
             else
             {
-                ((View)pg).Visibility = ViewStates.Gone;
+                pg.Visibility = ViewStates.Gone;
             }
 
 
-            ((View)pg).Visibility = ViewStates.Gone;
+            pg.Visibility = ViewStates.Gone;
         }
         private void Isearchsmall_Click(object sender, EventArgs e)
         {
