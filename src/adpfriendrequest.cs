@@ -109,7 +109,7 @@ namespace com.JalvaTor.com
         private void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
             Android.App.AlertDialog alertDialog = sender as Android.App.AlertDialog;
-            Android.Widget.Button gogele = alertDialog.GetButton((int)e.Which);
+            Android.Widget.Button gogele = alertDialog.GetButton(e.Which);
 
         }
         private void AlertDialog(string maintitle, string message, string btntext)
@@ -118,7 +118,7 @@ namespace com.JalvaTor.com
             alertDialog.Window.SetGravity(Android.Views.GravityFlags.Center);
             alertDialog.SetMessage(message);
             alertDialog.SetTitle(maintitle);
-            alertDialog.SetButton(btntext, (EventHandler<DialogClickEventArgs>)handllerNotingButton);
+            alertDialog.SetButton(btntext, handllerNotingButton);
             alertDialog.Show();
         }
         private async void Btnaccept_Click(object sender, EventArgs e)
