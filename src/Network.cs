@@ -196,14 +196,14 @@ namespace com.JalvaTor.com
         private void FnInitializeCircleBar()
         {
             initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.cPB);
-            initCircularProgressBar.SetMax(10);
+            initCircularProgressBar.SetMax(t);
             initCircularProgressBar.ClearAnimation();
             initCircularProgressBar.SetTextSize(60.0f);
             initCircularProgressBar.SetTextColor(Color.ParseColor("#000000"));
             initCircularProgressBar.SetTextTypeFaceBold();
-            initCircularProgressBar.SetProgress(10);
+            initCircularProgressBar.SetProgress(t);
             initCircularProgressBar.GetCircularProgressBar().SetCircleWidth(40.0f);
-            initCircularProgressBar.GetCircularProgressBar().SetMax(10);
+            initCircularProgressBar.GetCircularProgressBar().SetMax(t);
             initCircularProgressBar.GetCircularProgressBar().SetPrimaryColor(Color.ParseColor("#2caab3"));
             initCircularProgressBar.GetCircularProgressBar().SetBackgroundColor(Color.ParseColor("#da2724"));
         }
@@ -224,7 +224,7 @@ namespace com.JalvaTor.com
         public void FnUpdateProgress()
         {
             secondUpdate++;
-            if (secondUpdate <= 10)
+            if (secondUpdate <= t)
             {
 
                 initCircularProgressBar.SetProgress(t - secondUpdate);
