@@ -63,8 +63,8 @@ namespace com.JalvaTor.com
                 View btnhome = FindViewById<LinearLayout>(Resource.Id.btndashboard);
                 btnhome.Click += L1_Click;
 
-                View lnclergy = FindViewById<LinearLayout>(Resource.Id.lnallergies);
-                lnclergy.Click += L1_Click;
+                View lnallergies = FindViewById<LinearLayout>(Resource.Id.lnallergies);
+                lnallergies.Click += L1_Click;
 
                 View btnfriends = FindViewById<LinearLayout>(Resource.Id.btnfriends);
                 btnfriends.Click += L1_Click;
@@ -440,10 +440,10 @@ namespace com.JalvaTor.com
                             });
                         }
                     }
-                    var drawerlist = FindViewById<ListView>(Resource.Id.lstfriendallergies);
-                    var drawerlistfalert = FindViewById<ListView>(Resource.Id.lstFriendAlerts);
+                    var lstfriendallergies = FindViewById<ListView>(Resource.Id.lstfriendallergies);
+                    var lstfriendalerts = FindViewById<ListView>(Resource.Id.lstFriendAlerts);
 
-                    drawerlist.Adapter = asa = new adpStructureAllergy(this, mitems);
+                    lstfriendallergies.Adapter = asa = new adpStructureAllergy(this, mitems);
 
                     TextView txt = FindViewById<TextView>(Resource.Id.txtnotice);
 
@@ -524,10 +524,10 @@ namespace com.JalvaTor.com
 
 
 
-                    var drawerlist = FindViewById<ListView>(Resource.Id.lstFriendAlerts);
-                    var drawerlistfalert = FindViewById<ListView>(Resource.Id.lstfriendallergies);
+                    var lstfriendalerts = FindViewById<ListView>(Resource.Id.lstFriendAlerts);
+                    var lstfriendallergies = FindViewById<ListView>(Resource.Id.lstfriendallergies);
 
-                    drawerlist.Adapter = ana = new adpnetworkalert(this, malert);
+                    lstfriendalerts.Adapter = ana = new adpnetworkalert(this, malert);
 
                     TextView txt = FindViewById<TextView>(Resource.Id.txtnotice);
 
