@@ -21,7 +21,7 @@ namespace com.JalvaTor.com
 
         int AllergyID;
         int frdcount;
-        string sideorderitemids = "";
+        string friendids = "";
         List<StructureFriendRequest> mitems;
         adpmenu apm;
         adpshareyourallergy ap;
@@ -274,17 +274,17 @@ namespace com.JalvaTor.com
                     {
                         foreach (KeyValuePair<string, JToken> app in root)
                         {
-                            JToken[] appName = app.Value.ToArray();
+                            JToken[] li = app.Value.ToArray();
 
-                            for (int i = 0; i < appName.Length; i++)
+                            for (int i = 0; i < li.Length; i++)
                             {
                                 mitems.Add(new StructureFriendRequest()
                                 {
-                                    Request_ID = Common.ConvertToInt(appName[i]["requestId"].ToString()),
-                                    UserID = Common.ConvertToInt(appName[i]["userId"].ToString()),
-                                    Fristname = appName[i]["first_name"].ToString(),
-                                    LastName = appName[i]["last_name"].ToString(),
-                                    Image = appName[i]["image"].ToString()
+                                    Request_ID = Common.ConvertToInt(li[i]["requestId"].ToString()),
+                                    UserID = Common.ConvertToInt(li[i]["userId"].ToString()),
+                                    Fristname = li[i]["first_name"].ToString(),
+                                    LastName = li[i]["last_name"].ToString(),
+                                    Image = li[i]["image"].ToString()
 
                                 });
                             }
@@ -373,21 +373,21 @@ namespace com.JalvaTor.com
         private async void Txtdone_Click(object sender, EventArgs e)
         {
 
-            sideorderitemids = adpshareyourallergy.emergencyId;
+            friendids = adpshareyourallergy.emergencyId;
             LinearLayout pg = FindViewById<LinearLayout>(Resource.Id.lnpg);
-            if (sideorderitemids.Length > 0)
+            if (friendids.Length > 0)
             {
 
 
-                String[] OrderBynames = sideorderitemids.Split(",,");
-                foreach (string t in OrderBynames)
+                String[] ids = friendids.Split(",,");
+                foreach (string t in ids)
                 {
                     if (Common.IsNetworkAvailable(this))
                     {
                         pg.Visibility = ViewStates.Visible;
                         try
                         {
-                            var url = Common.GetServiceURL() + "shareAllergy?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&alleryids=" + AllergyID.ToString() + "&uids=" + sideorderitemids;
+                            var url = Common.GetServiceURL() + "shareAllergy?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&alleryids=" + AllergyID.ToString() + "&uids=" + friendids;
                             HttpClient httpClient = new HttpClient();
                             var response = await httpClient.GetStringAsync(url);
                             JArray a = (JArray)JArray.Parse(response).First["shareallergy"];
