@@ -109,7 +109,7 @@ namespace com.JalvaTor.com
         private void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
             Android.App.AlertDialog alertDialog = sender as Android.App.AlertDialog;
-            Android.Widget.Button gogele = alertDialog.GetButton(e.Which);
+            Android.Widget.Button button = alertDialog.GetButton(e.Which);
 
         }
         private void AlertDialog(string maintitle, string message, string btntext)
