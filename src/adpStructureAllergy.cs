@@ -81,10 +81,10 @@ namespace com.JalvaTor.com
         }
         private void Im_Click(object sender, EventArgs e)
         {
-            string strvendorid = ((ImageView)sender).Tag.ToString();
+            string IDs = ((ImageView)sender).Tag.ToString();
 
             Intent myIntent = new Intent(context, typeof(AllergyDetail));
-            myIntent.PutExtra("IDs", strvendorid);
+            myIntent.PutExtra("IDs", IDs);
 
             context.StartActivity(myIntent);
             context.OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
