@@ -56,7 +56,7 @@ namespace com.JalvaTor.com
 
             View img = row.FindViewById<ImageView>(Resource.Id.image6);
             strlongtitute = item.Logitute.ToString();
-            string strname = item.Email.ToString();
+            string stremail = item.Email.ToString();
 
             strlatitute = item.Latitude.ToString();
             img.Tag = strlongtitute.ToString() + "," + strlatitute.ToString();
