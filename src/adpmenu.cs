@@ -55,7 +55,7 @@ namespace com.JalvaTor.com
             {
                 l1.Visibility = ViewStates.Visible;
 
-                row.FindViewById<ImageView>(Resource.Id.imgcancel).Click += T_Click;
+                row.FindViewById<ImageView>(Resource.Id.imgcancel).Click += Imgcancel_Click;
 
             }
             else
@@ -136,7 +136,7 @@ namespace com.JalvaTor.com
 
         }
 
-        private void T_Click(object sender, EventArgs e)
+        private void Imgcancel_Click(object sender, EventArgs e)
         {
 
 
