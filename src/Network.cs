@@ -252,11 +252,11 @@ namespace com.JalvaTor.com
                 string lng = Common.Getsession("Longitude");
 
                 //'Build the API URL
-                string GetURL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
+                string URL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
 
                 //'Get the JSON reply text from the API service
                 var httpClient = new HttpClient();
-                var json = await httpClient.GetStringAsync(GetURL);
+                var json = await httpClient.GetStringAsync(URL);
 
                 var rslt = (JArray)JArray.Parse(json).First["sendSosEmail"];
                 if (rslt.Count > 0)
@@ -359,29 +359,29 @@ namespace com.JalvaTor.com
         private void L1_Click(object sender, EventArgs e)
         {
             var L1 = (LinearLayout)sender;
-            var utype = L1.Tag.ToString();
-            if (utype == "1")
+            var tag = L1.Tag.ToString();
+            if (tag == "1")
             {
                 Intent objIntent = new Intent(this, typeof(Dashboard));
                 StartActivity(objIntent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
 
             }
-            if (utype == "2")
+            if (tag == "2")
             {
                 Intent objIntent = new Intent(this, typeof(AllergyListing));
                 StartActivity(objIntent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
 
             }
-            if (utype == "3")
+            if (tag == "3")
             {
                 Intent objIntent = new Intent(this, typeof(Friends));
                 StartActivity(objIntent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
 
             }
-            if (utype == "4")
+            if (tag == "4")
             {
                 Intent objIntent = new Intent(this, typeof(Network));
                 StartActivity(objIntent);
