@@ -125,12 +125,12 @@ namespace com.JalvaTor.com
             {
                 string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
                 HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
-                JArray a = (JArray)JArray.Parse(response).First["checksoscontact"];
-                if (a.Count > 0)
+                JArray result = (JArray)JArray.Parse(response).First["checksoscontact"];
+                if (result.Count > 0)
                 {
                     #region Datmapping
 
-                    string status = a[0]["status"].ToString();
+                    string status = result[0]["status"].ToString();
                     #endregion
                     if (status == "1")
                     {
@@ -222,11 +222,11 @@ namespace com.JalvaTor.com
                 string flng = Common.Getsession("Longitude");
                 string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + flat + "&lng=" + flng;
                 HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
-                JArray a = (JArray)JArray.Parse(response).First["sendSosEmail"];
-                if (a.Count > 0)
+                JArray result = (JArray)JArray.Parse(response).First["sendSosEmail"];
+                if (result.Count > 0)
                 {
                     #region Datmapping
-                    string status = a[0]["status"].ToString();
+                    string status = result[0]["status"].ToString();
                     #endregion
                     if (status == "1")
                     {
@@ -390,13 +390,13 @@ namespace com.JalvaTor.com
                             var url = Common.GetServiceURL() + "shareAllergy?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&alleryids=" + AllergyID.ToString() + "&uids=" + friendids;
                             HttpClient httpClient = new HttpClient();
                             var response = await httpClient.GetStringAsync(url);
-                            JArray a = (JArray)JArray.Parse(response).First["shareallergy"];
+                            JArray result = (JArray)JArray.Parse(response).First["shareallergy"];
 
-                            if (a.Count > 0)
+                            if (result.Count > 0)
                             {
                                 #region Datmapping
 
-                                status = Common.ConvertToInt(a[0]["status"].ToString());
+                                status = Common.ConvertToInt(result[0]["status"].ToString());
 
                                 #endregion
                             }
