@@ -115,9 +115,9 @@ namespace com.JalvaTor.com
         }
         private void Txtlog_Click(object sender, EventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
             var left_drawerlist = FindViewById<ListView>(Resource.Id.left_drawer_list);
-            left_drawer.Visibility = ViewStates.Gone;
+            lnleftmenu.Visibility = ViewStates.Gone;
             this.left_drawer.CloseDrawer(left_drawerlist);
             Android.App.AlertDialog.Builder alertbuilder = new Android.App.AlertDialog.Builder(this);
             alertbuilder.SetTitle("Log Out");
@@ -283,20 +283,20 @@ namespace com.JalvaTor.com
         }
         private void Left_drawer_DrawerOpened(object sender, AndroidX.DrawerLayout.Widget.DrawerLayout.DrawerOpenedEventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
-            left_drawer.Visibility = ViewStates.Visible;
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            lnleftmenu.Visibility = ViewStates.Visible;
         }
         private void Left_drawer_DrawerClosed(object sender, AndroidX.DrawerLayout.Widget.DrawerLayout.DrawerClosedEventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
-            left_drawer.Visibility = ViewStates.Gone;
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            lnleftmenu.Visibility = ViewStates.Gone;
         }
 
         private void Imenu_Click(object sender, EventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
             var left_drawerlist = FindViewById<ListView>(Resource.Id.left_drawer_list);
-            left_drawer.Visibility = ViewStates.Visible;
+            lnleftmenu.Visibility = ViewStates.Visible;
             this.left_drawer.OpenDrawer(left_drawerlist);
         }
 
@@ -317,18 +317,18 @@ namespace com.JalvaTor.com
         private void Left_drawer_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             int mid = Common.ConvertToInt(apm[e.Position].Tag);
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
             var left_drawerlist = FindViewById<ListView>(Resource.Id.left_drawer_list);
-            left_drawer.Visibility = ViewStates.Gone;
+            lnleftmenu.Visibility = ViewStates.Gone;
             this.left_drawer.CloseDrawer(left_drawerlist);
             Common.CallMenuclick(mid, this, 4);
         }
 
         private void Lnmain_Click(object sender, EventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
             var left_drawerlist = FindViewById<ListView>(Resource.Id.left_drawer_list);
-            left_drawer.Visibility = ViewStates.Gone;
+            lnleftmenu.Visibility = ViewStates.Gone;
             this.left_drawer.CloseDrawer(left_drawerlist);
         }
 
