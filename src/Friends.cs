@@ -267,20 +267,20 @@ namespace com.JalvaTor.com
         }
         private void Left_drawer_DrawerOpened(object sender, DrawerLayout.DrawerOpenedEventArgs e)
         {
-            var left_drawerb = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
-            left_drawerb.Visibility = ViewStates.Visible;
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
+            lnleftmenu.Visibility = ViewStates.Visible;
         }
         private void Left_drawer_DrawerClosed(object sender, DrawerLayout.DrawerClosedEventArgs e)
         {
-            var left_drawerb = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
-            left_drawerb.Visibility = ViewStates.Gone;
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
+            lnleftmenu.Visibility = ViewStates.Gone;
         }
         private void Imenu_Click(object sender, EventArgs e)
         {
-            var left_drawerb = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
             var leftdrawer = FindViewById<ListView>(Resource.Id.left_drawer);
 
-            left_drawerb.Visibility = ViewStates.Visible;
+            lnleftmenu.Visibility = ViewStates.Visible;
             left_drawer.OpenDrawer(leftdrawer);
 
         }
@@ -310,10 +310,10 @@ namespace com.JalvaTor.com
         }
         private void Lnmain_Click(object sender, EventArgs e)
         {
-            var left_drawerb = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.lnleftmenu); // your lDrawer
             var leftdrawer = FindViewById<ListView>(Resource.Id.left_drawer);
 
-            left_drawerb.Visibility = ViewStates.Gone;
+            lnleftmenu.Visibility = ViewStates.Gone;
             left_drawer.CloseDrawer(leftdrawer);
 
         }
