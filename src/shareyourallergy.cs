@@ -109,8 +109,8 @@ namespace com.JalvaTor.com
             }
             else
             {
-                Intent i3 = new Intent(this, typeof(Login));
-                this.StartActivity(i3);
+                Intent intent = new Intent(this, typeof(Login));
+                this.StartActivity(intent);
                 OverridePendingTransition(Resource.Animation.activity_open_translate, Resource.Animation.activity_close_scale);
             }
             #endregion
@@ -435,16 +435,16 @@ namespace com.JalvaTor.com
         {
             if (chkflow == 1)
             {
-                Intent i2 = new Intent(this, typeof(AllergyListing));
-                this.StartActivity(i2);
+                Intent intent = new Intent(this, typeof(AllergyListing));
+                this.StartActivity(intent);
                 OverridePendingTransition(Resource.Animation.activity_open_translate, Resource.Animation.activity_close_scale);
             }
             else if (chkflow == 2)
             {
                 string Aid = Common.ConvertToInt(AllergyID).ToString() + "~" + Common.ConvertToInt(frdcount).ToString();
-                Intent i = new Intent(this, typeof(AllergylistingDetails));
-                i.PutExtra("AllerrgyID", Aid);
-                this.StartActivity(i);
+                Intent intent = new Intent(this, typeof(AllergylistingDetails));
+                intent.PutExtra("AllerrgyID", Aid);
+                this.StartActivity(intent);
                 OverridePendingTransition(Resource.Animation.activity_open_translate, Resource.Animation.activity_close_scale);
             }
 
