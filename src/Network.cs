@@ -46,7 +46,7 @@ namespace com.JalvaTor.com
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.Network);
 
-            View lnmain1 = (View)FindViewById<RelativeLayout>(Resource.Id.lnview);
+            View lnmain1 = FindViewById<RelativeLayout>(Resource.Id.lnview);
             lnmain1.Clickable = true;
             lnmain1.Click += Lnmain1_Click;
             LinearLayout adview;
@@ -54,38 +54,38 @@ namespace com.JalvaTor.com
 
             if (Common.ConvertToInt(Common.Getsession("userid")) > 0)
             {
-                View btnshared = (View)FindViewById<Button>(Resource.Id.btnShared);
+                View btnshared = FindViewById<Button>(Resource.Id.btnShared);
                 btnshared.Click += Shared_Click;
 
-                View btnalerts = (View)FindViewById<Button>(Resource.Id.btnAlerts);
+                View btnalerts = FindViewById<Button>(Resource.Id.btnAlerts);
                 btnalerts.Click += Alert_Click;
 
-                View btnhome = (View)FindViewById<LinearLayout>(Resource.Id.btndashboard);
+                View btnhome = FindViewById<LinearLayout>(Resource.Id.btndashboard);
                 btnhome.Click += L1_Click;
 
-                View lnclergy = (View)FindViewById<LinearLayout>(Resource.Id.lnallergies);
-                lnclergy.Click += L1_Click;
+                View lnallergies = FindViewById<LinearLayout>(Resource.Id.lnallergies);
+                lnallergies.Click += L1_Click;
 
-                View btnfriends = (View)FindViewById<LinearLayout>(Resource.Id.btnfriends);
+                View btnfriends = FindViewById<LinearLayout>(Resource.Id.btnfriends);
                 btnfriends.Click += L1_Click;
 
-                View btnnetwork = (View)FindViewById<LinearLayout>(Resource.Id.btnnetwork);
+                View btnnetwork = FindViewById<LinearLayout>(Resource.Id.btnnetwork);
                 btnnetwork.Click += L1_Click;
 
-                View lnamergency = (View)FindViewById<LinearLayout>(Resource.Id.lnemergency);
+                View lnamergency = FindViewById<LinearLayout>(Resource.Id.lnemergency);
                 lnamergency.Click += Lnsos_Click;
 
-                View txtlog = (View)FindViewById<LinearLayout>(Resource.Id.btnlogout);
+                View txtlog = FindViewById<LinearLayout>(Resource.Id.btnlogout);
                 txtlog.Click += Txtlog_Click;
 
                 left_drawer = FindViewById<AndroidX.DrawerLayout.Widget.DrawerLayout>(Resource.Id.left_drawer);
                 left_drawer.DrawerClosed += Left_drawer_DrawerClosed;
                 left_drawer.DrawerOpened += Left_drawer_DrawerOpened;
 
-                View imenu = (View)FindViewById<ImageView>(Resource.Id.imenu);
+                View imenu = FindViewById<ImageView>(Resource.Id.imenu);
                 imenu.Click += Imenu_Click;
 
-                ((TextView)FindViewById<Button>(Resource.Id.btnShared)).SetTextColor(Color.Argb(255, 255, 255, 255));
+                FindViewById<Button>(Resource.Id.btnShared).SetTextColor(Color.Argb(255, 255, 255, 255));
                 BindsharedAllergyListing();
                 BindSideBarMenu();
 
@@ -115,9 +115,9 @@ namespace com.JalvaTor.com
         }
         private void Txtlog_Click(object sender, EventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
             var left_drawerlist = FindViewById<ListView>(Resource.Id.left_drawer_list);
-            left_drawer.Visibility = ViewStates.Gone;
+            lnleftmenu.Visibility = ViewStates.Gone;
             this.left_drawer.CloseDrawer(left_drawerlist);
             Android.App.AlertDialog.Builder alertbuilder = new Android.App.AlertDialog.Builder(this);
             alertbuilder.SetTitle("Log Out");
@@ -160,10 +160,10 @@ namespace com.JalvaTor.com
                     {
                         FnInitializeCircleBar();
                         FnStartTimer();
-                        View lnsos = (View)FindViewById<LinearLayout>(Resource.Id.lnsos);
+                        View lnsos = FindViewById<LinearLayout>(Resource.Id.lnsos);
                         lnsos.Visibility = ViewStates.Visible;
 
-                        View btncancel = (View)FindViewById<Button>(Resource.Id.btncancel);
+                        View btncancel = FindViewById<Button>(Resource.Id.btncancel);
                         btncancel.Click -= Btncancel_Click;
                         btncancel.Click += Btncancel_Click;
                     }
@@ -184,7 +184,7 @@ namespace com.JalvaTor.com
 
         private void Btncancel_Click(object sender, EventArgs e)
         {
-            View lnsos = (View)FindViewById<LinearLayout>(Resource.Id.lnsos);
+            View lnsos = FindViewById<LinearLayout>(Resource.Id.lnsos);
             lnsos.Visibility = ViewStates.Gone;
             Timer.Enabled = false;
             initCircularProgressBar.ClearAnimation();
@@ -196,14 +196,14 @@ namespace com.JalvaTor.com
         private void FnInitializeCircleBar()
         {
             initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.cPB);
-            initCircularProgressBar.SetMax(10);
+            initCircularProgressBar.SetMax(t);
             initCircularProgressBar.ClearAnimation();
             initCircularProgressBar.SetTextSize(60.0f);
             initCircularProgressBar.SetTextColor(Color.ParseColor("#000000"));
             initCircularProgressBar.SetTextTypeFaceBold();
-            initCircularProgressBar.SetProgress(10);
+            initCircularProgressBar.SetProgress(t);
             initCircularProgressBar.GetCircularProgressBar().SetCircleWidth(40.0f);
-            initCircularProgressBar.GetCircularProgressBar().SetMax(10);
+            initCircularProgressBar.GetCircularProgressBar().SetMax(t);
             initCircularProgressBar.GetCircularProgressBar().SetPrimaryColor(Color.ParseColor("#2caab3"));
             initCircularProgressBar.GetCircularProgressBar().SetBackgroundColor(Color.ParseColor("#da2724"));
         }
@@ -224,14 +224,14 @@ namespace com.JalvaTor.com
         public void FnUpdateProgress()
         {
             secondUpdate++;
-            if (secondUpdate <= 10)
+            if (secondUpdate <= t)
             {
 
                 initCircularProgressBar.SetProgress(t - secondUpdate);
             }
             else
             {
-                View lnsos = (View)FindViewById<LinearLayout>(Resource.Id.lnsos);
+                View lnsos = FindViewById<LinearLayout>(Resource.Id.lnsos);
                 lnsos.Visibility = ViewStates.Gone;
                 Timer.Enabled = false;
                 initCircularProgressBar.ClearAnimation();
@@ -252,11 +252,11 @@ namespace com.JalvaTor.com
                 string lng = Common.Getsession("Longitude");
 
                 //'Build the API URL
-                string GetURL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
+                string URL = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
 
                 //'Get the JSON reply text from the API service
                 var httpClient = new HttpClient();
-                var json = await httpClient.GetStringAsync(GetURL);
+                var json = await httpClient.GetStringAsync(URL);
 
                 var rslt = (JArray)JArray.Parse(json).First["sendSosEmail"];
                 if (rslt.Count > 0)
@@ -283,20 +283,20 @@ namespace com.JalvaTor.com
         }
         private void Left_drawer_DrawerOpened(object sender, AndroidX.DrawerLayout.Widget.DrawerLayout.DrawerOpenedEventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
-            left_drawer.Visibility = ViewStates.Visible;
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            lnleftmenu.Visibility = ViewStates.Visible;
         }
         private void Left_drawer_DrawerClosed(object sender, AndroidX.DrawerLayout.Widget.DrawerLayout.DrawerClosedEventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
-            left_drawer.Visibility = ViewStates.Gone;
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            lnleftmenu.Visibility = ViewStates.Gone;
         }
 
         private void Imenu_Click(object sender, EventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
             var left_drawerlist = FindViewById<ListView>(Resource.Id.left_drawer_list);
-            left_drawer.Visibility = ViewStates.Visible;
+            lnleftmenu.Visibility = ViewStates.Visible;
             this.left_drawer.OpenDrawer(left_drawerlist);
         }
 
@@ -317,18 +317,18 @@ namespace com.JalvaTor.com
         private void Left_drawer_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
             int mid = Common.ConvertToInt(apm[e.Position].Tag);
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
             var left_drawerlist = FindViewById<ListView>(Resource.Id.left_drawer_list);
-            left_drawer.Visibility = ViewStates.Gone;
+            lnleftmenu.Visibility = ViewStates.Gone;
             this.left_drawer.CloseDrawer(left_drawerlist);
             Common.CallMenuclick(mid, this, 4);
         }
 
         private void Lnmain_Click(object sender, EventArgs e)
         {
-            var left_drawer = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
+            var lnleftmenu = FindViewById<RelativeLayout>(Resource.Id.ldawer_shadow);
             var left_drawerlist = FindViewById<ListView>(Resource.Id.left_drawer_list);
-            left_drawer.Visibility = ViewStates.Gone;
+            lnleftmenu.Visibility = ViewStates.Gone;
             this.left_drawer.CloseDrawer(left_drawerlist);
         }
 
@@ -336,8 +336,8 @@ namespace com.JalvaTor.com
         {
             var btnmyallergy = FindViewById<Button>(Resource.Id.btnShared);
             var btnmyalert = FindViewById<Button>(Resource.Id.btnAlerts);
-            ((TextView)btnmyallergy).SetTextColor(Color.Argb(255, 0, 0, 0));
-            ((TextView)btnmyalert).SetTextColor(Color.Argb(255, 255, 255, 255));
+            btnmyallergy.SetTextColor(Color.Argb(255, 0, 0, 0));
+            btnmyalert.SetTextColor(Color.Argb(255, 255, 255, 255));
 
             btnmyallergy.SetBackgroundColor(Color.Argb(255, 158, 233, 239));
             btnmyalert.SetBackgroundColor(Color.Argb(255, 9, 157, 169));
@@ -351,37 +351,37 @@ namespace com.JalvaTor.com
             var btnmyalert = FindViewById<Button>(Resource.Id.btnAlerts);
             btnmyallergy.SetBackgroundColor(Color.Argb(255, 9, 157, 169));
             btnmyalert.SetBackgroundColor(Color.Argb(255, 158, 233, 239));
-            ((TextView)btnmyalert).SetTextColor(Color.Argb(255, 0, 0, 0));
-            ((TextView)btnmyallergy).SetTextColor(Color.Argb(255, 255, 255, 255));
+            btnmyalert.SetTextColor(Color.Argb(255, 0, 0, 0));
+            btnmyallergy.SetTextColor(Color.Argb(255, 255, 255, 255));
             BindsharedAllergyListing();
         }
 
         private void L1_Click(object sender, EventArgs e)
         {
             var L1 = (LinearLayout)sender;
-            var utype = L1.Tag.ToString();
-            if (utype == "1")
+            var tag = L1.Tag.ToString();
+            if (tag == "1")
             {
                 Intent objIntent = new Intent(this, typeof(Dashboard));
                 StartActivity(objIntent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
 
             }
-            if (utype == "2")
+            if (tag == "2")
             {
                 Intent objIntent = new Intent(this, typeof(AllergyListing));
                 StartActivity(objIntent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
 
             }
-            if (utype == "3")
+            if (tag == "3")
             {
                 Intent objIntent = new Intent(this, typeof(Friends));
                 StartActivity(objIntent);
                 OverridePendingTransition(Android.Resource.Animation.FadeIn, Android.Resource.Animation.FadeOut);
 
             }
-            if (utype == "4")
+            if (tag == "4")
             {
                 Intent objIntent = new Intent(this, typeof(Network));
                 StartActivity(objIntent);
@@ -440,10 +440,10 @@ namespace com.JalvaTor.com
                             });
                         }
                     }
-                    var drawerlist = FindViewById<ListView>(Resource.Id.lstfriendallergies);
-                    var drawerlistfalert = FindViewById<ListView>(Resource.Id.lstFriendAlerts);
+                    var lstfriendallergies = FindViewById<ListView>(Resource.Id.lstfriendallergies);
+                    var lstfriendalerts = FindViewById<ListView>(Resource.Id.lstFriendAlerts);
 
-                    drawerlist.Adapter = asa = new adpStructureAllergy(this, mitems);
+                    lstfriendallergies.Adapter = asa = new adpStructureAllergy(this, mitems);
 
                     TextView txt = FindViewById<TextView>(Resource.Id.txtnotice);
 
@@ -524,10 +524,10 @@ namespace com.JalvaTor.com
 
 
 
-                    var drawerlist = FindViewById<ListView>(Resource.Id.lstFriendAlerts);
-                    var drawerlistfalert = FindViewById<ListView>(Resource.Id.lstfriendallergies);
+                    var lstfriendalerts = FindViewById<ListView>(Resource.Id.lstFriendAlerts);
+                    var lstfriendallergies = FindViewById<ListView>(Resource.Id.lstfriendallergies);
 
-                    drawerlist.Adapter = ana = new adpnetworkalert(this, malert);
+                    lstfriendalerts.Adapter = ana = new adpnetworkalert(this, malert);
 
                     TextView txt = FindViewById<TextView>(Resource.Id.txtnotice);
 

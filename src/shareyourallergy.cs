@@ -21,7 +21,7 @@ namespace com.JalvaTor.com
 
         int AllergyID;
         int frdcount;
-        string sideorderitemids = "";
+        string friendids = "";
         List<StructureFriendRequest> mitems;
         adpmenu apm;
         adpshareyourallergy ap;
@@ -109,8 +109,8 @@ namespace com.JalvaTor.com
             }
             else
             {
-                Intent i3 = new Intent(this, typeof(Login));
-                this.StartActivity(i3);
+                Intent intent = new Intent(this, typeof(Login));
+                this.StartActivity(intent);
                 OverridePendingTransition(Resource.Animation.activity_open_translate, Resource.Animation.activity_close_scale);
             }
             #endregion
@@ -125,12 +125,12 @@ namespace com.JalvaTor.com
             {
                 string url = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
                 HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
-                JArray a = (JArray)JArray.Parse(response).First["checksoscontact"];
-                if (a.Count > 0)
+                JArray result = (JArray)JArray.Parse(response).First["checksoscontact"];
+                if (result.Count > 0)
                 {
                     #region Datmapping
 
-                    string status = a[0]["status"].ToString();
+                    string status = result[0]["status"].ToString();
                     #endregion
                     if (status == "1")
                     {
@@ -168,16 +168,16 @@ namespace com.JalvaTor.com
         private void FnInitializeCircleBar()
         {
             initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.initCircularProgressBar);
-            initCircularProgressBar.SetMax(10);
+            initCircularProgressBar.SetMax(t);
             initCircularProgressBar.ClearAnimation();
 
             initCircularProgressBar.SetTextSize(60);
             initCircularProgressBar.SetTextColor(Color.ParseColor("#000000"));
             initCircularProgressBar.SetTextTypeFaceBold();
-            initCircularProgressBar.SetProgress(10);
+            initCircularProgressBar.SetProgress(t);
 
             initCircularProgressBar.GetCircularProgressBar().SetCircleWidth(40);
-            initCircularProgressBar.GetCircularProgressBar().SetMax(10);
+            initCircularProgressBar.GetCircularProgressBar().SetMax(t);
             initCircularProgressBar.GetCircularProgressBar().SetPrimaryColor(Color.ParseColor("#2caab3"));
             initCircularProgressBar.GetCircularProgressBar().SetBackgroundColor(Color.ParseColor("#da2724"));
 
@@ -222,11 +222,11 @@ namespace com.JalvaTor.com
                 string flng = Common.Getsession("Longitude");
                 string url = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + flat + "&lng=" + flng;
                 HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
-                JArray a = (JArray)JArray.Parse(response).First["sendSosEmail"];
-                if (a.Count > 0)
+                JArray result = (JArray)JArray.Parse(response).First["sendSosEmail"];
+                if (result.Count > 0)
                 {
                     #region Datmapping
-                    string status = a[0]["status"].ToString();
+                    string status = result[0]["status"].ToString();
                     #endregion
                     if (status == "1")
                     {
@@ -274,17 +274,17 @@ namespace com.JalvaTor.com
                     {
                         foreach (KeyValuePair<string, JToken> app in root)
                         {
-                            JToken[] appName = app.Value.ToArray();
+                            JToken[] li = app.Value.ToArray();
 
-                            for (int i = 0; i < appName.Length; i++)
+                            for (int i = 0; i < li.Length; i++)
                             {
                                 mitems.Add(new StructureFriendRequest()
                                 {
-                                    Request_ID = Common.ConvertToInt(appName[i]["requestId"].ToString()),
-                                    UserID = Common.ConvertToInt(appName[i]["userId"].ToString()),
-                                    Fristname = appName[i]["first_name"].ToString(),
-                                    LastName = appName[i]["last_name"].ToString(),
-                                    Image = appName[i]["image"].ToString()
+                                    Request_ID = Common.ConvertToInt(li[i]["requestId"].ToString()),
+                                    UserID = Common.ConvertToInt(li[i]["userId"].ToString()),
+                                    Fristname = li[i]["first_name"].ToString(),
+                                    LastName = li[i]["last_name"].ToString(),
+                                    Image = li[i]["image"].ToString()
 
                                 });
                             }
@@ -373,30 +373,30 @@ namespace com.JalvaTor.com
         private async void Txtdone_Click(object sender, EventArgs e)
         {
 
-            sideorderitemids = adpshareyourallergy.emergencyId;
+            friendids = adpshareyourallergy.emergencyId;
             LinearLayout pg = FindViewById<LinearLayout>(Resource.Id.lnpg);
-            if (sideorderitemids.Length > 0)
+            if (friendids.Length > 0)
             {
 
 
-                String[] OrderBynames = sideorderitemids.Split(",,");
-                foreach (string t in OrderBynames)
+                String[] ids = friendids.Split(",,");
+                foreach (string t in ids)
                 {
                     if (Common.IsNetworkAvailable(this))
                     {
                         pg.Visibility = ViewStates.Visible;
                         try
                         {
-                            var url = Common.GetServiceURL() + "shareAllergy?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&alleryids=" + AllergyID.ToString() + "&uids=" + sideorderitemids;
+                            var url = Common.GetServiceURL() + "shareAllergy?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&alleryids=" + AllergyID.ToString() + "&uids=" + friendids;
                             HttpClient httpClient = new HttpClient();
                             var response = await httpClient.GetStringAsync(url);
-                            JArray a = (JArray)JArray.Parse(response).First["shareallergy"];
+                            JArray result = (JArray)JArray.Parse(response).First["shareallergy"];
 
-                            if (a.Count > 0)
+                            if (result.Count > 0)
                             {
                                 #region Datmapping
 
-                                status = Common.ConvertToInt(a[0]["status"].ToString());
+                                status = Common.ConvertToInt(result[0]["status"].ToString());
 
                                 #endregion
                             }
@@ -435,16 +435,16 @@ namespace com.JalvaTor.com
         {
             if (chkflow == 1)
             {
-                Intent i2 = new Intent(this, typeof(AllergyListing));
-                this.StartActivity(i2);
+                Intent intent = new Intent(this, typeof(AllergyListing));
+                this.StartActivity(intent);
                 OverridePendingTransition(Resource.Animation.activity_open_translate, Resource.Animation.activity_close_scale);
             }
             else if (chkflow == 2)
             {
                 string Aid = Common.ConvertToInt(AllergyID).ToString() + "~" + Common.ConvertToInt(frdcount).ToString();
-                Intent i = new Intent(this, typeof(AllergylistingDetails));
-                i.PutExtra("AllerrgyID", Aid);
-                this.StartActivity(i);
+                Intent intent = new Intent(this, typeof(AllergylistingDetails));
+                intent.PutExtra("AllerrgyID", Aid);
+                this.StartActivity(intent);
                 OverridePendingTransition(Resource.Animation.activity_open_translate, Resource.Animation.activity_close_scale);
             }
 
