@@ -412,7 +412,7 @@ namespace com.JalvaTor.com
         private void HandllerNotingButton(object sender, DialogClickEventArgs e)
         {
             var btn = sender as AlertDialog;
-            var button = btn.GetButton((int)e.Which);
+            var button = btn.GetButton(e.Which);
         }
     }
 }

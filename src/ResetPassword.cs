@@ -107,7 +107,7 @@ namespace com.JalvaTor.com
         private void HandllerNotingButton(object sender, DialogClickEventArgs e)
         {
             var btn = sender as AlertDialog;
-            var button = btn.GetButton((int)e.Which);
+            var button = btn.GetButton(e.Which);
         }
         private void Imgback_Click(object sender, EventArgs e)
         {

@@ -127,7 +127,7 @@ namespace com.JalvaTor.com
             {
 
                 AlertDialog dialog = (AlertDialog)sender;
-                var clickedButton = dialog.GetButton((int)e.Which);
+                var clickedButton = dialog.GetButton(e.Which);
             }
         }
 
