@@ -198,14 +198,14 @@ namespace com.JalvaTor.com
         private void FnInitializeCircleBar()
         {
             this.initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.simpleCircularProgressBar);
-            this.initCircularProgressBar.SetMax(10);
+            this.initCircularProgressBar.SetMax(t);
             this.initCircularProgressBar.ClearAnimation();
             this.initCircularProgressBar.SetTextSize(60);
             this.initCircularProgressBar.SetTextColor(Android.Graphics.Color.ParseColor("#000000"));
             this.initCircularProgressBar.SetTextTypeFaceBold();
-            this.initCircularProgressBar.SetProgress(10);
+            this.initCircularProgressBar.SetProgress(t);
             this.initCircularProgressBar.GetCircularProgressBar().SetCircleWidth(40);
-            this.initCircularProgressBar.GetCircularProgressBar().SetMax(10);
+            this.initCircularProgressBar.GetCircularProgressBar().SetMax(t);
             this.initCircularProgressBar.GetCircularProgressBar().SetPrimaryColor(Android.Graphics.Color.ParseColor("#2caab3"));
             this.initCircularProgressBar.GetCircularProgressBar().SetBackgroundColor(Android.Graphics.Color.ParseColor("#da2724"));
         }
@@ -225,7 +225,7 @@ namespace com.JalvaTor.com
         public void FnUpdateProgress()
         {
             secondUpdate++;
-            if (secondUpdate <= 10)
+            if (secondUpdate <= t)
             {
                 this.initCircularProgressBar.SetProgress(t - secondUpdate);
             }
@@ -339,7 +339,7 @@ namespace com.JalvaTor.com
         }
         private bool iscontactpermission()
         {
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (CheckSelfPermission(Android.Manifest.Permission.ReadContacts) != Android.Content.PM.Permission.Granted)
                 {

@@ -122,7 +122,7 @@ namespace com.JalvaTor.com
 
         private bool isSMSpermission()
         {
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
             {
                 if (AndroidX.Core.Content.ContextCompat.CheckSelfPermission(context, Android.Manifest.Permission.SendSms) == Permission.Granted)
                 {                 
