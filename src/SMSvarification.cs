@@ -121,8 +121,7 @@ namespace com.JalvaTor.com
         }
         private int ConvertPixelsToDp(float pixelValue)
         {
-            var dp = (int)((pixelValue) / Resources.DisplayMetrics.Density);
-            return dp;
+            return (int)((pixelValue) / Resources.DisplayMetrics.Density);
         }
         private void Imgback_Click(object sender, EventArgs e)
         {
