@@ -53,7 +53,7 @@ namespace com.JalvaTor.com
 
                 if (location != null)
                 {
-                    var url = "GPS: Latitude-" + location.Latitude + " Longitude-" + location.Longitude;
+                    var gps = "GPS: Latitude-" + location.Latitude + " Longitude-" + location.Longitude;
                     Common.Setsession("Latitude", location.Latitude.ToString());
                     Common.Setsession("Longitude", location.Longitude.ToString());
                 }
@@ -72,7 +72,7 @@ namespace com.JalvaTor.com
             }
             catch (Exception ex)
             {
-                var url = ex.Message.ToString();
+                var message = ex.Message.ToString();
                 // Unable to get location
             }
         }
@@ -86,8 +86,8 @@ namespace com.JalvaTor.com
                 if (Common.IsNetworkAvailable(this))
                 {
                     var url = Common.GetServiceURL() + "getCountryList";
-                    var get = new HttpClient();
-                    var content = await get.GetStringAsync(url);
+                    var httpClient = new HttpClient();
+                    var content = await httpClient.GetStringAsync(url);
                     var getCountry = JArray.Parse(content);
                     // Loop through all rows...
                     foreach (var CountryList in getCountry)
@@ -235,8 +235,8 @@ namespace com.JalvaTor.com
             {
                 int status = 0;
                 var url = Common.GetServiceURL() + "insertUpdateUser?fname=" + Uri.EscapeDataString(strfirstname) + "&lname=" + Uri.EscapeDataString(strlastname) + "&email=" + Uri.EscapeDataString(stremail) + "&phone=" + Uri.EscapeDataString(strphone) + "&password=" + Uri.EscapeDataString(strpass) + "&userId=0&countrycode=" + strcode + "&deviceid=0";
-                var post = new HttpClient();
-                var content = await post.GetStringAsync(url);
+                var httpClient = new HttpClient();
+                var content = await httpClient.GetStringAsync(url);
                 var result = JArray.Parse(content);
                 var insertuser = (JArray)result.First["inseruser"];
 
@@ -249,18 +249,18 @@ namespace com.JalvaTor.com
                     if (status.ToString() == "-1")
                     {
                         var url1 = Common.GetServiceURL() + "reqsmscode?phone=" + Uri.EscapeDataString(strphone) + "&countrycode=" + strcode + "&flag=1&userid=" + status.ToString() + "&email=" + Uri.EscapeDataString(stremail);
-                        var post1 = new HttpClient();
-                        var content1 = await post1.GetStringAsync(url1);
+                        var httpClient1 = new HttpClient();
+                        var content1 = await httpClient1.GetStringAsync(url1);
                         var result1 = JArray.Parse(content1);
-                        var getresetpassword = (JArray)result1.First["getallalerts"];
+                        var getallalerts = (JArray)result1.First["getallalerts"];
 
-                        if (getresetpassword.Count > 0)
+                        if (getallalerts.Count > 0)
                         {
-                            var status1 = Convert.ToString(getresetpassword[0]["status"]);
+                            var status1 = Convert.ToString(getallalerts[0]["status"]);
 
-                            userid = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["userid"]));
+                            userid = Common.ConvertToInt(Convert.ToString(getallalerts[0]["userid"]));
 
-                            smscode = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["smscode"]));
+                            smscode = Common.ConvertToInt(Convert.ToString(getallalerts[0]["smscode"]));
 
                         }
                         else
@@ -279,18 +279,18 @@ namespace com.JalvaTor.com
                     else
                     {
                         var url1 = Common.GetServiceURL() + "reqsmscode?phone=" + Uri.EscapeDataString(strphone) + "&countrycode=" + strcode + "&flag=1&userid=" + status.ToString() + "&email=" + Uri.EscapeDataString(stremail);
-                        var post1 = new HttpClient();
-                        var content1 = await post1.GetStringAsync(url1);
+                        var httpClient1 = new HttpClient();
+                        var content1 = await httpClient1.GetStringAsync(url1);
                         var result1 = JArray.Parse(content1);
-                        var getresetpassword = (JArray)result1.First["getallalerts"];
+                        var getallalerts = (JArray)result1.First["getallalerts"];
 
-                        if (getresetpassword.Count > 0)
+                        if (getallalerts.Count > 0)
                         {
-                            var status1 = Convert.ToString(getresetpassword[0]["status"]);
+                            var status1 = Convert.ToString(getallalerts[0]["status"]);
 
-                            userid = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["userid"]));
+                            userid = Common.ConvertToInt(Convert.ToString(getallalerts[0]["userid"]));
 
-                            smscode = Common.ConvertToInt(Convert.ToString(getresetpassword[0]["smscode"]));
+                            smscode = Common.ConvertToInt(Convert.ToString(getallalerts[0]["smscode"]));
 
                         }
                         else
@@ -352,11 +352,11 @@ namespace com.JalvaTor.com
             if (requestCode == 0 && resultCode == Android.App.Result.Ok)
             {
 
-                var horizontalview = (ImageView)FindViewById(Resource.Id.ProductProfileImage1);
-                horizontalview.Visibility = Android.Views.ViewStates.Visible;
-                horizontalview.SetImageBitmap(((Bitmap)data.Extras.Get("data")));
-                var horizontalview1 = (ImageView)FindViewById(Resource.Id.ProductProfileImage2);
-                horizontalview1.Visibility = Android.Views.ViewStates.Gone;
+                var imgphoto = (ImageView)FindViewById(Resource.Id.ProductProfileImage1);
+                imgphoto.Visibility = Android.Views.ViewStates.Visible;
+                imgphoto.SetImageBitmap(((Bitmap)data.Extras.Get("data")));
+                var imgplaceholder = (ImageView)FindViewById(Resource.Id.ProductProfileImage2);
+                imgplaceholder.Visibility = Android.Views.ViewStates.Gone;
                 bp = ((Bitmap)data.Extras.Get("data"));
 
 
@@ -411,8 +411,8 @@ namespace com.JalvaTor.com
         }
         private void HandllerNotingButton(object sender, DialogClickEventArgs e)
         {
-            var btn = sender as AlertDialog;
-            var button = btn.GetButton(e.Which);
+            var dialog = sender as AlertDialog;
+            var button = dialog.GetButton(e.Which);
         }
     }
 }
