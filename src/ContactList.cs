@@ -142,8 +142,8 @@ namespace com.JalvaTor.com
                 string surl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
                 HttpClient myHttpClient = new HttpClient();
                 string responseString1 = await myHttpClient.GetStringAsync(surl);
-                JArray jArrayChat = JArray.Parse(responseString1);
-                JArray jArrayContact = (JArray)jArrayChat.First["checksoscontact"];
+                JArray result = JArray.Parse(responseString1);
+                JArray jArrayContact = (JArray)result.First["checksoscontact"];
                 if (jArrayContact.Count > 0)
                 {
                     if (jArrayContact[0]["status"].ToString() == "1")
@@ -169,8 +169,8 @@ namespace com.JalvaTor.com
 
         private void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
-            var dli = sender as AlertDialog;
-            var b = dli.GetButton(e.Which);
+            var dialog = sender as AlertDialog;
+            var button = dialog.GetButton(e.Which);
         }
         private void AlertDialog(string maintitle, string message, string btntext)
         {
@@ -247,13 +247,13 @@ namespace com.JalvaTor.com
         {
             try
             {
-                string ss = Common.Getsession("Latitude");
-                string ss2 = Common.Getsession("Longitude");
-                string surl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + ss + "&lng=" + ss2;
+                string lat = Common.Getsession("Latitude");
+                string lng = Common.Getsession("Longitude");
+                string surl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
                 HttpClient myHttpClient = new HttpClient();
                 string responseString1 = await myHttpClient.GetStringAsync(surl);
-                JArray jArrayChat = JArray.Parse(responseString1);
-                JArray jArrayContact = (JArray)jArrayChat.First["sendSosEmail"];
+                JArray result = JArray.Parse(responseString1);
+                JArray jArrayContact = (JArray)result.First["sendSosEmail"];
                 if (jArrayContact.Count > 0)
                 {
                     if (jArrayContact[0]["status"].ToString() == "1")
@@ -297,38 +297,38 @@ namespace com.JalvaTor.com
             {
                 var client = new HttpClient();
                 string url = Common.ServerURL("http://sync.example/syncno.aspx?");
-                var Maind1 = new FormUrlEncodedContent(new[]
+                var formData = new FormUrlEncodedContent(new[]
     {
                             new KeyValuePair<string, string>("contactlist", list),
 
                           new KeyValuePair<string, string>("userid", Common.Getsession("userid").ToString()),
                     });
-                var response = await client.PostAsync(url, Maind1);
+                var response = await client.PostAsync(url, formData);
                 string result = await response.Content.ReadAsStringAsync();
                 mitems = new List<stcontact>();
                 foreach (JObject root in JArray.Parse(result))
                 {
-                    foreach (KeyValuePair<String, JToken> app in root)
+                    foreach (KeyValuePair<String, JToken> contactdetail in root)
                     {
-                        JToken[] sss = app.Value.ToArray();
-                        for (int h = 0; h < sss.Length; h++)
+                        JToken[] contactdetails = contactdetail.Value.ToArray();
+                        for (int h = 0; h < contactdetails.Length; h++)
                         {
                             mitems.Add(new stcontact()
                             {
-                                id = int.Parse(sss[h]["userId"].ToString()),
-                                name = sss[h]["first_name"].ToString() + " " + sss[h]["last_name"].ToString(),
-                                phone = sss[h]["phone"].ToString(),
-                                image = sss[h]["image"].ToString(),
-                                status = int.Parse(sss[h]["isaccept"].ToString())
+                                id = int.Parse(contactdetails[h]["userId"].ToString()),
+                                name = contactdetails[h]["first_name"].ToString() + " " + contactdetails[h]["last_name"].ToString(),
+                                phone = contactdetails[h]["phone"].ToString(),
+                                image = contactdetails[h]["image"].ToString(),
+                                status = int.Parse(contactdetails[h]["isaccept"].ToString())
                             });
                         }
                     }
                 }
-                ListView lstbuildordercartitem = FindViewById<ListView>(Resource.Id.lstcontact);
-                lstbuildordercartitem.Adapter = adc = new adpcontact(this, mitems);
-                var lp = lstbuildordercartitem.LayoutParameters;
+                ListView lstcontact = FindViewById<ListView>(Resource.Id.lstcontact);
+                lstcontact.Adapter = adc = new adpcontact(this, mitems);
+                var lp = lstcontact.LayoutParameters;
                 lp.Height = (mitems.Count * 30);
-                lstbuildordercartitem.LayoutParameters = lp;
+                lstcontact.LayoutParameters = lp;
                 lnprogress.Visibility = ViewStates.Gone;
             }
             catch (Exception)
