@@ -45,12 +45,12 @@ namespace com.JalvaTor.com
                 string email = "";
                 string url = Common.GetServiceURL() + "reqsmscode?phone=" + Uri.EscapeDataString(strnumber) + "&countrycode=" + strcode + "&flag=1&userid=0&email=" + email;
                 HttpClient httpClient = new HttpClient(); var response = await httpClient.GetStringAsync(url);
-                JArray a = (JArray)JArray.Parse(response).First["getallalerts"];
-                if (a.Count > 0)
+                JArray getallalerts = (JArray)JArray.Parse(response).First["getallalerts"];
+                if (getallalerts.Count > 0)
                 {
-                    int status = Common.ConvertToInt(a[0]["status"].ToString());
-                    struserid = a[0]["userid"].ToString();
-                    smscode = (a[0]["smscode"].ToString());
+                    int status = Common.ConvertToInt(getallalerts[0]["status"].ToString());
+                    struserid = getallalerts[0]["userid"].ToString();
+                    smscode = (getallalerts[0]["smscode"].ToString());
 
                 }
             }
@@ -100,8 +100,8 @@ namespace com.JalvaTor.com
 
 
                             Common.ConnectProduct(this);
-                            var alIntent = new Intent(this, typeof(Dashboard));
-                            this.StartActivity(alIntent);
+                            var intent = new Intent(this, typeof(Dashboard));
+                            this.StartActivity(intent);
                             OverridePendingTransition(Resource.Animation.activity_open_translate, Resource.Animation.activity_close_scale);
                         }
                     }
@@ -127,14 +127,14 @@ namespace com.JalvaTor.com
         {
             if (stremail.Length > 0)
             {
-                Intent i3 = new Intent(this, typeof(Register));
-                this.StartActivity(i3);
+                Intent intent = new Intent(this, typeof(Register));
+                this.StartActivity(intent);
                 OverridePendingTransition(Resource.Animation.activity_open_translate, Resource.Animation.activity_close_scale);
             }
             else
             {
-                Intent i3 = new Intent(this, typeof(Login));
-                this.StartActivity(i3);
+                Intent intent = new Intent(this, typeof(Login));
+                this.StartActivity(intent);
                 OverridePendingTransition(Resource.Animation.activity_open_translate, Resource.Animation.activity_close_scale);
             }
         }
