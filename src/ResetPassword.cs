@@ -66,8 +66,8 @@ namespace com.JalvaTor.com
                 {
                     var url = Common.GetServiceURL() + "resetpassword?phone=" + Uri.EscapeDataString(strnumber) + "&password=" + Uri.EscapeDataString(txtconpass.Text) + "&userid=" + struserid;
 
-                    var post = new HttpClient();
-                    var content = await post.GetStringAsync(url);
+                    var httpClient = new HttpClient();
+                    var content = await httpClient.GetStringAsync(url);
                     var result = JArray.Parse(content);
                     var resetpassword = (JArray)result.First["resetpassword"];
 
@@ -106,8 +106,8 @@ namespace com.JalvaTor.com
         }
         private void HandllerNotingButton(object sender, DialogClickEventArgs e)
         {
-            var btn = sender as AlertDialog;
-            var button = btn.GetButton(e.Which);
+            var dialog = sender as AlertDialog;
+            var button = dialog.GetButton(e.Which);
         }
         private void Imgback_Click(object sender, EventArgs e)
         {
