@@ -77,11 +77,11 @@ namespace com.JalvaTor.com
 
                     var jdata = JArray.Parse(json);
 
-                    JArray _UserArray = (JArray)jdata.First["addfeedback"];
-                    if (_UserArray.Count > 0 && Common.ConvertToInt(_UserArray[0]["status"].ToString()) > 0)
+                    JArray addfeedback = (JArray)jdata.First["addfeedback"];
+                    if (addfeedback.Count > 0 && Common.ConvertToInt(addfeedback[0]["status"].ToString()) > 0)
                     {
 
-                        int _status = Common.ConvertToInt(_UserArray[0]["status"].ToString());
+                        int _status = Common.ConvertToInt(addfeedback[0]["status"].ToString());
 
                         txtdescription.Text = "";
                         txtemail.Text = "";
