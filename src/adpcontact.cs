@@ -237,15 +237,15 @@ namespace com.JalvaTor.com
                 string text = await (new System.Net.Http.HttpClient()).GetStringAsync(url);
 
                 JArray arry = (JArray)JArray.Parse(text)[0]["insertFriendRequest"];
-                string strcustid = "";
+                string strstatus = "";
                 if (arry.Count > 0)
                 {
-                    strcustid = arry[0]["status"].ToString();
-                    if (strcustid == "-1")
+                    strstatus = arry[0]["status"].ToString();
+                    if (strstatus == "-1")
                     {
                         AlertDialog("Alert", "You have already recieved friend request from this user. Kindly accept or reject the request.", "Ok");
                     }
-                    else if (strcustid == "0")
+                    else if (strstatus == "0")
                     {
                         AlertDialog("Error", "Your friend request cannot be completed.", "Ok");
                     }
@@ -257,9 +257,9 @@ namespace com.JalvaTor.com
                         builder.SetMessage("Your friend request was sent successfully.");
                         builder.SetPositiveButton("OK", (senderAlert, args) =>
                         {
-                            var addchild = new Intent(this.context, typeof(ContactList));
-                            addchild.PutExtra("temp", "1");
-                            this.context.StartActivity(addchild);
+                            var intent = new Intent(this.context, typeof(ContactList));
+                            intent.PutExtra("temp", "1");
+                            this.context.StartActivity(intent);
                             this.context.OverridePendingTransition(global::Android.Resource.Animation.SlideInLeft, global::Android.Resource.Animation.SlideOutRight);
                        
                         });
@@ -287,7 +287,7 @@ namespace com.JalvaTor.com
         void HandllerNotingButton(object sender, DialogClickEventArgs e)
         {
             var thedialog = sender as AlertDialog;
-            var name = thedialog.GetButton(e.Which);
+            var button = thedialog.GetButton(e.Which);
         }
 
         void close()
