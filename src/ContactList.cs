@@ -253,10 +253,10 @@ namespace com.JalvaTor.com
                 HttpClient myHttpClient = new HttpClient();
                 string responseString1 = await myHttpClient.GetStringAsync(surl);
                 JArray result = JArray.Parse(responseString1);
-                JArray jArrayContact = (JArray)result.First["sendSosEmail"];
-                if (jArrayContact.Count > 0)
+                JArray sosresult = (JArray)result.First["sendSosEmail"];
+                if (sosresult.Count > 0)
                 {
-                    if (jArrayContact[0]["status"].ToString() == "1")
+                    if (sosresult[0]["status"].ToString() == "1")
                     {
 
 
