@@ -142,8 +142,8 @@ namespace com.JalvaTor.com
                 string surl = Common.GetServiceURL() + "checksoscontact?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
                 HttpClient myHttpClient = new HttpClient();
                 string responseString1 = await myHttpClient.GetStringAsync(surl);
-                JArray jArrayChat = JArray.Parse(responseString1);
-                JArray jArrayContact = (JArray)jArrayChat.First["checksoscontact"];
+                JArray result = JArray.Parse(responseString1);
+                JArray jArrayContact = (JArray)result.First["checksoscontact"];
                 if (jArrayContact.Count > 0)
                 {
                     if (jArrayContact[0]["status"].ToString() == "1")
@@ -169,8 +169,8 @@ namespace com.JalvaTor.com
 
         private void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
-            var dli = sender as AlertDialog;
-            var b = dli.GetButton(e.Which);
+            var dialog = sender as AlertDialog;
+            var button = dialog.GetButton(e.Which);
         }
         private void AlertDialog(string maintitle, string message, string btntext)
         {
@@ -198,14 +198,14 @@ namespace com.JalvaTor.com
         private void FnInitializeCircleBar()
         {
             this.initCircularProgressBar = (InitCircularProgressClass)FindViewById(Resource.Id.simpleCircularProgressBar);
-            this.initCircularProgressBar.SetMax(10);
+            this.initCircularProgressBar.SetMax(t);
             this.initCircularProgressBar.ClearAnimation();
             this.initCircularProgressBar.SetTextSize(60);
             this.initCircularProgressBar.SetTextColor(Android.Graphics.Color.ParseColor("#000000"));
             this.initCircularProgressBar.SetTextTypeFaceBold();
-            this.initCircularProgressBar.SetProgress(10);
+            this.initCircularProgressBar.SetProgress(t);
             this.initCircularProgressBar.GetCircularProgressBar().SetCircleWidth(40);
-            this.initCircularProgressBar.GetCircularProgressBar().SetMax(10);
+            this.initCircularProgressBar.GetCircularProgressBar().SetMax(t);
             this.initCircularProgressBar.GetCircularProgressBar().SetPrimaryColor(Android.Graphics.Color.ParseColor("#2caab3"));
             this.initCircularProgressBar.GetCircularProgressBar().SetBackgroundColor(Android.Graphics.Color.ParseColor("#da2724"));
         }
@@ -225,7 +225,7 @@ namespace com.JalvaTor.com
         public void FnUpdateProgress()
         {
             secondUpdate++;
-            if (secondUpdate <= 10)
+            if (secondUpdate <= t)
             {
                 this.initCircularProgressBar.SetProgress(t - secondUpdate);
             }
@@ -247,16 +247,16 @@ namespace com.JalvaTor.com
         {
             try
             {
-                string ss = Common.Getsession("Latitude");
-                string ss2 = Common.Getsession("Longitude");
-                string surl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + ss + "&lng=" + ss2;
+                string lat = Common.Getsession("Latitude");
+                string lng = Common.Getsession("Longitude");
+                string surl = Common.GetServiceURL() + "sendSosEmail?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&lat=" + lat + "&lng=" + lng;
                 HttpClient myHttpClient = new HttpClient();
                 string responseString1 = await myHttpClient.GetStringAsync(surl);
-                JArray jArrayChat = JArray.Parse(responseString1);
-                JArray jArrayContact = (JArray)jArrayChat.First["sendSosEmail"];
-                if (jArrayContact.Count > 0)
+                JArray result = JArray.Parse(responseString1);
+                JArray sosresult = (JArray)result.First["sendSosEmail"];
+                if (sosresult.Count > 0)
                 {
-                    if (jArrayContact[0]["status"].ToString() == "1")
+                    if (sosresult[0]["status"].ToString() == "1")
                     {
 
 
@@ -297,38 +297,38 @@ namespace com.JalvaTor.com
             {
                 var client = new HttpClient();
                 string url = Common.ServerURL("http://sync.example/syncno.aspx?");
-                var Maind1 = new FormUrlEncodedContent(new[]
+                var formData = new FormUrlEncodedContent(new[]
     {
                             new KeyValuePair<string, string>("contactlist", list),
 
                           new KeyValuePair<string, string>("userid", Common.Getsession("userid").ToString()),
                     });
-                var response = await client.PostAsync(url, Maind1);
+                var response = await client.PostAsync(url, formData);
                 string result = await response.Content.ReadAsStringAsync();
                 mitems = new List<stcontact>();
                 foreach (JObject root in JArray.Parse(result))
                 {
-                    foreach (KeyValuePair<String, JToken> app in root)
+                    foreach (KeyValuePair<String, JToken> contactdetail in root)
                     {
-                        JToken[] sss = app.Value.ToArray();
-                        for (int h = 0; h < sss.Length; h++)
+                        JToken[] contactdetails = contactdetail.Value.ToArray();
+                        for (int h = 0; h < contactdetails.Length; h++)
                         {
                             mitems.Add(new stcontact()
                             {
-                                id = int.Parse(sss[h]["userId"].ToString()),
-                                name = sss[h]["first_name"].ToString() + " " + sss[h]["last_name"].ToString(),
-                                phone = sss[h]["phone"].ToString(),
-                                image = sss[h]["image"].ToString(),
-                                status = int.Parse(sss[h]["isaccept"].ToString())
+                                id = int.Parse(contactdetails[h]["userId"].ToString()),
+                                name = contactdetails[h]["first_name"].ToString() + " " + contactdetails[h]["last_name"].ToString(),
+                                phone = contactdetails[h]["phone"].ToString(),
+                                image = contactdetails[h]["image"].ToString(),
+                                status = int.Parse(contactdetails[h]["isaccept"].ToString())
                             });
                         }
                     }
                 }
-                ListView lstbuildordercartitem = FindViewById<ListView>(Resource.Id.lstcontact);
-                lstbuildordercartitem.Adapter = adc = new adpcontact(this, mitems);
-                var lp = lstbuildordercartitem.LayoutParameters;
+                ListView lstcontact = FindViewById<ListView>(Resource.Id.lstcontact);
+                lstcontact.Adapter = adc = new adpcontact(this, mitems);
+                var lp = lstcontact.LayoutParameters;
                 lp.Height = (mitems.Count * 30);
-                lstbuildordercartitem.LayoutParameters = lp;
+                lstcontact.LayoutParameters = lp;
                 lnprogress.Visibility = ViewStates.Gone;
             }
             catch (Exception)
@@ -339,7 +339,7 @@ namespace com.JalvaTor.com
         }
         private bool iscontactpermission()
         {
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M)
             {
                 if (CheckSelfPermission(Android.Manifest.Permission.ReadContacts) != Android.Content.PM.Permission.Granted)
                 {
