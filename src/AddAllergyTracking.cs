@@ -285,7 +285,7 @@ namespace com.JalvaTor.com
 
         public void opencalander()
         {
-            view = (View)LayoutInflater.Inflate(Resource.Layout.fragment_time_dialog, null);
+            view = LayoutInflater.Inflate(Resource.Layout.fragment_time_dialog, null);
             builder = new Android.App.AlertDialog.Builder(this).Create();
             builder.SetView(view);
             builder.SetCanceledOnTouchOutside(false);
@@ -502,7 +502,7 @@ namespace com.JalvaTor.com
         }
         private void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
-            ((Android.App.AlertDialog)sender).GetButton((int)e.Which);
+            ((Android.App.AlertDialog)sender).GetButton(e.Which);
         }
     }
 }
