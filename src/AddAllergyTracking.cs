@@ -98,8 +98,7 @@ namespace com.JalvaTor.com
                     HttpClient handler = new HttpClient();
 
                     string response = await handler.GetStringAsync(getidearepi);
-                    JArray FAQlist = JArray.Parse(response);
-                    var roool = (JArray)FAQlist.First["GetAllergyTrackerList"];
+                    var roool = (JArray)JArray.Parse(response).First["GetAllergyTrackerList"];
                     EditText edit_symptoms = FindViewById<EditText>(Resource.Id.edit_symptoms);
                     EditText edit_medication = FindViewById<EditText>(Resource.Id.edit_medication);
                     EditText txt_startdatetime = FindViewById<EditText>(Resource.Id.txt_startdatetime);
@@ -440,8 +439,7 @@ namespace com.JalvaTor.com
                             HttpClient handler = new HttpClient();
                             string response = await handler.GetStringAsync(post_url);
 
-                            JArray FAQlist = JArray.Parse(response);
-                            JArray JAFaqlist = (JArray)FAQlist.First["insertUpdateAllergyTracker"];
+                            JArray JAFaqlist = (JArray)JArray.Parse(response).First["insertUpdateAllergyTracker"];
                             int status = Common.ConvertToInt(JAFaqlist[0]["status"].ToString());
                             if (status == 0)
                             {
