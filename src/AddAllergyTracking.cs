@@ -94,31 +94,31 @@ namespace com.JalvaTor.com
             {
                 try
                 {
-                    string getidearepi = (Common.GetServiceURL() + "GetAllergyTrackerList?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergytrakingid=" + strselectAllergyID);
-                    HttpClient handler = new HttpClient();
+                    string url = (Common.GetServiceURL() + "GetAllergyTrackerList?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergytrakingid=" + strselectAllergyID);
+                    HttpClient client = new HttpClient();
 
-                    string response = await handler.GetStringAsync(getidearepi);
-                    var roool = (JArray)JArray.Parse(response).First["GetAllergyTrackerList"];
+                    string response = await client.GetStringAsync(url);
+                    var result = (JArray)JArray.Parse(response).First["GetAllergyTrackerList"];
                     EditText edit_symptoms = FindViewById<EditText>(Resource.Id.edit_symptoms);
                     EditText edit_medication = FindViewById<EditText>(Resource.Id.edit_medication);
                     EditText txt_startdatetime = FindViewById<EditText>(Resource.Id.txt_startdatetime);
                     EditText txt_enddatetime = FindViewById<EditText>(Resource.Id.txt_enddatetime);
                     EditText edit_notes = FindViewById<EditText>(Resource.Id.edit_notes);
                     Spinner SpinnerAllergy = FindViewById<Spinner>(Resource.Id.SpinnerAllergy);
-                    if (roool.Count > 0)
+                    if (result.Count > 0)
                     {
-                        edit_symptoms.Text = roool[0]["symptoms"].ToString();
-                        edit_medication.Text = roool[0]["medication"].ToString();
-                        txt_startdatetime.Text = roool[0]["startDate"].ToString() + " " + roool[0]["startTime"].ToString();
-                        strstartdate = roool[0]["startDate"].ToString();
-                        strstarttime = roool[0]["startTime"].ToString();
-                        txt_enddatetime.Text = roool[0]["endDate"].ToString() + " " + roool[0]["endTime"].ToString();
-                        strenddate = roool[0]["endDate"].ToString();
-                        strendtime = roool[0]["endTime"].ToString();
-                        edit_notes.Text = roool[0]["notes"].ToString();
-                        bindallergyseverity(roool[0]["severity"].ToString());
-                        SpinnerAllergy.SetSelection(getIndex(SpinnerAllergy, roool[0]["shortDesc"].ToString()));
-                        strallergytrackingID = roool[0]["allergyTrakingId"].ToString();
+                        edit_symptoms.Text = result[0]["symptoms"].ToString();
+                        edit_medication.Text = result[0]["medication"].ToString();
+                        txt_startdatetime.Text = result[0]["startDate"].ToString() + " " + result[0]["startTime"].ToString();
+                        strstartdate = result[0]["startDate"].ToString();
+                        strstarttime = result[0]["startTime"].ToString();
+                        txt_enddatetime.Text = result[0]["endDate"].ToString() + " " + result[0]["endTime"].ToString();
+                        strenddate = result[0]["endDate"].ToString();
+                        strendtime = result[0]["endTime"].ToString();
+                        edit_notes.Text = result[0]["notes"].ToString();
+                        bindallergyseverity(result[0]["severity"].ToString());
+                        SpinnerAllergy.SetSelection(getIndex(SpinnerAllergy, result[0]["shortDesc"].ToString()));
+                        strallergytrackingID = result[0]["allergyTrakingId"].ToString();
                     }
                 }
                 catch (Exception)
@@ -154,8 +154,8 @@ namespace com.JalvaTor.com
                 try
                 {
                     string post_url = Common.GetServiceURL() + "GetAllergyList?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString(); ;
-                    HttpClient handler = new HttpClient();
-                    string response = await handler.GetStringAsync(post_url);
+                    HttpClient client = new HttpClient();
+                    string response = await client.GetStringAsync(post_url);
                     JArray JAAllergylist = JArray.Parse(response);
                     foreach (JObject root in JAAllergylist)
                     {
@@ -361,14 +361,14 @@ namespace com.JalvaTor.com
         }
         public string timeformatval(string time)
         {
-            string str = "";
+            string minute = "";
 
             string[] split = time.Split(':');
 
             string hour = split[0].Length == 1 ? "0" + split[0] : split[0];
-            str = split[1].Length == 1 ? "0" + split[1] : split[1];
+            minute = split[1].Length == 1 ? "0" + split[1] : split[1];
 
-            return hour + ":" + str;
+            return hour + ":" + minute;
         }
         private void Txtback_Click(object sender, EventArgs e)
         {
@@ -436,11 +436,11 @@ namespace com.JalvaTor.com
                                 post_url = Common.GetServiceURL() + "insertUpdateAllergyTracker?allergytrakingid=0&allergyid=" + allergyid + "&startdate=" + strstartdate + "&starttime=" + strstarttime + "&enddate=" + strenddate + "&endtime=" + strendtime + "&symptoms=" + symptoms + "&severity=" + strseverity + "&medication=" + medication + "&notes=" + notes + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString(); ;
                             }
 
-                            HttpClient handler = new HttpClient();
-                            string response = await handler.GetStringAsync(post_url);
+                            HttpClient client = new HttpClient();
+                            string response = await client.GetStringAsync(post_url);
 
-                            JArray JAFaqlist = (JArray)JArray.Parse(response).First["insertUpdateAllergyTracker"];
-                            int status = Common.ConvertToInt(JAFaqlist[0]["status"].ToString());
+                            JArray result = (JArray)JArray.Parse(response).First["insertUpdateAllergyTracker"];
+                            int status = Common.ConvertToInt(result[0]["status"].ToString());
                             if (status == 0)
                             {
                                 AlertDialog("Error", "We were unable to add the new allergy tracking.", "ok");
