@@ -143,8 +143,8 @@ namespace com.JalvaTor.com
 
         void Imgdelete_Click(object sender, EventArgs e)
         {
-            string alertData = ((ImageView)sender).Tag.ToString();
-            allergyTrakingId = Common.ConvertToInt(alertData);
+            string tag = ((ImageView)sender).Tag.ToString();
+            allergyTrakingId = Common.ConvertToInt(tag);
 
             Android.App.AlertDialog.Builder builder = new AlertDialog.Builder(context);
             builder.SetTitle("Delete Allergy Tracking");
@@ -169,16 +169,16 @@ namespace com.JalvaTor.com
             {
                 string url = Common.GetServiceURL() + "DeleteAllergyTracker?allergytrakingid=" + allergyTrakingId.ToString() + "&userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString();
 
-                string text1 = await (new System.Net.Http.HttpClient()).GetStringAsync(url);
+                string json = await (new System.Net.Http.HttpClient()).GetStringAsync(url);
 
-                JArray jsonVal1 = (JArray)JArray.Parse(text1)[0]["DeleteAllergyTracker"];
-                if (jsonVal1.Count > 0)
+                JArray result = (JArray)JArray.Parse(json)[0]["DeleteAllergyTracker"];
+                if (result.Count > 0)
                 {
-                    int status = Common.ConvertToInt(((JValue)jsonVal1[0]["status"]).ToString());
+                    int status = Common.ConvertToInt(((JValue)result[0]["status"]).ToString());
                     if (status == 1)
                     {
-                        var addchild = new Intent(this.context, typeof(AllergyTrackingListing));
-                        this.context.StartActivity(addchild);
+                        var intent = new Intent(this.context, typeof(AllergyTrackingListing));
+                        this.context.StartActivity(intent);
                         this.context.OverridePendingTransition(global::Android.Resource.Animation.SlideInLeft, global::Android.Resource.Animation.SlideOutRight);
                     }
                     else
@@ -209,7 +209,7 @@ namespace com.JalvaTor.com
         void handllerNotingButton(object sender, DialogClickEventArgs e)
         {
             var thedialog = sender as AlertDialog;
-            var name = thedialog.GetButton(e.Which);
+            var button = thedialog.GetButton(e.Which);
         }
 
         void AlertDialog(String maintitle, String message, String btntext)
