@@ -162,20 +162,20 @@ namespace com.JalvaTor.com
         {
             string strallergyid = ((ImageView)sender).Tag.ToString();
             
-            var addchild = new Intent(this.context, typeof(ShareYourAllergy));
-            addchild.PutExtra("AllerrgyID1", strallergyid);
-            this.context.StartActivity(addchild);
+            var intent = new Intent(this.context, typeof(ShareYourAllergy));
+            intent.PutExtra("AllerrgyID1", strallergyid);
+            this.context.StartActivity(intent);
           
             this.context.OverridePendingTransition(global::Android.Resource.Animation.SlideInLeft, global::Android.Resource.Animation.SlideOutRight);
         }
 
         private void Imgarrow_Click(object sender, EventArgs e)
         {
-            string alertData = ((ImageView)sender).Tag.ToString();
+            string strallergyid = ((ImageView)sender).Tag.ToString();
            
-            var addchild = new Intent(this.context, typeof(AllergylistingDetails));
-            addchild.PutExtra("AllerrgyID", alertData);
-            this.context.StartActivity(addchild);
+            var intent = new Intent(this.context, typeof(AllergylistingDetails));
+            intent.PutExtra("AllerrgyID", strallergyid);
+            this.context.StartActivity(intent);
             this.context.OverridePendingTransition(global::Android.Resource.Animation.SlideInLeft, global::Android.Resource.Animation.SlideOutRight);
         }
 
