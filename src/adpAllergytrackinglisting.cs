@@ -152,7 +152,7 @@ namespace com.JalvaTor.com
             builder.SetPositiveButton("Delete", (senderAlert, args) =>
             {
 
-                deletecontact();
+                deletetracker();
 
             });
             builder.SetNegativeButton("Cancel", (senderAlert, args) =>
@@ -163,7 +163,7 @@ namespace com.JalvaTor.com
             builder.Create().Show();
         }
 
-        public async void deletecontact()
+        public async void deletetracker()
         {
             try
             {

@@ -134,7 +134,7 @@ namespace com.JalvaTor.com
                     alert.SetMessage("Are you sure you want to accept friend request?");
                     alert.SetPositiveButton("OK", (senderAlert, args) =>
                     {
-                        sendfrdrequest(requestid);
+                        acceptfrdrequest(requestid);
 
                     });
                     alert.SetNegativeButton("Cancel", (senderAlert, args) =>
@@ -203,7 +203,7 @@ namespace com.JalvaTor.com
                 AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok");
             }
         }
-        public async void sendfrdrequest(int requestid)
+        public async void acceptfrdrequest(int requestid)
         {
             try
             {

@@ -16,13 +16,13 @@ namespace com.JalvaTor.com
     {
         Activity context;
         List<StructureFriendRequest> list;
-        public static string emergencyId = "";
-        public static string name = "";
+        public static string friendids = "";
+        public static string userid = "";
         public adpshareyourallergy(Activity _context, List<StructureFriendRequest> _list)
         {
             context = _context;
             list = _list;
-            emergencyId = "";
+            friendids = "";
         }
         public override int Count
         {
@@ -58,7 +58,7 @@ namespace com.JalvaTor.com
             CheckBox checkbox = row.FindViewById<CheckBox>(Resource.Id.imgcheck);
             checkbox.Tag = item.UserID;
             checkbox.SetOnCheckedChangeListener(null);
-            if (("," + emergencyId + ",").IndexOf("," + item.UserID + ",") != -1)
+            if (("," + friendids + ",").IndexOf("," + item.UserID + ",") != -1)
             {
 
                 checkbox.Checked = true;
@@ -86,31 +86,31 @@ namespace com.JalvaTor.com
             
             public void OnCheckedChanged(CompoundButton buttonView, bool isChecked)
             {
-                name = (string)buttonView.Tag;
+                userid = (string)buttonView.Tag;
 
                 if (isChecked)
                 {
-                    emergencyId += emergencyId.Length > 0 ? "," + name : name;
+                    friendids += friendids.Length > 0 ? "," + userid : userid;
 
                 }
                 else
                 {
-                    string adding = "," + emergencyId + ",";
-                    if (adding.IndexOf("," + name + ",") != -1)
+                    string adding = "," + friendids + ",";
+                    if (adding.IndexOf("," + userid + ",") != -1)
                     {
                        
 
-                        adding = adding.Replace("," + name + ",", ",");
+                        adding = adding.Replace("," + userid + ",", ",");
 
                         if (adding.Length > 2)
                         {
                             adding = adding.Substring(1);
                             adding = adding.Remove(adding.LastIndexOf(","));
-                            emergencyId = adding;
+                            friendids = adding;
                         }
                         else
                         {
-                            emergencyId = "";
+                            friendids = "";
                         }
 
                     }

@@ -373,7 +373,7 @@ namespace com.JalvaTor.com
         private async void Txtdone_Click(object sender, EventArgs e)
         {
 
-            friendids = adpshareyourallergy.emergencyId;
+            friendids = adpshareyourallergy.friendids;
             LinearLayout pg = FindViewById<LinearLayout>(Resource.Id.lnpg);
             if (friendids.Length > 0)
             {
