@@ -55,7 +55,7 @@ namespace com.JalvaTor.com
                 Common.AlertDialog(Common.Nointernettitle(), Common.Nointernetdesc(), "Ok", this);
             }
         }
-        // all trackers of the signed-in user (Shape A, key "GetAllergyTrackerList"); also used by AllergyTrackingLog
+        // all trackers of the signed-in user (key "GetAllergyTrackerList"); also used by AllergyTrackingLog
         public static async Task<List<StructureAllergytrackinglisting>> GetAllergyTrackerList()
         {
             var serviceUrl = Common.GetServiceURL() + "GetAllergyTrackerList?userid=" + Common.ConvertToInt(Common.Getsession("userid")).ToString() + "&allergytrakingid=";

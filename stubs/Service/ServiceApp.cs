@@ -20,10 +20,10 @@ public static class ServiceApp
         var app = builder.Build();
         var store = app.Services.GetRequiredService<Store>();
 
-        // Shape A: [{"<key>":[rows]}]; Shape B endpoints use their own name as the key.
-        void A(string name, string key, Func<Query, IEnumerable<object>> rows) =>
+        // Each endpoint answers [{"<key>":[rows]}]; Named ones use their own name as the key.
+        void Keyed(string name, string key, Func<Query, IEnumerable<object>> rows) =>
             app.MapGet("/JalvaTor.asmx/" + name, (HttpRequest r) => Answer(store, key, () => rows(new Query(r))));
-        void B(string name, Func<Query, IEnumerable<object>> rows) => A(name, name, rows);
+        void Named(string name, Func<Query, IEnumerable<object>> rows) => Keyed(name, name, rows);
 
         string TypeImage(Query q, int typeId) => $"{q.Base}/images/allergy{typeId}.png";
         object AllergyRow(Query q, Allergy a) => new
@@ -54,9 +54,9 @@ public static class ServiceApp
         }
 
         // Account and look-ups
-        B("getCountryList", q => store.Countries);
-        B("getAllergyTypeList", q => store.AllergyTypes);
-        A("insertUpdateUser", "inseruser", q =>
+        Named("getCountryList", q => store.Countries);
+        Named("getAllergyTypeList", q => store.AllergyTypes);
+        Keyed("insertUpdateUser", "inseruser", q =>
         {
             string email = q.S("email").Trim();
             var u = store.UserById(q.I("userId"));
@@ -66,7 +66,7 @@ public static class ServiceApp
                 (q.S("fname"), q.S("lname"), email, q.S("phone"), q.S("password"), q.S("countrycode").Trim());
             return One(new { status = u.Id.ToString() });
         });
-        A("reqsmscode", "getallalerts", q =>
+        Keyed("reqsmscode", "getallalerts", q =>
         {
             var found = store.Users.Where(u => u.CountryId == q.S("countrycode").Trim() && Store.SamePhone(u.Phone, q.S("phone"))).ToList();
             string email = q.S("email").Trim(); // Register's -1 case: the e-mail is taken by an account with another number
@@ -77,7 +77,7 @@ public static class ServiceApp
             store.WriteEmail($"SMS to {store.DialCode(user.CountryId)} {user.Phone}: your JalvaTor verification code is {user.SmsCode}");
             return One(new { status = user.Id.ToString(), userid = user.Id.ToString(), smscode = user.SmsCode });
         });
-        A("resetpassword", "resetpassword", q =>
+        Keyed("resetpassword", "resetpassword", q =>
         {
             var u = store.Users.FirstOrDefault(x => (q.I("userid") <= 0 || x.Id == q.I("userid")) && Store.SamePhone(x.Phone, q.S("phone")));
             if (u == null || q.S("password") == "") return None;
@@ -86,7 +86,7 @@ public static class ServiceApp
         });
 
         // Dashboard and SOS
-        A("getdashboard", "getdashboard", q =>
+        Keyed("getdashboard", "getdashboard", q =>
         {
             int me = q.I("userid");
             return One(new
@@ -96,9 +96,9 @@ public static class ServiceApp
                 sharedallergyother = store.Shares.Where(s => s.To == me).Select(s => s.AllergyId).Distinct().Count().ToString()
             });
         });
-        A("getaqidata", "getaqidata", q => One(Weather.AirQuality(q.S("latitude"), q.S("longitude"))));
-        A("checksoscontact", "checksoscontact", q => One(new { status = store.Contacts.Any(c => c.UserId == q.I("userid")) ? "1" : "0" }));
-        A("sendSosEmail", "sendSosEmail", q =>
+        Keyed("getaqidata", "getaqidata", q => One(Weather.AirQuality(q.S("latitude"), q.S("longitude"))));
+        Keyed("checksoscontact", "checksoscontact", q => One(new { status = store.Contacts.Any(c => c.UserId == q.I("userid")) ? "1" : "0" }));
+        Keyed("sendSosEmail", "sendSosEmail", q =>
         {
             var u = store.UserById(q.I("userid"));
             if (u == null) return None;
@@ -113,9 +113,9 @@ public static class ServiceApp
         });
 
         // Allergies
-        B("getAllergybyUser", q => store.Allergies.Where(a => a.UserId == q.I("userid")).Select(a => AllergyRow(q, a)));
-        A("getAllergybyId", "allergybyid", q => store.Allergies.Where(a => a.Id == q.I("allergyid")).Select(a => AllergyRow(q, a)));
-        A("insertUpdateAllergy", "inserallergy", q =>
+        Named("getAllergybyUser", q => store.Allergies.Where(a => a.UserId == q.I("userid")).Select(a => AllergyRow(q, a)));
+        Keyed("getAllergybyId", "allergybyid", q => store.Allergies.Where(a => a.Id == q.I("allergyid")).Select(a => AllergyRow(q, a)));
+        Keyed("insertUpdateAllergy", "inserallergy", q =>
         {
             int me = q.I("userid"), id = q.I("allergyid");
             var a = store.AllergyById(id);
@@ -125,12 +125,12 @@ public static class ServiceApp
                 (q.I("allergytype"), q.S("shortdesc"), q.S("notes"), q.S("recomed"), q.I("isshared") == 1 ? 1 : 0, q.S("level"));
             return One(new { status = a.Id.ToString() });
         });
-        B("GetAllergyList", q => store.Allergies.Where(a => a.UserId == q.I("userid")).Select(a => new { name = store.AllergyName(a), allergyid = a.Id }));
+        Named("GetAllergyList", q => store.Allergies.Where(a => a.UserId == q.I("userid")).Select(a => new { name = store.AllergyName(a), allergyid = a.Id }));
 
         // Emergency contacts
-        B("getListemergencybyallergy", q => store.Contacts.Where(c => c.AllergyId == q.I("allergyid")).Select(ContactRow));
-        B("getemergencybyid", q => store.Contacts.Where(c => c.Id == q.I("Emergancyid")).Select(ContactRow));
-        A("insertUpdateEmmergency", "insertemmergency", q =>
+        Named("getListemergencybyallergy", q => store.Contacts.Where(c => c.AllergyId == q.I("allergyid")).Select(ContactRow));
+        Named("getemergencybyid", q => store.Contacts.Where(c => c.Id == q.I("Emergancyid")).Select(ContactRow));
+        Keyed("insertUpdateEmmergency", "insertemmergency", q =>
         {
             var c = store.Contacts.FirstOrDefault(x => x.Id == q.I("emergencyid"));
             if (q.I("emergencyid") > 0 && c == null) return None;
@@ -144,9 +144,9 @@ public static class ServiceApp
                 (q.S("contactto"), q.S("contactname"), q.S("contactphone"), q.S("countrycode").Trim(), q.S("contactemail").Trim());
             return One(new { status = c.Id.ToString() });
         });
-        A("deleteEmmergency", "deleteemmergency", q =>
+        Keyed("deleteEmmergency", "deleteemmergency", q =>
             store.Contacts.RemoveAll(c => c.Id == q.I("emergencyid")) > 0 ? One(new { status = "1" }) : None);
-        B("getExistingEmmergencyContactList", q =>
+        Named("getExistingEmmergencyContactList", q =>
         {
             int allergy = q.I("allergyid");
             var here = store.Contacts.Where(c => c.AllergyId == allergy).ToList();
@@ -154,7 +154,7 @@ public static class ServiceApp
                 .GroupBy(c => Store.Digits(c.Phone)).Select(g => g.First())
                 .Select(c => new { Name = c.Name, phone = c.Phone, extuserid = c.ExtUserId, isemergencyId = 1, emergencyId = c.Id, image = "", contactto = c.ContactTo });
         });
-        A("insertEmmergency", "insertEmmergency", q =>
+        Keyed("insertEmmergency", "insertEmmergency", q =>
         {
             var a = store.AllergyById(q.I("allergyid"));
             int added = 0;
@@ -175,9 +175,9 @@ public static class ServiceApp
         });
 
         // Friends
-        B("getfriendList", q => Friends(q.I("userid")));
-        B("getfriendNotification", q => store.Requests.Where(r => !r.Accepted && r.To == q.I("userid")).Select(r => PersonRow(r.Id, store.UserById(r.From))));
-        A("insertFriendRequest", "insertFriendRequest", q =>
+        Named("getfriendList", q => Friends(q.I("userid")));
+        Named("getfriendNotification", q => store.Requests.Where(r => !r.Accepted && r.To == q.I("userid")).Select(r => PersonRow(r.Id, store.UserById(r.From))));
+        Keyed("insertFriendRequest", "insertFriendRequest", q =>
         {
             int me = q.I("userid"), other = q.I("requestuserid");
             if (me == other || store.UserById(me) == null || store.UserById(other) == null || store.FriendIds(me).Contains(other))
@@ -187,7 +187,7 @@ public static class ServiceApp
             if (r == null) store.Requests.Add(r = new FriendRequest { Id = store.NewId(), From = me, To = other });
             return One(new { status = r.Id.ToString() });
         });
-        B("acceptrejectFriendRequest", q =>
+        Named("acceptrejectFriendRequest", q =>
         {
             var r = store.Requests.FirstOrDefault(x => x.Id == q.I("requestid") && !x.Accepted);
             if (r == null) return None;
@@ -196,8 +196,8 @@ public static class ServiceApp
         });
 
         // Sharing and alerts
-        B("getshareAllergyfriendList", q => Friends(q.I("userid")));
-        A("shareAllergy", "shareallergy", q =>
+        Named("getshareAllergyfriendList", q => Friends(q.I("userid")));
+        Keyed("shareAllergy", "shareallergy", q =>
         {
             int me = q.I("userid"), shared = 0;
             var friends = store.FriendIds(me);
@@ -211,7 +211,7 @@ public static class ServiceApp
                 }
             return One(new { status = shared > 0 ? "1" : "0" });
         });
-        A("getshareAllergyList", "getshareAllergyList", q =>
+        Keyed("getshareAllergyList", "getshareAllergyList", q =>
         {
             int me = q.I("userid");
             bool byMe = q.I("issharedbyMe") == 1; // 0: friends who shared with me; 1: friends I shared with
@@ -225,13 +225,13 @@ public static class ServiceApp
                 return (object)new { uid = u.Id, first_name = u.FirstName, last_name = u.LastName, phone = u.Phone, email = u.Email, image = u.Image, stampids = stamps };
             });
         });
-        A("getshareAllergyDetail", "getshareAllergyDetail", q =>
+        Keyed("getshareAllergyDetail", "getshareAllergyDetail", q =>
         {
             int type = q.I("allergyType");
             return store.Shares.Where(s => s.From == q.I("shareByUserId") && s.To == q.I("sharedToUserID"))
                 .Select(s => store.AllergyById(s.AllergyId)).Where(a => a != null && (type == 0 || a.TypeId == type)).Select(a => AllergyRow(q, a));
         });
-        B("getAllAlerts", q => store.Alerts.Where(a => a.To == q.I("userid")).OrderByDescending(a => a.Id).Select(a =>
+        Named("getAllAlerts", q => store.Alerts.Where(a => a.To == q.I("userid")).OrderByDescending(a => a.Id).Select(a =>
         {
             var u = store.UserById(a.From);
             return (object)new
@@ -242,10 +242,10 @@ public static class ServiceApp
         }));
 
         // Allergy tracking
-        A("GetAllergyTrackerList", "GetAllergyTrackerList", q => store.Trackers
+        Keyed("GetAllergyTrackerList", "GetAllergyTrackerList", q => store.Trackers
             .Where(t => t.UserId == q.I("userid") && (q.I("allergytrakingid") == 0 || t.Id == q.I("allergytrakingid")))
             .OrderByDescending(t => t.Id).Select(TrackerRow));
-        A("insertUpdateAllergyTracker", "insertUpdateAllergyTracker", q =>
+        Keyed("insertUpdateAllergyTracker", "insertUpdateAllergyTracker", q =>
         {
             int me = q.I("userid"), id = q.I("allergytrakingid");
             var a = store.AllergyById(q.I("allergyid"));
@@ -256,11 +256,11 @@ public static class ServiceApp
             (t.Symptoms, t.Severity, t.Medication, t.Notes) = (q.S("symptoms"), q.S("severity"), q.S("medication"), q.S("notes"));
             return One(new { status = t.Id.ToString() });
         });
-        A("DeleteAllergyTracker", "DeleteAllergyTracker", q =>
+        Keyed("DeleteAllergyTracker", "DeleteAllergyTracker", q =>
             One(new { status = store.Trackers.RemoveAll(t => t.Id == q.I("allergytrakingid") && t.UserId == q.I("userid")) > 0 ? "1" : "0" }));
 
         // Feedback
-        A("addfeedback", "addfeedback", q =>
+        Keyed("addfeedback", "addfeedback", q =>
         {
             var f = new Feedback { Id = store.NewId(), Type = q.S("type"), Desc = q.S("desc"), Email = q.S("email"), Name = q.S("name") };
             store.Feedbacks.Add(f);
